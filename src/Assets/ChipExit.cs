@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+
+public class ChipExit : MonoBehaviour
+{
+	public ChipExit()
+	{
+	}
+
+	private void Start()
+	{
+		int num = UnityEngine.Random.Range(1, 6);
+		Base.getChildObjectByName(base.gameObject, "sprite").GetComponent<Animator>().SetInteger("StateChip", num + 5);
+	}
+}

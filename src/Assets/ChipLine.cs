@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ChipLine : MonoBehaviour
+{
+	public int subtypeChip;
+
+	public int cellcur;
+
+	public ChipLine()
+	{
+	}
+}

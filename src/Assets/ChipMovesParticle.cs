@@ -1,0 +1,67 @@
+using System;
+using UnityEngine;
+
+public class ChipMovesParticle : MonoBehaviour
+{
+	public int cellmove;
+
+	public GameObject bonus;
+
+	public float speed = 0.6f;
+
+	public float chipSpeed = 0.22f;
+
+	private float startTime;
+
+	private Vector3 spritePosition;
+
+	private Vector3 spriteDestination;
+
+	private int isMoving;
+
+	private float journeyLength;
+
+	private Round currentRound;
+
+	public ChipMovesParticle()
+	{
+	}
+
+	private void Start()
+	{
+		this.currentRound = GameObject.FindGameObjectWithTag("round").GetComponent<Round>();
+		this.currentRound.animdelay.Add(base.gameObject);
+		this.SetMoveParams();
+	}
+
+	public void SetMoveParams()
+	{
+		this.spritePosition = base.gameObject.transform.position;
+		this.spriteDestination = new Vector3(this.currentRound.CellX(this.cellmove), this.currentRound.CellY(this.cellmove), Base.zLayer(4));
+		this.startTime = Time.time;
+		this.journeyLength = Vector3.Distance(this.spritePosition, this.spriteDestination);
+		this.speed = this.chipSpeed;
+		this.isMoving = 2;
+	}
+
+	private void Update()
+	{
+		if (this.isMoving == 2)
+		{
+			this.speed = this.speed + 0.6f;
+			float single = (Time.time - this.startTime) * this.speed;
+			if (this.journeyLength != 0f)
+			{
+				float journeyLength = single / this.journeyLength;
+				base.gameObject.transform.position = Vector3.Lerp(this.spritePosition, this.spriteDestination, journeyLength);
+			}
+			if (base.gameObject.transform.position == this.spriteDestination)
+			{
+				Vector3 vector3 = new Vector3(this.currentRound.CellX(this.cellmove), this.currentRound.CellY(this.cellmove), Base.zLayer(1));
+				this.currentRound.cells[this.cellmove].curObjLayers[0] = (GameObject) UnityEngine.Object.Instantiate(this.bonus, vector3, Quaternion.identity);
+				this.currentRound.animdelay.Remove(base.gameObject);
+				UnityEngine.Object.Destroy(base.gameObject);
+			}
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class FriendsInstalledApp : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+
+}

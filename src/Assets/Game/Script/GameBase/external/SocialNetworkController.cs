@@ -1,0 +1,8 @@
+using UnityEngine;
+using Facebook.Unity;
+
+public class SocialNetworkController : UserList
+{
+    public string FBidLife;
+    public string FBidKey;
+}

@@ -1,0 +1,596 @@
+using UnityEngine;
+using System.Collections;
+using System.IO;
+using System.Xml;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Facebook.Unity;
+
+public class ScoreData : MonoBehaviour
+{
+    public static ScoreData instance = null;
+
+    [SerializeField] private bool _servReturnsError;
+    [SerializeField] private bool _badInternet;
+    [Range(0f, 3f), SerializeField] private float _howBadInternet;
+
+    private bool IsSubscribeToFBLogIn = false;
+    [SerializeField] private string _fileNameToSave = "Scores.xml";
+    [SerializeField] private List<string> Coroutines = new List<string>();
+    public delegate void ScoresChanged();
+    public event ScoresChanged OnScoresChanged;
+    [SerializeField] public List<Score> scores = new List<Score>();
+    [SerializeField] public IfScoreWasntBeated ifScoreWasntBeated = IfScoreWasntBeated.DontOverride;
+    private void OnEnable()
+    {
+        SubscribeToFBlogin();
+    }
+
+    private void OnDisable()
+    {
+        UnsubscribeToFBlogin();
+    }
+
+    void Awake()
+    {
+        if (this.scores.Count == 0)
+        {
+            scores = GetScoreFromXml();
+        }
+    }
+
+    void Start()
+    {
+        Coroutines.Clear();
+        if (FB.IsLoggedIn)
+        {
+            Sync();
+        }
+        else
+        {
+            SubscribeToFBlogin();
+        }
+    }
+
+    public void Sync()
+    {
+        ReadAndReturnScoresValueServ((List<Score> scoreOnServer) => {
+
+            List<Score> localScores = GetScoreFromXml();
+            scores = Compire(localScores, scoreOnServer) ?? scores;
+            SaveScoreToLocalXML();
+            DataController.instance.WhoIsSynchronized.Set("Scores", true);
+        });
+    }
+
+    public void DebugAllRounds()
+    {
+        if (scores.Count > 0)
+        {
+            string AllRounds = string.Empty;
+            for (int i = 0; i < scores.Count; i++)
+            {
+                AllRounds += scores[i].DebugString();
+            }
+            Debug.Log(AllRounds);
+        }
+        else
+        {
+            Debug.Log("Scores List is empty.");
+        }
+    }
+
+    void SomethingWentWrong()
+    {
+        Debug.LogWarning("Scores: Something Went Wrong");
+    }
+
+    public void Add(int level, int score)
+    {
+
+        Score newRound = new Score(level, score);
+        Add(newRound);
+    }
+
+    public void Add(Score newRound)
+    {
+        if (ContainsKey(newRound.level))
+        {
+            int levelIndex = GetIndexByLevelKey(newRound.level);
+            if (scores[levelIndex].score < newRound.score)
+            {
+                scores[levelIndex] = newRound;
+                WriteScoreValueServ(newRound.level, newRound.score);
+            }
+            else if (ifScoreWasntBeated == IfScoreWasntBeated.Override)
+            {
+                scores[levelIndex] = newRound;
+                WriteScoreValueServ(newRound.level, newRound.score);
+            }
+        }
+        else
+        {
+            scores.Add(newRound);
+            WriteScoreValueServ(newRound.level, newRound.score);
+        }
+        SaveScoreToLocalXML();
+        LaunchSubscribers();
+    }
+
+    public int GetScore(int level_)
+    {
+        if (scores.Count != 0)
+        {
+            if (level_ <= scores.Count)
+            {
+                for (int i = 0; i < scores.Count; i++)
+                {
+                    if (scores[i].level == level_)
+                    {
+                        return scores[i].score;
+                    }
+                }
+            }
+        }
+        return 0;
+    }
+
+    public List<int> GetArrayOfScores()
+    {
+        if (scores.Count != 0)
+        {
+            List<int> tempList = new List<int>();
+            for (int i = 0; i < scores.Count; i++)
+            {
+                tempList.Add(scores[i].score);
+            }
+            return tempList;
+        }
+        else
+        {
+            return new List<int>();
+        }
+    }
+
+    private int GetIndexByLevelKey(int roundNum)
+    {
+        for (int i = 0; i < scores.Count; i++)
+        {
+            if (scores[i].level == roundNum)
+            {
+                return i;
+            }
+        }
+        return -1;
+    }
+
+    private bool ContainsKey(int roundNum)
+    {
+        for (int i = 0; i < scores.Count; i++)
+        {
+            if (scores[i].level == roundNum)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    private List<Score> Compire(List<Score> localScores, List<Score> servScore)
+    {
+        List<Score> result = new List<Score>();
+        int lenghtComp = (localScores.Count >= servScore.Count) ? localScores.Count : servScore.Count;
+
+        for (int i = 0; i < lenghtComp; i++)
+        {
+            if (i < servScore.Count && i < localScores.Count)
+            {
+                if (servScore[i].score < localScores[i].score)
+                {
+                    result.Add(localScores[i]);
+                }
+                else
+                {
+                    result.Add(servScore[i]);
+                }
+            }
+            else if (i < localScores.Count)
+            {
+                result.Add(localScores[i]);
+                WriteScoreValueServ(localScores[i].level, localScores[i].score);
+            }
+            else
+            {
+                result.Add(servScore[i]);
+            }
+        }
+
+        if (result.Count > 0)
+        {
+            return result;
+        }
+
+        Debug.LogError("Cannot compire(Scores_local and scores_server)");
+        return null;
+    }
+
+    #region Faceboock Scores
+
+    private void ReadScoresValueServ()
+    {
+        if (FB.IsLoggedIn)
+        {
+            StartDataCoroutine(
+            "IsAppHaveConnectionToInternet",
+            IsAppHaveConnectionToInternet((bool IsAppHaveConnectToInternet) => {
+                if (IsAppHaveConnectToInternet)
+                {
+                    WWWForm form = new WWWForm();
+                    form.AddField("IDU", AccessToken.CurrentAccessToken.UserId.ToString());
+                    form.AddField("TIME", System.DateTime.Now.ToString());
+                    StartDataCoroutine
+                    (
+                    "ReadScoresValueServ",
+                    CouroutinerWithWWWResponse(form, DataController.instance.PHPFolderOnServer + "LevelsScores.php",
+                    (myReturnValue) => {
+                        if (string.IsNullOrEmpty(myReturnValue.error))
+                        {
+                            this.scores.Clear();
+
+                            string[] levels = myReturnValue.text.Split(',');
+                            int i = 0;
+
+                            foreach (string level in levels)
+                            {
+                                Score newScore = new Score(++i, int.Parse(level));
+
+                                if (newScore.score != 0)
+                                {
+                                    scores.Add(newScore);
+                                }
+                            }
+                            LaunchSubscribers();
+                        }
+                        else
+                        {
+                            SomethingWentWrong();
+                        }
+                    }
+                    )
+                    );
+                }
+            })
+            );
+        }
+    }
+
+    private void ReadAndReturnScoresValueServ(System.Action<List<Score>> ScoreList)
+    {
+        if (FB.IsLoggedIn)
+        {
+            StartDataCoroutine(
+            "IsAppHaveConnectionToInternet",
+            IsAppHaveConnectionToInternet((bool IsAppHaveConnectToInternet) => {
+                if (IsAppHaveConnectToInternet)
+                {
+                    WWWForm form = new WWWForm();
+                    form.AddField("IDU", AccessToken.CurrentAccessToken.UserId.ToString());
+                    form.AddField("TIME", System.DateTime.Now.ToString());
+                    StartDataCoroutine
+                    (
+                    "ReadScoresValueServ",
+                    CouroutinerWithWWWResponse(form, DataController.instance.PHPFolderOnServer + "LevelsScores.php",
+                    (myReturnValue) => {
+                        if (string.IsNullOrEmpty(myReturnValue.error))
+                        {
+                            string[] levels = myReturnValue.text.Split(',');
+                            int i = 0;
+                            
+                            List<Score> servScores = new List<Score>();
+                            foreach (string level in levels)
+                            {
+                                if (int.Parse(level) != 0)
+                                {
+                                    servScores.Add(new Score(++i, int.Parse(level)));
+                                }
+                                else
+                                {
+                                    i++;
+                                }
+                            }
+
+                            ScoreList(servScores);
+                        }
+                        else
+                        {
+                            SomethingWentWrong();
+                        }
+                    }
+                    )
+                    );
+                }
+            })
+            );
+        }
+        else
+        {
+            SomethingWentWrong();
+        }
+    }
+
+    private void ReadScoresValueServ(System.Action<bool> isSync)
+    {
+        if (FB.IsLoggedIn)
+        {
+            StartDataCoroutine(
+            "IsAppHaveConnectionToInternet",
+            IsAppHaveConnectionToInternet((bool IsAppHaveConnectToInternet) => {
+                if (IsAppHaveConnectToInternet)
+                {
+                    WWWForm form = new WWWForm();
+                    form.AddField("IDU", AccessToken.CurrentAccessToken.UserId.ToString());
+                    form.AddField("TIME", System.DateTime.Now.ToString());
+                    StartDataCoroutine
+                    (
+                    "ReadScoresValueServ",
+                    CouroutinerWithWWWResponse(form, DataController.instance.PHPFolderOnServer + "LevelsScores.php",
+                    (myReturnValue) => {
+                        if (string.IsNullOrEmpty(myReturnValue.error))
+                        {
+                            this.scores.Clear();
+
+                            string[] levels = myReturnValue.text.Split(',');
+                            int i = 0;
+
+                            foreach (string level in levels)
+                            {
+                                Score newScore = new Score(++i, int.Parse(level));
+                                if (newScore.score != 0)
+                                {
+                                    scores.Add(newScore);
+                                }
+                            }
+
+                            isSync(true);
+                            LaunchSubscribers();
+                        }
+                        else
+                        {
+                            SomethingWentWrong();
+                        }
+                    }
+                    )
+                    );
+                }
+            })
+            );
+        }
+    }
+
+    private void ReadOneScoreValueServ(int levelnum, System.Action<Score> callback)
+    {
+        if (FB.IsLoggedIn)
+        {
+            StartDataCoroutine(
+            "IsAppHaveConnectionToInternet",
+            IsAppHaveConnectionToInternet((bool IsAppHaveConnectToInternet) => {
+                if (IsAppHaveConnectToInternet)
+                {
+                    WWWForm form = new WWWForm();
+                    form.AddField("IDU", AccessToken.CurrentAccessToken.UserId.ToString());
+                    form.AddField("Round", levelnum);
+
+                    StartDataCoroutine
+                    (
+                    "ReadOneScoreValueServ",
+                    CouroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "GetScoreServ.php",
+                    (Reponse) => {
+                        try
+                        {
+                            string[] data = Reponse.Split(',');
+                            callback(new Score(levelnum, int.Parse(data[0])));
+                        }
+                        catch
+                        {
+                            callback(new Score(levelnum, 0));
+                        }
+                    }
+                    )
+                    );
+                }
+            })
+            );
+        }
+    }
+
+    private void WriteScoreValueServ(int level_, int score_)
+    {
+        WriteScoreValueServ(new Score(level_, score_));
+    }
+
+    private void WriteScoreValueServ(Score newRound)
+    {
+        if (FB.IsLoggedIn)
+        {
+            StartDataCoroutine(
+            "IsAppHaveConnectionToInternet",
+            IsAppHaveConnectionToInternet((bool IsAppHaveConnectToInternet) => {
+                if (IsAppHaveConnectToInternet)
+                {
+                    WWWForm form = new WWWForm();
+                    form.AddField("IDU", AccessToken.CurrentAccessToken.UserId.ToString());
+                    form.AddField("Round", newRound.level);
+                    form.AddField("NewScore", newRound.score);
+
+                    StartDataCoroutine
+                    (
+                    "WriteScoreValueServ",
+                    CouroutinerWithWWWResponse(form, DataController.instance.PHPFolderOnServer + "SetScoreServ.php",
+                    (myReturnValue) => {
+                        if (string.IsNullOrEmpty(myReturnValue.error))
+                        {
+                            LaunchSubscribers();
+                        }
+                        else
+                        {
+                            SomethingWentWrong();
+                        }
+                    }
+                    )
+                    );
+                }
+            }
+            )
+            );
+        }
+    }
+    #endregion
+    #region Local Xml
+    public List<Score> GetScoreFromXml()
+    {
+        string filePath = (string)(Application.persistentDataPath + "/" + _fileNameToSave);
+        List<Score> result = new List<Score>();
+        if (!File.Exists(filePath))
+        {
+            SaveScoreToLocalXML();
+        }
+        XmlReader xmlReader = XmlReader.Create(filePath);
+
+        XmlDocument temp = new XmlDocument();
+        temp.Load(xmlReader);
+
+        XmlNodeList items = temp.GetElementsByTagName("level");
+        for (int i = 0; i < items.Count; i++)
+        {
+            result.Add(new Score(int.Parse(items.Item(i).Attributes[0].Value), int.Parse(items.Item(i).InnerText)));
+        }
+        xmlReader.Close();
+        return result;
+    }
+
+    public void SaveScoreToLocalXML()
+    {
+        string filePath = (string)(Application.persistentDataPath + "/" + _fileNameToSave);
+
+        #region Create
+        XmlDocument temp = new XmlDocument();
+
+        XmlDeclaration xmldecl;
+        xmldecl = temp.CreateXmlDeclaration("1.0", "utf-8", null);
+        temp.AppendChild(xmldecl);
+
+        XmlElement root = temp.CreateElement("score");
+        temp.AppendChild(root);
+
+        XmlElement levels = temp.CreateElement("levels");
+        root.AppendChild(levels);
+
+        for (int i = 0; i < scores.Count; i++)
+        {
+            XmlElement level = temp.CreateElement("level");
+            level.SetAttribute("num", scores[i].level.ToString());
+            level.InnerText = scores[i].score.ToString();
+            levels.AppendChild(level);
+
+        }
+        #endregion
+        temp.Save(filePath);
+    }
+    #endregion
+    #region Event/Delegate handler
+    private void LaunchSubscribers()
+    {
+        if (OnScoresChanged != null)
+        {
+            Debug.Log("Scores.LaunchSubscribers()");
+            OnScoresChanged();
+        }
+    }
+
+    private void SubscribeToFBlogin()
+    {
+        if (!IsSubscribeToFBLogIn)
+        {
+            DataController.OnSync += Sync;
+            IsSubscribeToFBLogIn = true;
+        }
+    }
+
+    private void UnsubscribeToFBlogin()
+    {
+        if (IsSubscribeToFBLogIn)
+        {
+            DataController.OnSync -= Sync;
+            IsSubscribeToFBLogIn = false;
+        }
+    }
+    #endregion
+    #region Coroutines
+    private Coroutine StartDataCoroutine(string name, IEnumerator firstIterationResult)
+    {
+        if (!Coroutines.Contains(name)) { Coroutines.Add(name); }
+        return StartCoroutine(firstIterationResult);
+    }
+
+    IEnumerator CouroutinerWithWWWResponse(WWWForm form, string URL, Action<WWW> callback)
+    {
+        WWW connect = new WWW(URL, form);
+
+        if (_badInternet)
+        {
+            yield return new WaitForSeconds(UnityEngine.Random.Range(0, _howBadInternet));
+        }
+        else
+        {
+            yield return null;
+        }
+
+        yield return connect;
+        callback(connect);
+    }
+    IEnumerator IsAppHaveConnectionToInternet(Action<bool> callback)
+    {
+        WWWForm form = new WWWForm();
+        form.AddField("RandomNumber", "1");
+        WWW connect = new WWW("https://game-backend.example/PHPforAPP/IsConnectionResponse.php", form);
+        yield return connect;
+
+        if (string.IsNullOrEmpty(connect.error))
+        {
+            callback(true);
+        }
+        else
+        {
+            callback(false);
+        }
+    }
+    IEnumerator CouroutinerWithStringResponse(WWWForm form, string URL, System.Action<string> callback)
+    {
+        if (_badInternet)
+        {
+            yield return new WaitForSeconds(UnityEngine.Random.Range(0f, _howBadInternet));
+        }
+
+        WWW connect = new WWW(URL, form);
+        yield return connect;
+
+        if (!_servReturnsError)
+        {
+            if (string.IsNullOrEmpty(connect.error))
+            {
+                string result = Base.respDeserialize(connect);
+                callback(result);
+            }
+            else
+            {
+                callback("fail");
+            }
+        }
+        else
+        {
+            callback("fail");
+        }
+    }
+    #endregion
+}

@@ -1,0 +1,84 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class menu_complete_coins_double : MonoBehaviour
+{
+    public int CoinsEarned;
+    public float SecondsForFirstAnim;
+    public float SecondsForSecondAnim;
+    public GameObject SparcsCoins;
+    private GameObject earnedmenu;
+	private HudTarget hudtarget;
+    public static TextMesh TextCoins;
+    public static GameObject X2Button;
+    public static BoxCollider ColliderToX2Button;
+	private ButtonClass Buttons = new ButtonClass();
+	
+    void Start()
+    {
+		hudtarget = GameObject.Find("Hud_target").GetComponent<HudTarget>();
+        bool temp = WatchAdsToMenuComplete.IsHaveConnect;
+        int levelSetScore = hudtarget.GetScore();
+
+        TextCoins = Base.getChildObjectByName(gameObject, "textCoins").GetComponent<TextMesh>();
+        ColliderToX2Button = gameObject.GetComponent<BoxCollider>();
+        X2Button = Base.getChildObjectByName(gameObject, "X2Button");
+        GameController.instance.StartMyCoroutine(StartAnim(SecondsForFirstAnim, CoinsEarned));
+
+        if (temp && AdsController.IsSomeVideoAvalible())
+        {
+            X2Button.SetActive(true);
+            ColliderToX2Button.enabled = true;
+        }
+        else
+        {
+            X2Button.SetActive(false);
+            ColliderToX2Button.enabled = false;
+        }
+
+
+		Buttons.Button(gameObject, delegate
+		{
+            AdsComunicator tmp;
+            tmp.WindowType = ConfirmWindow.DoubleCoins;
+            tmp.SuccessFunc = OnAdSuccess;
+            tmp.FailureFunc = OnAdFailed;
+            tmp.CoinsCountToDouble = CoinsEarned;
+            
+        	AdsController.PlayVideoAd(tmp);
+        
+		}, false, false, TouchButtonTrigger.EndedByCollider);
+    }
+    
+    void OnAdSuccess()
+    {
+        CoinsEarned *= 2;
+        X2Button.GetComponent<SpriteRenderer>().sprite = Base.getSpriteFromAtlas("atlas_animations", "button_middle_off");
+        ColliderToX2Button.enabled = false;
+        GameController.instance.StartMyCoroutine(StartAnim(SecondsForSecondAnim, CoinsEarned));
+    }
+    
+    void OnAdFailed()
+    {
+        
+    }
+
+    IEnumerator StartAnim(float seconds, int coinsToSet)
+    {
+        int countFrame = (int)(24.0f * seconds);
+        float timePerFrame = seconds / countFrame;
+        Instantiate(SparcsCoins, Base.getChildObjectByName(gameObject, "SparcsPoint").transform.position, Quaternion.identity);
+
+        for (int i = 1; i <= countFrame; i++)
+        {
+            TextCoins.text = ((int)Mathf.Lerp(0, coinsToSet, (float)i / (float)countFrame)).ToString(); 
+            yield return new WaitForSeconds(timePerFrame);
+        }
+    }
+
+    void StartSecondAnim()
+    {
+        
+    }
+}

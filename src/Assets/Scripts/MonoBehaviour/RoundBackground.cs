@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class RoundBackground : MonoBehaviour
+{
+	private void OnEnable()
+	{
+		InterfaceController.OnRotateSecond += this.SetBackround;
+	}
+
+	private void OnDisable()
+	{
+		InterfaceController.OnRotateSecond -= this.SetBackround;
+	}
+
+	private void Start()
+	{
+		this.SetBackround();
+	}
+
+	private void SetBackround()
+	{
+		base.gameObject.transform.localScale = Base.GetBoxScale();
+		base.gameObject.transform.position = new Vector3(base.gameObject.transform.position.x, Base.objPositionCamY(100f), base.gameObject.transform.position.z);
+		string text = string.Empty;
+		if (Base.curRound <= 31)
+		{
+			text = "level1";
+		}
+		if (Base.curRound > 31 && Base.curRound <= 54)
+		{
+			text = "level2";
+		}
+		if (Base.curRound > 54 && Base.curRound <= 74)
+		{
+			text = "level3";
+		}
+		Base.getChildObjectByName(base.gameObject, "sprite").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(text);
+	}
+}

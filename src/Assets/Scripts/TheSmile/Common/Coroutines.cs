@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SequentialCoroutiner : MonoBehaviour
+{
+    private bool isExequting;
+    [SerializeField]
+    private int _count;
+    private List<System.Collections.IEnumerator> _coroutines = new List<System.Collections.IEnumerator>();
+
+    public void Add(System.Collections.IEnumerator newCoroutine)
+    {
+        _coroutines.Add(newCoroutine);
+        _count = _coroutines.Count;
+        StartCoroutine(Exequte());
+    }
+
+    public int Count()
+    {
+        return _coroutines.Count;
+    }
+
+    System.Collections.IEnumerator Exequte()
+    {
+        if (!isExequting && _coroutines.Count != 0)
+        {
+            isExequting = true;
+            while (_coroutines.Count != 0)
+            {
+                yield return StartCoroutine(_coroutines[0]);
+                _coroutines.Remove(_coroutines[0]);
+                _count = _coroutines.Count;
+            }
+            isExequting = false;
+        }
+    }
+
+}

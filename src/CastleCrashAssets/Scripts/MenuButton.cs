@@ -1,0 +1,22 @@
+using UnityEngine;
+using FENVENO;
+
+public class MenuButton : MonoBehaviour
+{
+    public GameObject parentMenu;
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+
+    void ClickAnimEnd()
+    {
+        parentMenu.SendMessage("OnClickedEnd",gameObject.name);
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using FENVENO;
+
+public class MenuDoubleReward : MenuWindow
+{
+    void Start()
+    {
+        OpenWindowAnim(Phases.AdsDoubleCoins);
+    }
+
+    public override void OnDestroy()
+    {
+        CloseWindow();
+    }
+}

@@ -1,0 +1,9 @@
+using Facebook.Unity;
+using System;
+using UnityEngine;
+using Random = UnityEngine.Random;
+
+public class ParrentForDataCont : MonoBehaviour
+{
+    
+}

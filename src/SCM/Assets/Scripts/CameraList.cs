@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CameraList : MonoBehaviour
+{
+    void Start()
+    {
+        gameObject.GetComponent<Camera>().orthographicSize = Camera.main.orthographicSize;
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+public class WatchAdsToMenuComplete : MonoBehaviour
+{
+    public static bool IsHaveConnect = false;
+
+    public static void CheckForInternet()
+    {
+        Action<bool> r1 = (bool IsAppHaveConnectToInternet) =>
+        {
+            IsHaveConnect = IsAppHaveConnectToInternet;
+        };
+
+        GameController.instance.StartMyCoroutine(GameController.instance.IsAppHaveConnectionToInternet(r1));
+    }
+
+    public static bool CreateGameObjectAndText()
+    {
+        var res = IsHaveConnect;
+        IsHaveConnect = false;
+        return res;
+    }
+}
