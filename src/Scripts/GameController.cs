@@ -131,7 +131,7 @@ public class GameController : MonoBehaviour
             }
             else
             {
-                gameObject.transform.position = Base.objPositionCam(gameObject);
+                gameObject.transform.position = Base.objPositionCam(gameObject, 0, 100);
 
                 visualDebugger.text = visualDebugger.text + "\n" + PerenosStrok(stringToShow);
             }

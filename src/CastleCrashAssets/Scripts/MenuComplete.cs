@@ -191,7 +191,7 @@ public class MenuComplete : MenuWindow
         int scorecur = hudtarget.GetScore();
 
         GameController.instance.StartMyCoroutine(StartAnim(Base.getChildObjectByName(gameObject, "text_score").GetComponent<TextMesh>(), SecondsToRollScore, scorecur));
-        if (scorecur > DataController.instance.ScoresController.GetScore(Base.curRound) || DataController.instance.ScoresController.ifScoreWasntBeated == false)
+        if (scorecur > DataController.instance.ScoresController.GetScore(Base.curRound) || DataController.instance.ScoresController.ifScoreWasntBeated == IfScoreWasntBeated.Override)
         {
             DataController.instance.ScoresController.Add(Base.curRound, scorecur);
         }

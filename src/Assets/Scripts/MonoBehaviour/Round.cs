@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 [System.Serializable]
@@ -159,7 +160,8 @@ public enum Phases
     OpenFirstLevelLocation = 57,
     OpenChestBooster = 58,
     Booster2_step2 = 59,
-    MenuEarned = 60
+    MenuEarned = 60,
+    Loading = 61
 }
 
 public enum PhasesTouch
@@ -169,6 +171,134 @@ public enum PhasesTouch
     Moved = 2
 }
 
+public class Round : MonoBehaviour
+{
+    public RoundType typround;
+    public int moves;
+    public Grid grid;
+    public Tasks[] tasks = new Tasks[0];
+    public Wall[] walls = new Wall[0];
+    public GameObject[] chips = new GameObject[0];
+    public GameObject[] boosters = new GameObject[0];
+    public GameObject[] boosters_lev = new GameObject[0];
+    public BossThrow[] bossThrowsSet = new BossThrow[0];
+    public BossThrow[] bossThrowsRand = new BossThrow[0];
+
+    [System.NonSerialized]
+    public Cell[] cells = new Cell[0];
+    [System.NonSerialized]
+    public List<GameObject> animdelay = new List<GameObject>();
+    [System.NonSerialized]
+    public List<int> cellsconnect = new List<int>();
+    [System.NonSerialized]
+    public List<GameObject> hint = new List<GameObject>();
+    [System.NonSerialized]
+    public bool breakStone = false;
+
+    public int CellXY(Vector3 position)
+    {
+        return -1;
+    }
+
+    public float CellX(int cell)
+    {
+        return 0f;
+    }
+
+    public float CellY(int cell)
+    {
+        return 0f;
+    }
+
+    public float CellWorldPosX(int cell)
+    {
+        return CellX(cell);
+    }
+
+    public float CellWorldPosY(int cell)
+    {
+        return CellY(cell);
+    }
+
+    public int CellDown(int cell)
+    {
+        return -1;
+    }
+
+    public void SetChipMoveAfter(GameObject chip, GameObject after)
+    {
+    }
+
+    public bool CombosCellContains(int cell)
+    {
+        return false;
+    }
+
+    public void BombDamage(int cell, bool isDouble, int subtype)
+    {
+    }
+
+    public bool ExistFreeCellBonus()
+    {
+        return false;
+    }
+
+    public int RandomCellBonus()
+    {
+        return -1;
+    }
+
+    public int GetNumWall(GameObject wall)
+    {
+        if (walls == null || wall == null)
+            return -1;
+        for (int i = 0; i < walls.Length; i++)
+        {
+            if (walls[i].wallcur == wall)
+                return i;
+        }
+        return -1;
+    }
+
+    public int ChipInTasks(TypeChip type, int subtype)
+    {
+        if (tasks == null)
+            return -1;
+        for (int i = 0; i < tasks.Length; i++)
+        {
+            ChipTask task = TaskChip(i);
+            if (task != null && task.typeChip == type && task.subtypeChip == subtype)
+                return i;
+        }
+        return -1;
+    }
+
+    public bool ExistSimpleInTasks()
+    {
+        if (tasks == null)
+            return false;
+        for (int i = 0; i < tasks.Length; i++)
+        {
+            ChipTask task = TaskChip(i);
+            if (task != null && task.typeChip == TypeChip.ChipSimple)
+                return true;
+        }
+        return false;
+    }
+
+    public bool SubtypeInTasks(int subtype)
+    {
+        return ChipInTasks(TypeChip.ChipSimple, subtype) >= 0;
+    }
+
+    private ChipTask TaskChip(int i)
+    {
+        if (tasks[i].task == null)
+            return null;
+        return tasks[i].task.GetComponent<ChipTask>();
+    }
+}
+
 [System.Serializable]
 public enum RoundType
 {
@@ -176,7 +306,10 @@ public enum RoundType
     Boss = 1,
     Scores = 2,
     Sand = 3,
-    Crystal = 4
+    Crystal = 4,
+    Moves = Simple,
+    Standart = Simple,
+    Default = Simple
 }
 
 public enum SocialNetwork
@@ -191,7 +324,8 @@ public enum StagesOfSynchronization
     NoData = 0,
     LocalData = 1,
     Sync = 2,
-    InternetAndLocalData = 3
+    InternetAndLocalData = 3,
+    Starting = NoData
 }
 
 public enum SubPhases
@@ -242,14 +376,16 @@ public enum TypeChip
     ChipBamboo = 18,
     ChipStone = 19,
     ChipBottle = 20,
-    None = 21
+    None = 21,
+    ChipCandy = ChipSimple
 }
 
 public enum UseMenuAnimation
 {
     SwipeFromLeftToRight = 0,
     FadeInOut = 1,
-    FromTopToBottom = 2
+    FromTopToBottom = 2,
+    SelfWindowY = 3
 }
 
 [System.Serializable]

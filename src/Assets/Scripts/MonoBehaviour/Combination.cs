@@ -1,0 +1,4 @@
+public class Combination
+{
+    public int countcombochipsSimple;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class BoosterLev : MonoBehaviour
+{
+    public int numbooster;
+
+    public void ActivateBooster()
+    {
+    }
+}

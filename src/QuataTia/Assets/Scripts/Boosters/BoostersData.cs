@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+public class BoostersData : MonoBehaviour
+{
+    public void Read(int numBooster, Action<BoosterClass> callback)
+    {
+    }
+}

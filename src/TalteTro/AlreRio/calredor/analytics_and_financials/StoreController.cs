@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class StoreController : MonoBehaviour
+{
+    public void purchaseProduct(string productId)
+    {
+    }
+}
