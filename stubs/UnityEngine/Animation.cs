@@ -18,9 +18,45 @@ namespace UnityEngine
         public AnimationEvent(float time, string functionName) { this.time = time; this.functionName = functionName; }
     }
 
+    public struct Keyframe
+    {
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
+    }
+
+    public class AnimationCurve
+    {
+        public Keyframe[] keys;
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) { return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd)); }
+        public float Evaluate(float time)
+        {
+            if (time <= keys[0].time) return keys[0].value;
+            for (int i = 1; i < keys.Length; i++)
+                if (time <= keys[i].time) return Mathf.Lerp(keys[i - 1].value, keys[i].value, (time - keys[i - 1].time) / (keys[i].time - keys[i - 1].time));
+            return keys[keys.Length - 1].value;
+        }
+    }
+
     public class AnimationClip : Object
     {
         internal List<AnimationEvent> events = new List<AnimationEvent>();
+        // curves on the clip's own object: Transform "localPosition.x", ".y", ".z"
+        internal Dictionary<string, AnimationCurve> curves = new Dictionary<string, AnimationCurve>();
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) { curves[propertyName] = curve; }
+        internal void Sample(GameObject go, float t)
+        {
+            if (curves.Count == 0) return;
+            Vector3 p = go.transform.localPosition;
+            foreach (KeyValuePair<string, AnimationCurve> c in curves)
+            {
+                float v = c.Value.Evaluate(t);
+                if (c.Key == "localPosition.x") p.x = v;
+                if (c.Key == "localPosition.y") p.y = v;
+                if (c.Key == "localPosition.z") p.z = v;
+            }
+            go.transform.localPosition = p;
+        }
         public float length;
         public WrapMode wrapMode;
 
@@ -66,8 +102,9 @@ namespace UnityEngine
                     EngineHost.CallMethod(go, e.functionName, null, false);
                     if (!stillCurrent()) return true;
                 }
-                if (!ended) { time = to; return true; }
+                if (!ended) { time = to; clip.Sample(go, time); return true; }
                 time = clip.length;
+                clip.Sample(go, time);
                 if (clip.wrapMode == WrapMode.ClampForever) return true;
                 if (!Loops || clip.length <= 0f) return false;
                 from = 0f; to -= clip.length; first = true;

@@ -482,7 +482,9 @@ namespace UnityEngine
             foreach (GameObject go in LiveGameObjects().ToList())
                 if (go.activeInHierarchy)
                     foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>()) if (!mb.awoken) Wake(mb);
-            SceneManager.sceneLoaded?.Invoke(SceneManager.GetActiveScene(), LoadSceneMode.Single);
+            if (SceneManager.sceneLoaded != null)
+                foreach (UnityAction<Scene, LoadSceneMode> handler in SceneManager.sceneLoaded.GetInvocationList())
+                    Safe(() => handler(SceneManager.GetActiveScene(), LoadSceneMode.Single));
         }
         internal static void RequestScene(string name) { pendingScene = name; }
 
