@@ -1,8 +1,300 @@
-// The "Round" scene's own objects and GameController's round prefabs (placeholder until the round lands).
+// The Round scene's part of Unity's editor (shared/GAPS.md §5): the levels (Round prefabs with their
+// plain layout data), the chip and effect prefabs that GameController hands to the round, and the
+// Round scene's own HUD objects. Blank placeholder art: a chip shows as a sprite named by its colour.
+using System;
+using System.Reflection;
 using UnityEngine;
+using B = Build;
 
 public static class RoundScene
 {
-    public static void Fill(GameController gc) { }
-    public static void Build() { }
+    static readonly string[] Colours = { "red", "yellow", "green", "blue", "violet", "orange" };
+
+    // every round-related prefab field of GameController (Menu reads rounds[], roundsun, booster_lock too)
+    public static void Fill(GameController gc)
+    {
+        GameObject particle = B.Prefab("particle", null);
+        GameObject[] simple = new GameObject[6];
+        GameObject[] tasks = new GameObject[6];
+        for (int i = 0; i < 6; i++)
+        {
+            simple[i] = Chip<ChipSimple>("chip_" + Colours[i], i + 1, TypeChip.ChipSimple, c => c.particle = particle);
+            tasks[i] = Task("task_" + Colours[i], TypeChip.ChipSimple, i + 1);
+        }
+        gc.cellbacks = new[] { Sprite("cellback_light"), Sprite("cellback_dark") };
+        gc.chipsMask = Sprite("chips_mask");
+        gc.movesparticle = B.Prefab("movesparticle", go => B.Add<ChipMovesParticle>(go));
+        gc.splashbomb = Splash("splashbomb", 2.4f);
+        gc.splashbombdouble = Splash("splashbombdouble", 4f);
+        GameObject crossSplash = Splash("cross_splash", 0.4f);
+        GameObject plusParticle = B.Prefab("plus_particle", p =>
+        {
+            B.Add<ChipPlusParticle>(p, q => { q.chipSpeed = 0.4f; q.chipAcelerate = 0.9f; q.particleDestination = particle; });
+            B.Sprite("sprite", p);
+        });
+        GameObject rainbowParticle = B.Prefab("rainbow_particle", p =>
+        {
+            B.Add<ChipRainbowParticle>(p, q => { q.chipSpeed = 0.4f; q.chipAcelerate = 0.9f; });
+            B.Sprite("sprite", p);
+        });
+        gc.bonusLayer = new[]
+        {
+            Tile("bonus_cross", TypeChip.ChipCross, go => B.Add<ChipCross>(go, c => c.splash = crossSplash)),
+            Tile("bonus_plus", TypeChip.ChipPlus, go => B.Add<ChipPlus>(go, c => c.particle = plusParticle)),
+            Tile("bonus_rainbow", TypeChip.ChipRainbow, go => B.Add<ChipRainbow>(go, c => c.particle = rainbowParticle)),
+        };
+        gc.wallH_crack = Wall("wallH_crack", null, 0.8f, 0.1f);
+        gc.wallV_crack = Wall("wallV_crack", null, 0.1f, 0.8f);
+        gc.wallH_full = Wall("wallH_full", gc.wallH_crack, 0.8f, 0.1f);
+        gc.wallV_full = Wall("wallV_full", gc.wallV_crack, 0.1f, 0.8f);
+        gc.combo_count_chip_text = B.Prefab("combo_count_chip_text", go =>
+        {
+            B.Add<ComboCountChips>(go);
+            GameObject fade = B.Obj("textFade", go);
+            B.Add<TextFade>(fade);
+            B.Text("text", fade, "");
+        });
+        gc.combo_text = B.Prefab("combo_text", go => { B.Add<ComboText>(go); B.Sprite("fantastic", go); });
+        gc.nomatches_text = FadeText("nomatches_text", "No matches");
+        gc.maniatime_text = FadeText("maniatime_text", "Mania time");
+        gc.task_count_complete_text = B.Prefab("task_count_complete_text", go => B.Text("text", go, ""));
+        gc.task_count_failed_text = B.Prefab("task_count_failed_text", go => B.Text("text", go, ""));
+        gc.booster_lock = Sprite("booster_lock");
+        gc.roundsun = Sprite("roundsun");
+        gc.transporter = B.Prefab("transporter", go => B.Add<Transporter>(go));
+        gc.lines = new GameObject[6];
+        gc.vdin = new GameObject[6];
+        gc.hdin = new GameObject[6];
+        gc.bomb = new GameObject[6];
+        for (int i = 0; i < 6; i++)
+        {
+            int n = i;
+            gc.lines[i] = B.Prefab("line_" + Colours[i], go => { B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite(go.name)); B.Add<ChipLine>(go, l => l.subtypeChip = n + 1); });
+            gc.vdin[i] = Chip<ChipVDin>("vdin_" + Colours[i], i + 1, TypeChip.ChipVDin, c => { c.particle = particle; c.splash = Splash("vdin_splash", 0.4f); });
+            gc.hdin[i] = Chip<ChipHDin>("hdin_" + Colours[i], i + 1, TypeChip.ChipHDin, c => { c.particle = particle; c.splash = Splash("hdin_splash", 0.4f); });
+            gc.bomb[i] = Chip<ChipBomb>("bomb_" + Colours[i], i + 1, TypeChip.ChipBomb, c => { c.particle = particle; c.splash = gc.splashbomb; });
+        }
+        gc.sandwich = Chip<ChipSandwich>("sandwich", 7, TypeChip.ChipSandwich, c => { c.particle = particle; c.particleSandwich = particle; });
+        gc.crystal = Chip<ChipCrystal>("crystal", 0, TypeChip.ChipCrystal, c => c.particle = particle);
+        gc.stone = B.Prefab("stone", go =>
+        {
+            B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite("stone"));
+            B.Add<ChipBehaviour>(go, b => b.typeChip = TypeChip.ChipStone);
+            B.Add<ChipStone>(go);
+            B.Add<BoxCollider>(go, b => { b.isTrigger = true; b.size = new Vector3(0.7f, 0.7f, 0.2f); });
+            B.Sprite("in_stone", go);
+            GameObject outStone = B.Obj("out_stone", go);
+            B.Add<Animator>(outStone);
+            B.Add<SpriteRenderer>(B.Obj("piece", outStone), s => s.enabled = false);
+        });
+        gc.targetbooster4 = new[] { Sprite("target_stone"), Sprite("target_hard"), Sprite("target_bottle"), Sprite("target_ice") };
+        gc.backlight = Sprite("backlight");
+        gc.arrow = Sprite("arrow");
+        GameObject ice = B.Prefab("ice", go =>
+        {
+            B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite("ice"));
+            B.Add<ChipBehaviour>(go, b => b.typeChip = TypeChip.ChipIce);
+            B.Add<ChipIce>(go, c => c.crackparticle = particle);
+        });
+
+        GameObject[] boosters = new GameObject[6];
+        for (int i = 0; i < 6; i++)
+        {
+            int n = i + 1;
+            boosters[i] = B.Prefab("booster_" + n, go =>
+            {
+                B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite(go.name));
+                B.Add<BoxCollider>(go, b => b.size = new Vector3(0.8f, 0.8f, 0.2f));
+                B.Add<Booster>(go, b => b.numbooster = n);
+                B.Clips(go, B.Clip("hint_loop_boosterPlusFive", 1f));
+            });
+        }
+
+        // level 1: four colours, collect red and yellow; level 2: walls, a gap, ice and stones
+        GameObject[] four = { simple[0], simple[1], simple[2], simple[3] };
+        gc.rounds = new[]
+        {
+            Level("round1", 7, 8, 10, four, boosters, new[] { Goal(tasks[0], 8), Goal(tasks[1], 8) }, r => { }),
+            Level("round2", 8, 8, 16, new[] { simple[0], simple[1], simple[2], simple[3], simple[4] }, boosters, new[] { Goal(tasks[2], 20), Goal(tasks[3], 20) }, r =>
+            {
+                r.layout = new[] { "........", "........", "........", "...  ...", "........", "........", "........", "........" };
+                r.walls = new[] { new Wall { cell1 = 35, cell2 = 43 }, new Wall { cell1 = 36, cell2 = 44 } };
+                r.objects = new[]
+                {
+                    new CellObject { cell = 49, layer = 1, chip = gc.stone }, new CellObject { cell = 54, layer = 1, chip = gc.stone },
+                    new CellObject { cell = 58, layer = 2, chip = ice }, new CellObject { cell = 61, layer = 2, chip = ice },
+                    new CellObject { cell = 9, layer = 0, chip = gc.bonusLayer[0] },
+                };
+            }),
+        };
+    }
+
+    // the Round scene's own HUD objects (the lead's Scenes.Round adds the camera and the common objects)
+    public static void Build()
+    {
+        GameObject sparkles = Sprite("sparkles");
+        GameObject moves = B.Obj("Hud_moves", null, 0, 0, -1);
+        HudMoves hudMoves = B.Add<HudMoves>(moves);
+        Set(hudMoves, "sparklesOnMoves", sparkles);
+        Set(hudMoves, "sparklesOnBooster", sparkles);
+        GameObject portrait = B.Obj("hud_moves_portrait", moves, -3.6f, 6.4f);
+        GameObject pivot = B.Obj("textPivot", portrait, 0.8f, -0.8f);
+        B.Clips(pivot, B.Clip("hint_loop", 1f));
+        B.Text("text", pivot, "0");
+        foreach (string orient in new[] { "portrait", "landscape" })
+        {
+            GameObject cloud = B.Obj("hud_cloud_character_" + orient, moves, 2.6f, 5.6f);
+            B.Sprite("cloud", cloud);
+            B.Sprite("boss_life", cloud);
+            B.Text("boss_life_text", cloud, "");
+        }
+        B.Add<CharacterCatCloud>(B.Obj("cat", moves), c => { c.cat_sit = Sprite("cat_sit"); c.cat_stomp = Sprite("cat_stomp"); c.cat_jump = Sprite("cat_jump"); });
+        B.Add<CharacterDragonCloud>(B.Obj("dragon", moves));
+        GameObject scores = B.Obj("ScoresPivot", moves, -2.8f, 4.8f);
+        B.Text("scorestext", scores, "0");
+        for (int i = 1; i <= 3; i++)
+            B.Sprite("starmask", B.Sprite("star" + i, moves, -3.2f + 0.6f * i, 4.3f));
+
+        GameObject target = B.Obj("Hud_target", null, 0, 0, -1);
+        B.Add<HudTarget>(target, h => { h.tasks = new GameObject[0]; h.starparticle = Sprite("starparticle"); });
+        foreach (string orient in new[] { "portrait", "landscape" })
+        {
+            GameObject hud = B.Obj("hud_target_" + orient, target, 0, 6.4f);
+            GameObject pivots = B.Obj("tasks_" + orient, hud);
+            for (int n = 1; n <= 4; n++)
+                for (int i = 0; i < n; i++)
+                    B.Obj("task" + n + "_" + i, pivots, (i - (n - 1) / 2f) * 1.2f, -0.9f);
+        }
+
+        GameObject boosters = B.Obj("Hud_boosters", null, 0, 0, -1);
+        B.Add<HudBosters>(boosters, h => { h.taptosetPortrait = Sprite("taptoset"); h.taptosetLandscape = Sprite("taptoset"); });
+        foreach (string orient in new[] { "portrait", "landscape" })
+        {
+            GameObject hud = B.Obj("hud_boosters_" + orient, boosters, 0, -6.4f);
+            GameObject hide = B.Obj("hud_boosters_" + orient + "_hide", hud, 0, -2f);
+            foreach (GameObject g in new[] { hud, hide })
+            {
+                B.Obj("pivot_pause", g, -3.1f, 0.6f);
+                for (int i = 1; i <= 6; i++)
+                    B.Obj("pivot_booster_" + i, g, -2.9f + 0.9f * i, 0.6f);
+                B.Obj("pivot_taptoset", g, 0, 1.6f);
+            }
+        }
+        B.Button("b_pause", boosters, -3.1f, -5.8f, 0, 0.8f, 0.8f);
+        B.Sprite("round_hud_cloud", boosters);
+
+        GameObject coins = B.Obj("HudRoundEnergyAndCoins", null, 0, 0, -1);
+        B.Add<HudRoundEnergyAndCoins>(coins);
+        GameObject panel = B.Obj("hud_coins", coins);
+        B.Clips(panel, B.Clip("HudCoinsShow", 0.3f), B.Clip("HudCoinsHide", 0.3f));
+        B.Add<HudMapCoins>(panel);
+        B.Text("textCoins", panel, "0");
+        B.Button("b_map_plus", panel, 1f, 0, 0, 0.6f, 0.6f);
+    }
+
+    static GameObject Level(string name, int columns, int rows, int moves, GameObject[] chips, GameObject[] boosters, Tasks[] tasks, Action<Round> set)
+    {
+        return B.Prefab(name, go =>
+        {
+            go.tag = "round";
+            B.Add<Round>(go, r =>
+            {
+                r.typround = RoundType.Simple;
+                r.columns = columns;
+                r.rows = rows;
+                r.moves = moves;
+                r.grid = new Grid { star1 = 600, star2 = 1200, star3 = 2000 };
+                r.chips = chips;
+                r.boosters = boosters;
+                r.boosters_lev = new GameObject[0];
+                r.tasks = tasks;
+                set(r);
+            });
+        });
+    }
+
+    static Tasks Goal(GameObject task, int count) { return new Tasks { task = task, count = count }; }
+
+    // a chip: the visible sprite on the root; "sprite" holds the Animator, "textPivot" → "text" its count
+    static GameObject Chip<T>(string name, int subtype, TypeChip type, Action<T> set) where T : ChipSimple
+    {
+        return B.Prefab(name, go =>
+        {
+            B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite(name));
+            B.Add<ChipBehaviour>(go, b => b.typeChip = type);
+            B.Add<T>(go, c => { c.subtypeChip = subtype; c.isMovableChip = true; set(c); });
+            B.Add<BoxCollider>(go, b => { b.isTrigger = true; b.size = new Vector3(0.7f, 0.7f, 0.2f); });
+            B.Add<Rigidbody>(go);
+            B.Clips(go, B.Clip("hint", 0.5f), B.Clip("delete_scale", 0.5f));
+            GameObject sprite = B.Obj("sprite", go);
+            B.Add<SpriteRenderer>(sprite, s => { s.sprite = new Sprite(name); s.enabled = false; });
+            B.Add<ChipsAnimCallback>(sprite);
+            Animator animator = B.Add<Animator>(sprite);
+            animator.AddState("StateChip", 2, B.Clip("wiggle", 0.5f, "resetState"));
+            animator.AddState("StateChip", 3, B.Clip("landed", 0.3f, "resetState"));
+            animator.AddState("StateChip", 11, B.Clip("explode", 0.5f));
+            GameObject pivot = B.Obj("textPivot", go, 0.25f, -0.25f, -0.01f);
+            B.Clips(pivot, B.Clip("number", 0.3f));
+            B.Text("text", pivot, "");
+        });
+    }
+
+    static GameObject Task(string name, TypeChip type, int subtype)
+    {
+        return B.Prefab(name, go =>
+        {
+            B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite(name));
+            B.Add<ChipTask>(go, t => { t.typeChip = type; t.subtypeChip = subtype; t.done = Sprite("task_done"); });
+            B.Obj("textPivot", go, 0, -0.4f);
+            B.Text("text", go, "");
+            B.Text("textVisible", go, "", 0, -0.4f);
+        });
+    }
+
+    static GameObject Tile(string name, TypeChip type, Action<GameObject> add)
+    {
+        return B.Prefab(name, go =>
+        {
+            B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite(name));
+            B.Add<ChipBehaviour>(go, b => b.typeChip = type);
+            add(go);
+        });
+    }
+
+    static GameObject Wall(string name, GameObject next, float w, float h)
+    {
+        return B.Prefab(name, go =>
+        {
+            B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite(name));
+            B.Add<BoxCollider>(go, b => { b.isTrigger = true; b.size = new Vector3(w, h, 0.2f); });
+            B.Add<ChipWall>(go, c => c.chipnext = next);
+        });
+    }
+
+    // a splash: a trigger with a body that hits the chips it overlaps
+    static GameObject Splash(string name, float size)
+    {
+        return B.Prefab(name, go =>
+        {
+            GameObject s = B.Obj(name, go);
+            B.Add<BoxCollider>(s, b => { b.isTrigger = true; b.size = new Vector3(size, size, 0.2f); });
+            B.Add<Rigidbody>(s);
+        });
+    }
+
+    static GameObject FadeText(string name, string text)
+    {
+        return B.Prefab(name, go => { B.Add<TextFade>(go); B.Text("text", go, text); });
+    }
+
+    static GameObject Sprite(string name)
+    {
+        return B.Prefab(name, go => B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite(name)));
+    }
+
+    // a private [SerializeField] of a component, as the editor's inspector sets it
+    static void Set(Component c, string field, object value)
+    {
+        c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, value);
+    }
 }

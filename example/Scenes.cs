@@ -56,8 +56,9 @@ public static class Scenes
             d.PHPFolderOnServer = ServerFolder;
             d.SyncLogo = Build.Prefab("Sync", p =>
             {
-                Build.Sprite("Logo", p); Build.Sprite("SyncOk", p); Build.Sprite("SyncFail", p);
+                Build.Sprite("Logo", p); Build.Sprite("SyncOk", p).SetActive(false); Build.Sprite("SyncFail", p).SetActive(false);
                 Build.Add<Animator>(Build.Sprite("Grabber", p));
+                Build.Add<Sync>(p);
             });
         });
         Build.Add<ScenesCommutator>(Build.Obj("ScenesCommutator"));

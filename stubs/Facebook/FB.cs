@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): there is no Facebook here, so sign-in
 // is not available. Init answers at once, nobody is ever logged in (IsLoggedIn false,
-// AccessToken.CurrentAccessToken null), and log-in, Graph API calls and app requests answer at
-// once with an error result. Only the members the game calls.
+// AccessToken.CurrentAccessToken null), and log-in, Graph API calls and app requests answer on the
+// next frame (as after the SDK's dialog) with an error result. Only the members the game calls.
 using System.Collections.Generic;
 using System.Text.Json;
 
@@ -49,17 +49,17 @@ namespace Facebook.Unity
         public static void ActivateApp() { }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
-            => callback?.Invoke(new ErrorResult("Facebook sign-in is not available here"));
+            => UnityEngine.EngineHost.NextFrame(() => callback?.Invoke(new ErrorResult("Facebook sign-in is not available here")));
 
         public static void LogOut() { }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
-            => callback?.Invoke(new ErrorResult("Facebook Graph API is not available here (" + method + " " + query + ")"));
+            => UnityEngine.EngineHost.NextFrame(() => callback?.Invoke(new ErrorResult("Facebook Graph API is not available here (" + method + " " + query + ")")));
 
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null,
             IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "",
             FacebookDelegate<IAppRequestResult> callback = null)
-            => callback?.Invoke(new ErrorResult("Facebook app requests are not available here"));
+            => UnityEngine.EngineHost.NextFrame(() => callback?.Invoke(new ErrorResult("Facebook app requests are not available here")));
 
         // The answer to a call that could not be made: Error is the message, RawResult a Graph API
         // style error object, {"error":{"message":...}}.

@@ -395,6 +395,10 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action builder) { scenes[name] = builder; }
 
+        // Runs an answer of an outside service (a dialog, a request) at the start of the next frame.
+        public static void NextFrame(Action answer) { answers.Add(answer); }
+        static List<Action> answers = new List<Action>();
+
         // Builds a prefab: objects made inside build are assets, outside every scene and life cycle.
         public static GameObject Prefab(string name, Action<GameObject> build)
         {
@@ -419,8 +423,9 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in LiveGameObjects().Where(o => o.transform.parent == null).ToList()) DestroyNow(go);
-            objects.Clear(); destroyQueue.Clear(); pendingLife.Clear(); pointerEvents.Clear(); endOfFrame.Clear();
+            objects.Clear(); destroyQueue.Clear(); answers.Clear(); pendingLife.Clear(); pointerEvents.Clear(); endOfFrame.Clear();
             pendingScene = null; activeScene = ""; Time.time = 0; Time.frameCount = 0;
+            Random.Restart();
             Input.pressed = Input.down = Input.up = Input.moved = false;
             SceneManager.sceneLoaded = null;
         }
@@ -442,6 +447,9 @@ namespace UnityEngine
             Input.lastPointer = Input.pointer;
             Input.down = Input.up = Input.moved = false;
             if (pointerEvents.Count > 0) pointerEvents.Dequeue()();
+            List<Action> due = answers.ToList();
+            answers.Clear();
+            foreach (Action a in due) Safe(a);
 
             FlushStarts();
             foreach (MonoBehaviour mb in Behaviours()) Message(mb, "FixedUpdate");

@@ -228,6 +228,7 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = Create();
+        internal static void Restart() { rng = Create(); }
         static System.Random Create()
         {
             string s = Environment.GetEnvironmentVariable("RANDOM_SEED");

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,6 +18,14 @@ public enum CellDirect
     CellUpRight = 5,
     CellDownLeft = 6,
     CellDownRight = 7
+}
+
+[System.Serializable]
+public struct CellObject
+{
+    public int cell;
+    public int layer;
+    public GameObject chip;
 }
 
 public enum ConfirmWindow
@@ -183,6 +192,11 @@ public class Round : MonoBehaviour
     public GameObject[] boosters_lev = new GameObject[0];
     public BossThrow[] bossThrowsSet = new BossThrow[0];
     public BossThrow[] bossThrowsRand = new BossThrow[0];
+    // the board: rows from the top, a char a column: ' ' no cell, '.' a random chip, '1'..'9' chips[n-1], 'v' a crystal exit
+    public int columns = 8;
+    public int rows = 8;
+    public string[] layout = new string[0];
+    public CellObject[] objects = new CellObject[0];
 
     [System.NonSerialized]
     public Cell[] cells = new Cell[0];
@@ -195,19 +209,523 @@ public class Round : MonoBehaviour
     [System.NonSerialized]
     public bool breakStone = false;
 
+    private const float pitch = 0.8f;
+    private GameController gamecontroller;
+    private bool[] cellon = new bool[0];
+    private List<GameObject> chipsmove = new List<GameObject>();
+    private List<GameObject> chainlines = new List<GameObject>();
+    private GameObject arrowcur;
+    private GameObject combocount;
+    private float hinttime;
+
+    private IEnumerator Start()
+    {
+        Base.GamePhase = Phases.InitRound;
+        CreateField();
+        yield return null;
+        Base.hudTarget().SetTasks();
+        Base.hudMoves().SetMoves();
+        Base.hudBosters().SetBoosters();
+        AddBoostersLev();
+        Base.GamePhase = Phases.BeforeWaitUser;
+    }
+
+    private void Update()
+    {
+        if (Base.GamePhase == Phases.WaitUser)
+        {
+            ChainTouch();
+            HintUser();
+        }
+        if (Base.GamePhase == Phases.Combinations && animdelay.Count == 0)
+        {
+            FillField();
+        }
+        if ((Base.GamePhase == Phases.ChipMove || Base.GamePhase == Phases.Nomatches) && IsFieldStill())
+        {
+            Base.GamePhase = Phases.BeforeWaitUser;
+        }
+        if (Base.GamePhase == Phases.BeforeWaitUser)
+        {
+            EndMove();
+        }
+    }
+
+    // InitRound: cell backs, the first chips and obstacles, walls, the chips mask
+    private void CreateField()
+    {
+        gamecontroller = Base.gameController();
+        cells = new Cell[columns * rows];
+        cellon = new bool[cells.Length];
+        for (int i = 0; i < cells.Length; i++)
+        {
+            cells[i] = new Cell();
+            cells[i].row = i / columns;
+            cells[i].column = i % columns;
+            char c = LayoutChar(i);
+            cellon[i] = c != ' ';
+            cells[i].cellOut = c == 'v';
+            if (cellon[i])
+                NewObj(gamecontroller.cellbacks[(cells[i].row + cells[i].column) % gamecontroller.cellbacks.Length], i, -1);
+        }
+        foreach (CellObject obj in objects)
+            cells[obj.cell].curObjLayers[obj.layer] = NewObj(obj.chip, obj.cell, obj.layer);
+        for (int i = 0; i < cells.Length; i++)
+        {
+            char c = LayoutChar(i);
+            if (cellon[i] && cells[i].curObjLayers[1] == null)
+                cells[i].curObjLayers[1] = NewObj(c >= '1' && c <= '9' ? chips[c - '1'] : RandomChip(), i, 1);
+        }
+        for (int i = 0; i < walls.Length; i++)
+        {
+            GameObject wall = walls[i].wall;
+            if (wall == null)
+                wall = cells[walls[i].cell1].row == cells[walls[i].cell2].row ? gamecontroller.wallV_full : gamecontroller.wallH_full;
+            Vector3 pos = new Vector3((CellX(walls[i].cell1) + CellX(walls[i].cell2)) / 2f, (CellY(walls[i].cell1) + CellY(walls[i].cell2)) / 2f, Base.zLayer(3));
+            walls[i].wallcur = Instantiate(wall, pos, Quaternion.identity);
+            walls[i].wallcur.transform.parent = transform;
+        }
+        GameObject mask = Instantiate(gamecontroller.chipsMask, new Vector3(transform.position.x, CellY(0) + pitch / 2f, Base.zLayer(5)), Quaternion.identity);
+        mask.transform.parent = transform;
+    }
+
+    private char LayoutChar(int cell)
+    {
+        int row = cell / columns;
+        int column = cell % columns;
+        if (row < layout.Length && column < layout[row].Length)
+            return layout[row][column];
+        return '.';
+    }
+
+    private GameObject RandomChip()
+    {
+        return chips[Random.Range(0, chips.Length)];
+    }
+
+    private GameObject NewObj(GameObject prefab, int cell, int layer)
+    {
+        GameObject obj = Instantiate(prefab, new Vector3(CellX(cell), CellY(cell), Base.zLayer(layer + 1)), Quaternion.identity);
+        obj.transform.parent = transform;
+        return obj;
+    }
+
+    // the pre-level boosters bought on the level details: 1 a rocket, 2 a bomb, 3 a sandwich on a random chip
+    private void AddBoostersLev()
+    {
+        foreach (int num in Base.boosterlev)
+        {
+            int cell = RandomCellBonus();
+            if (cell < 0)
+                break;
+            GameObject chip = cells[cell].curObjLayers[1];
+            int colour = Colour(chip.GetComponent<ChipBehaviour>().SubtypeChip);
+            GameObject prefab = gamecontroller.sandwich;
+            if (num == 1)
+                prefab = Random.Range(0, 2) == 0 ? gamecontroller.hdin[colour - 1] : gamecontroller.vdin[colour - 1];
+            if (num == 2)
+                prefab = gamecontroller.bomb[colour - 1];
+            Destroy(chip);
+            cells[cell].curObjLayers[1] = NewObj(prefab, cell, 1);
+        }
+        Base.boosterlev.Clear();
+    }
+
+    // WaitUser: press on a chip, drag over neighbours of its colour (back a step undoes), release
+    private void ChainTouch()
+    {
+        int cell = CellXY(Camera.main.ScreenToWorldPoint(Input.mousePosition));
+        if (BaseController.touchEvent(PhasesTouch.Began))
+        {
+            ClearHint();
+            ClearChain();
+            if (IsChipConnect(cell))
+                AddChain(cell);
+        }
+        else if (BaseController.touchEvent(PhasesTouch.Ended))
+        {
+            if (cellsconnect.Count >= 3)
+                Combinations();
+            else
+                ClearChain();
+        }
+        else if (BaseController.touchEvent(PhasesTouch.Moved) && cellsconnect.Count > 0 && cell >= 0)
+        {
+            int last = cellsconnect[cellsconnect.Count - 1];
+            if (cellsconnect.Count > 1 && cell == cellsconnect[cellsconnect.Count - 2])
+                RemoveChain();
+            else if (!cellsconnect.Contains(cell) && IsNear(last, cell) && IsChipConnect(cell)
+                && Colour(ChipSubtype(cell)) == Colour(ChipSubtype(last)))
+                AddChain(cell);
+        }
+    }
+
+    private void AddChain(int cell)
+    {
+        cellsconnect.Add(cell);
+        cells[cell].curObjLayers[1].GetComponent<ChipBehaviour>().SetScale(1.2f);
+        if (cellsconnect.Count > 1)
+        {
+            int prev = cellsconnect[cellsconnect.Count - 2];
+            GameObject line = Instantiate(gamecontroller.lines[Colour(ChipSubtype(cell)) - 1], new Vector3((CellX(prev) + CellX(cell)) / 2f, (CellY(prev) + CellY(cell)) / 2f, Base.zLayer(3)), ChainRotation(prev, cell));
+            line.GetComponent<ChipLine>().subtypeChip = ChipSubtype(cell);
+            line.GetComponent<ChipLine>().cellcur = cell;
+            line.transform.parent = transform;
+            chainlines.Add(line);
+        }
+        ShowChain();
+    }
+
+    private void RemoveChain()
+    {
+        int last = cellsconnect[cellsconnect.Count - 1];
+        cells[last].curObjLayers[1].GetComponent<ChipBehaviour>().ResetScale();
+        cellsconnect.RemoveAt(cellsconnect.Count - 1);
+        Destroy(chainlines[chainlines.Count - 1]);
+        chainlines.RemoveAt(chainlines.Count - 1);
+        ShowChain();
+    }
+
+    // the arrow on the last chip and the count of chips the chain collects
+    private void ShowChain()
+    {
+        int last = cellsconnect[cellsconnect.Count - 1];
+        int prev = cellsconnect.Count > 1 ? cellsconnect[cellsconnect.Count - 2] : last;
+        if (arrowcur == null)
+            arrowcur = Instantiate(gamecontroller.arrow, transform);
+        arrowcur.transform.position = new Vector3(CellX(last), CellY(last), Base.zLayer(4));
+        arrowcur.transform.rotation = ChainRotation(prev, last);
+        if (combocount == null)
+            combocount = Instantiate(gamecontroller.combo_count_chip_text, transform);
+        combocount.transform.position = new Vector3(CellX(last), CellY(last) + pitch, Base.zLayer(5));
+        int count = 0;
+        foreach (int c in cellsconnect)
+            count += cells[c].curObjLayers[1].GetComponent<ChipBehaviour>().GetCountChip();
+        combocount.GetComponent<ComboCountChips>().SetCountComboChips(count);
+    }
+
+    private Quaternion ChainRotation(int from, int to)
+    {
+        return Quaternion.Euler(0f, 0f, Mathf.Atan2(CellY(to) - CellY(from), CellX(to) - CellX(from)) * Mathf.Rad2Deg);
+    }
+
+    private void ClearChain()
+    {
+        foreach (int c in cellsconnect)
+            cells[c].curObjLayers[1].GetComponent<ChipBehaviour>().ResetScale();
+        foreach (GameObject line in chainlines)
+            Destroy(line);
+        chainlines.Clear();
+        Destroy(arrowcur);
+        Destroy(combocount);
+        cellsconnect.Clear();
+    }
+
+    // Combinations: the chain is one combination, costs a move and is collected
+    private void Combinations()
+    {
+        Base.GamePhase = Phases.Combinations;
+        Combination combo = new Combination();
+        combo.countcombochipsSimple = cellsconnect.Count;
+        List<int> near = new List<int>();
+        foreach (int c in cellsconnect)
+        {
+            cells[c].curObjLayers[1].GetComponent<ChipBehaviour>().combo = combo;
+            for (int n = 0; n < cells.Length; n++)
+            {
+                if (IsNear(c, n) && (cells[n].row == cells[c].row || cells[n].column == cells[c].column) && !cellsconnect.Contains(n) && !near.Contains(n))
+                    near.Add(n);
+            }
+        }
+        Base.hudMoves().AddMoves(-1);
+        ShowComboText(cellsconnect.Count);
+        List<int> chain = new List<int>(cellsconnect);
+        foreach (int c in chain)
+        {
+            GameObject chip = cells[c].curObjLayers[1];
+            chip.GetComponent<ChipBehaviour>().ResetScale();
+            chip.GetComponent<ChipBehaviour>().DeleteChip(null);
+            GameObject bonus = cells[c].curObjLayers[0];
+            if (bonus != null)
+                bonus.GetComponent<ChipBehaviour>().ActivateBonusChip(chip);
+        }
+        foreach (int n in near)
+        {
+            if (cells[n].curObjLayers[1] != null)
+                cells[n].curObjLayers[1].GetComponent<ChipBehaviour>().AddNearActionChip();
+        }
+        cellsconnect.Clear();
+        ClearChain();
+        Base.hudMoves().CheckStateDragon();
+    }
+
+    private void ShowComboText(int count)
+    {
+        if (count < 5)
+            return;
+        GameObject text = Instantiate(gamecontroller.combo_text, new Vector3(transform.position.x, transform.position.y, Base.zLayer(5)), Quaternion.identity);
+        if (count < 8)
+            text.GetComponent<ComboText>().SetComboText("Great");
+        else if (count < 10)
+            text.GetComponent<ComboText>().SetComboText("Awesome");
+        Destroy(text, 1.5f);
+    }
+
+    // FillField: chips fall into the holes of their column, new chips drop in from above it
+    private void FillField()
+    {
+        chipsmove.Clear();
+        int order = 0;
+        for (int column = 0; column < columns; column++)
+        {
+            List<int> empty = new List<int>();
+            for (int row = rows - 1; row >= -1; row--)
+            {
+                int cell = row * columns + column;
+                if (row < 0 || !cellon[cell])
+                {
+                    int top = cell + columns;
+                    for (int i = 0; i < empty.Count; i++)
+                    {
+                        GameObject chip = Instantiate(RandomChip(), new Vector3(CellX(top), CellY(top) + pitch * (i + 1), Base.zLayer(2)), Quaternion.identity);
+                        chip.transform.parent = transform;
+                        MoveChip(chip, top, empty[i], order++);
+                    }
+                    empty.Clear();
+                }
+                else if (cells[cell].curObjLayers[1] == null)
+                {
+                    empty.Add(cell);
+                }
+                else if (!IsMovable(cell))
+                {
+                    empty.Clear();
+                }
+                else if (empty.Count > 0)
+                {
+                    MoveChip(cells[cell].curObjLayers[1], cell + columns, empty[0], order++);
+                    cells[cell].curObjLayers[1] = null;
+                    empty.RemoveAt(0);
+                    empty.Add(cell);
+                }
+            }
+        }
+        Base.GamePhase = Phases.ChipMove;
+    }
+
+    private void MoveChip(GameObject chip, int from, int to, int order)
+    {
+        ChipBehaviour cb = chip.GetComponent<ChipBehaviour>();
+        for (int c = from; c <= to; c += columns)
+        {
+            cb.AddCellMove(c);
+            cb.AddCellMoveFull(c);
+        }
+        cb.MoveOrder = order;
+        cells[to].curObjLayers[1] = chip;
+        chipsmove.Add(chip);
+    }
+
+    private bool IsMovable(int cell)
+    {
+        return cells[cell].curObjLayers[1].GetComponent<ChipBehaviour>().IsMovableChip && cells[cell].curObjLayers[2] == null;
+    }
+
+    private bool IsFieldStill()
+    {
+        if (animdelay.Count > 0)
+            return false;
+        foreach (GameObject chip in chipsmove)
+        {
+            if (chip != null && chip.GetComponent<ChipBehaviour>().MoveCount > 0)
+                return false;
+        }
+        return true;
+    }
+
+    // BeforeWaitUser: won, out of moves, no chain left (reshuffle) or the player's turn
+    private void EndMove()
+    {
+        moves = Base.hudMoves().GetCountMoves();
+        if (Base.hudTarget().IsTasksDone())
+        {
+            Base.GamePhase = Phases.Complete;
+            Base.sendMessageToObject("InterfaceController", "OpenCatWin");
+        }
+        else if (Base.hudMoves().IsMovesDone())
+        {
+            Base.GamePhase = Phases.Failed;
+            Base.sendMessageToObject("InterfaceController", "OpenOutOfMoves");
+        }
+        else if (FindChain(Subtypes()) == null)
+        {
+            Nomatches();
+        }
+        else
+        {
+            Base.GamePhase = Phases.WaitUser;
+            hinttime = Time.time + 5f;
+        }
+    }
+
+    // Nomatches: the text, and the chips change places until a chain is possible
+    private void Nomatches()
+    {
+        Base.GamePhase = Phases.Nomatches;
+        GameObject text = Instantiate(gamecontroller.nomatches_text, new Vector3(transform.position.x, transform.position.y, Base.zLayer(5)), Quaternion.identity);
+        text.GetComponent<TextFade>().FadeTextInOut();
+        Destroy(text, 2f);
+        int[] sub = Subtypes();
+        List<int> place = new List<int>();
+        List<GameObject> mix = new List<GameObject>();
+        for (int i = 0; i < cells.Length; i++)
+        {
+            if (sub[i] > 0 && IsMovable(i))
+            {
+                place.Add(i);
+                mix.Add(cells[i].curObjLayers[1]);
+            }
+        }
+        for (int t = 0; t < 100; t++)
+        {
+            for (int i = mix.Count - 1; i > 0; i--)
+            {
+                int j = Random.Range(0, i + 1);
+                GameObject chip = mix[i];
+                mix[i] = mix[j];
+                mix[j] = chip;
+            }
+            for (int i = 0; i < place.Count; i++)
+                sub[place[i]] = Colour(mix[i].GetComponent<ChipBehaviour>().SubtypeChip);
+            if (FindChain(sub) != null)
+                break;
+        }
+        chipsmove.Clear();
+        for (int i = 0; i < place.Count; i++)
+        {
+            cells[place[i]].curObjLayers[1] = mix[i];
+            mix[i].GetComponent<ChipBehaviour>().AddCellMove(place[i]);
+            chipsmove.Add(mix[i]);
+        }
+    }
+
+    // a hint after idle time: three chips of a possible chain
+    private void HintUser()
+    {
+        if (Time.time < hinttime)
+            return;
+        hinttime = Time.time + 3f;
+        if (hint.Count == 0)
+        {
+            List<int> chain = FindChain(Subtypes());
+            if (chain == null)
+                return;
+            foreach (int c in chain)
+                hint.Add(cells[c].curObjLayers[1]);
+        }
+        foreach (GameObject chip in hint)
+            chip.GetComponent<ChipBehaviour>().PlayHint();
+    }
+
+    private void ClearHint()
+    {
+        foreach (GameObject chip in hint)
+            chip.GetComponent<ChipBehaviour>().StopHint();
+        hint.Clear();
+        hinttime = Time.time + 5f;
+    }
+
+    // colours of the chips a chain takes, 0 elsewhere
+    private int[] Subtypes()
+    {
+        int[] sub = new int[cells.Length];
+        for (int i = 0; i < cells.Length; i++)
+        {
+            if (IsChipConnect(i))
+                sub[i] = Colour(ChipSubtype(i));
+        }
+        return sub;
+    }
+
+    private List<int> FindChain(int[] sub)
+    {
+        for (int a = 0; a < sub.Length; a++)
+        {
+            List<int> near = NearSame(a, sub);
+            if (near.Count >= 2)
+                return new List<int> { near[0], a, near[1] };
+            foreach (int b in near)
+            {
+                foreach (int c in NearSame(b, sub))
+                {
+                    if (c != a)
+                        return new List<int> { a, b, c };
+                }
+            }
+        }
+        return null;
+    }
+
+    private List<int> NearSame(int cell, int[] sub)
+    {
+        List<int> near = new List<int>();
+        for (int n = 0; sub[cell] > 0 && n < sub.Length; n++)
+        {
+            if (sub[n] == sub[cell] && IsNear(cell, n))
+                near.Add(n);
+        }
+        return near;
+    }
+
+    private bool IsChipConnect(int cell)
+    {
+        if (cell < 0 || !cellon[cell] || cells[cell].curObjLayers[1] == null)
+            return false;
+        TypeChip type = cells[cell].curObjLayers[1].GetComponent<ChipBehaviour>().typeChip;
+        return ChipSubtype(cell) > 0 && (type == TypeChip.ChipSimple || type == TypeChip.ChipBomb
+            || type == TypeChip.ChipHDin || type == TypeChip.ChipVDin || type == TypeChip.ChipSandwich);
+    }
+
+    private int ChipSubtype(int cell)
+    {
+        return cells[cell].curObjLayers[1].GetComponent<ChipBehaviour>().SubtypeChip;
+    }
+
+    private int Colour(int subtype)
+    {
+        return subtype > 6 ? subtype - 6 : subtype;
+    }
+
+    // neighbours across a side or a corner, no wall between
+    private bool IsNear(int cell1, int cell2)
+    {
+        if (cell1 == cell2 || Mathf.Abs(cells[cell1].row - cells[cell2].row) > 1 || Mathf.Abs(cells[cell1].column - cells[cell2].column) > 1)
+            return false;
+        for (int i = 0; i < walls.Length; i++)
+        {
+            if (walls[i].wallcur != null && ((walls[i].cell1 == cell1 && walls[i].cell2 == cell2) || (walls[i].cell1 == cell2 && walls[i].cell2 == cell1)))
+                return false;
+        }
+        return true;
+    }
+
     public int CellXY(Vector3 position)
     {
-        return -1;
+        int column = Mathf.FloorToInt((position.x - transform.position.x) / pitch + columns / 2f);
+        int row = Mathf.FloorToInt((transform.position.y - position.y) / pitch + rows / 2f);
+        if (column < 0 || column >= columns || row < 0 || row >= rows)
+            return -1;
+        return row * columns + column;
     }
 
     public float CellX(int cell)
     {
-        return 0f;
+        return transform.position.x + (cell % columns + 0.5f - columns / 2f) * pitch;
     }
 
     public float CellY(int cell)
     {
-        return 0f;
+        return transform.position.y - (cell / columns + 0.5f - rows / 2f) * pitch;
     }
 
     public float CellWorldPosX(int cell)
@@ -222,30 +740,56 @@ public class Round : MonoBehaviour
 
     public int CellDown(int cell)
     {
-        return -1;
+        if (cell < 0 || cell / columns >= rows - 1)
+            return -1;
+        return cell + columns;
     }
 
+    // a falling chip follows the nearest chip falling below it in its column
     public void SetChipMoveAfter(GameObject chip, GameObject after)
     {
+        if (after == null)
+        {
+            foreach (GameObject other in chipsmove)
+            {
+                if (other != null && other != chip && other.GetComponent<ChipBehaviour>().MoveCount > 0
+                    && Mathf.Abs(other.transform.position.x - chip.transform.position.x) < pitch / 2f
+                    && other.transform.position.y < chip.transform.position.y
+                    && (after == null || other.transform.position.y > after.transform.position.y))
+                    after = other;
+            }
+        }
+        if (after != null)
+            chip.GetComponent<ChipBehaviour>().MoveAfter = after;
     }
 
     public bool CombosCellContains(int cell)
     {
-        return false;
+        return cellsconnect.Contains(cell);
     }
 
     public void BombDamage(int cell, bool isDouble, int subtype)
     {
     }
 
+    // a cell fit for a thrown chip or a bonus: a simple chip, nothing under or over it
     public bool ExistFreeCellBonus()
     {
-        return false;
+        return RandomCellBonus() >= 0;
     }
 
     public int RandomCellBonus()
     {
-        return -1;
+        List<int> free = new List<int>();
+        for (int i = 0; i < cells.Length; i++)
+        {
+            GameObject chip = cells[i].curObjLayers[1];
+            if (chip != null && chip.GetComponent<ChipBehaviour>().typeChip == TypeChip.ChipSimple && cells[i].curObjLayers[0] == null && cells[i].curObjLayers[2] == null)
+                free.Add(i);
+        }
+        if (free.Count == 0)
+            return -1;
+        return free[Random.Range(0, free.Count)];
     }
 
     public int GetNumWall(GameObject wall)

@@ -47,7 +47,7 @@ public class EnergyData : MonoBehaviour
                 LaunchSubscribers();
             }
 
-            WriteEnergyValueLocal(new Energy(value, System.DateTime.Now));
+            WriteEnergyValueLocal(_energy);
 
             if (Facebook.Unity.FB.IsLoggedIn)
             {

@@ -15,17 +15,35 @@ public class CharacterCatCloud : MonoBehaviour
 
     public void CheckState()
     {
+        int moves = Base.hudMoves().GetCountMoves();
+        if (moves > 5)
+        {
+            if (!CurStateCat("cat_sit")) CreateCatCloud(cat_sit);
+        }
+        else if (moves > 0)
+        {
+            if (!CurStateCat("cat_stomp")) CreateCatCloud(cat_stomp);
+        }
+        else if (!CurStateCat("cat_jump"))
+        {
+            CreateCatCloud(cat_jump);
+        }
     }
     private bool CurStateCat(string state)
     {
-        return false;
+        return cat_cur != null && cat_cur.name.Contains(state);
     }
     private void CreateCatCloud(GameObject catprefab)
     {
-      
+        DeleteCat();
+        cat_cur = Instantiate(catprefab, this.gameObject.transform.position, Quaternion.identity);
+        cat_cur.transform.parent = this.gameObject.transform;
     }
     public void DeleteCat()
     {
-       
+        if (cat_cur != null)
+        {
+            Destroy(cat_cur);
+        }
     }
 }

@@ -38,6 +38,10 @@ public class DataController : MonoBehaviour
     [SerializeField]
     public WhoIsSynchronized WhoIsSynchronized = new WhoIsSynchronized();
 
+    // offline or with the server failing, a sync gives up after this and may start again at the next login
+    [SerializeField]
+    public float SecondsToSync = 30f;
+
     #region SubControllers
 
     [HideInInspector]
@@ -148,6 +152,7 @@ public class DataController : MonoBehaviour
 
         Sync SyncLogoScript = SyncLogo.GetComponent<Sync>();
         SyncLogoScript.ShowSync();
+        float timeToFail = Time.time + SecondsToSync;
 
         while (true)
         {
@@ -161,6 +166,15 @@ public class DataController : MonoBehaviour
                 _stageOfSynchronization = StagesOfSynchronization.InternetAndLocalData;
                 if(OnSyncFinished != null)
                     OnSyncFinished();
+                yield break;
+            }
+            if (Time.time > timeToFail)
+            {
+                if (SyncLogo != null)
+                {
+                    SyncLogoScript.SyncFailed();
+                }
+                _stageOfSynchronization = StagesOfSynchronization.LocalData;
                 yield break;
             }
 
