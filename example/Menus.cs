@@ -8,7 +8,7 @@ using UnityEngine;
 
 public static class Menus
 {
-    const float Top = 4.4f, Right = 2.6f;
+    const float Top = 4.4f, Right = 2.4f;
 
     public static void Fill(InterfaceController ic)
     {

@@ -14,6 +14,7 @@ public static class Scenes
         EngineHost.RegisterScene("Load", Load);
         EngineHost.RegisterScene("Menu", Menu);
         EngineHost.RegisterScene("Round", Round);
+        MapScene.Atlases();
     }
 
     static void Load()
@@ -79,7 +80,7 @@ public static class Scenes
         gc.ButtonAnimOnStart = Build.Clip("button_hint", 0.5f);
         gc.menuAnimationRefferences = MenuAnimations();
         gc.locations = MapScene.Locations();
-        gc.chests = new Chest[0];
+        gc.chests = MapScene.Chests();
         RoundScene.Fill(gc);
         Menus.Fill(Build.Add<InterfaceController>(Build.Obj("InterfaceController")));
         Build.Add<BaseController>(Build.Obj("BaseController"));

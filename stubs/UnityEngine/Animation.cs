@@ -41,21 +41,25 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         internal List<AnimationEvent> events = new List<AnimationEvent>();
-        // curves on the clip's own object: Transform "localPosition.x", ".y", ".z"
+        // curves on the clip's own object: Transform "localPosition.x", ".y", ".z", "localScale.x", ".y", ".z"
         internal Dictionary<string, AnimationCurve> curves = new Dictionary<string, AnimationCurve>();
         public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) { curves[propertyName] = curve; }
         internal void Sample(GameObject go, float t)
         {
             if (curves.Count == 0) return;
-            Vector3 p = go.transform.localPosition;
+            Vector3 p = go.transform.localPosition, s = go.transform.localScale;
             foreach (KeyValuePair<string, AnimationCurve> c in curves)
             {
                 float v = c.Value.Evaluate(t);
                 if (c.Key == "localPosition.x") p.x = v;
                 if (c.Key == "localPosition.y") p.y = v;
                 if (c.Key == "localPosition.z") p.z = v;
+                if (c.Key == "localScale.x") s.x = v;
+                if (c.Key == "localScale.y") s.y = v;
+                if (c.Key == "localScale.z") s.z = v;
             }
             go.transform.localPosition = p;
+            go.transform.localScale = s;
         }
         public float length;
         public WrapMode wrapMode;

@@ -685,6 +685,12 @@ namespace UnityEngine
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             bool wasBuilding = EngineHost.building;
             EngineHost.building = true;
+            try { return Fill(original, srcRoot, map, position, rotation, parent, wasBuilding); }
+            finally { EngineHost.building = wasBuilding; }
+        }
+
+        static T Fill<T>(T original, GameObject srcRoot, Dictionary<Object, Object> map, Vector3? position, Quaternion? rotation, Transform parent, bool wasBuilding) where T : Object
+        {
             GameObject root = Structure(srcRoot, map);
             root.name = srcRoot.name + "(Clone)";
             Func<Object, Object> remap = o => o != null && map.TryGetValue(o, out Object c) ? c : o;
@@ -791,7 +797,8 @@ namespace UnityEngine
                 return n;
             }
             if (t.IsValueType && t.Assembly == typeof(Object).Assembly) return v;
-            object r = Activator.CreateInstance(t, true);
+            object r = t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
             if (v != null) CopyFields(v, r, t, remap);
             return r;
         }
