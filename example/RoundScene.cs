@@ -148,7 +148,7 @@ public static class RoundScene
             B.Sprite("boss_life", cloud);
             B.Text("boss_life_text", cloud, "");
         }
-        B.Add<CharacterCatCloud>(B.Obj("cat", moves), c => { c.cat_sit = Sprite("cat_sit"); c.cat_stomp = Sprite("cat_stomp"); c.cat_jump = Sprite("cat_jump"); });
+        B.Add<CharacterCatCloud>(B.Obj("cat", moves), c => { c.cat_sit = B.Prefab("cat_sit", go => { B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite("cat_sit")); B.Add<BoxCollider>(go); B.Add<CharacterCatSit>(go); }); c.cat_stomp = Sprite("cat_stomp"); c.cat_jump = Sprite("cat_jump"); });
         B.Add<CharacterDragonCloud>(B.Obj("dragon", moves));
         GameObject scores = B.Obj("ScoresPivot", moves, -2.8f, 4.8f);
         B.Text("scorestext", scores, "0");

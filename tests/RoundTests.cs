@@ -132,13 +132,23 @@ public class RoundTests
         Assert.DoesNotContain("Exception", Game.Output.ToString());
     }
 
+    // the cat on the moves cloud sits, stomps at 5 moves or fewer, and leaves with the out-of-moves menu
+    static string Cat() { return GameObject.Find("cat").transform.childCount == 0 ? null : GameObject.Find("cat").transform.GetChild(0).name; }
+
     [Fact]
     public void RunningOutOfMovesOpensTheOutOfMovesMenu()
     {
         Round r = StartLevel1();
+        Assert.Equal("cat_sit(Clone)", Cat());
+        Device.Command("tap cat_sit(Clone)");
+        Assert.True(GameObject.Find("sound_catsit").GetComponent<AudioSource>().isPlaying);
         for (int move = 0; move < 10; move++)
+        {
             Drag(r, Chain(r, 3, Green, Blue) ?? Chain(r, 3, Red, Yellow).Take(3).ToList());
+            if (move == 4) Assert.Equal("cat_stomp(Clone)", Cat());
+        }
 
+        Assert.Null(Cat());
         Assert.Equal(0, Base.hudMoves().GetCountMoves());
         Assert.False(Base.hudTarget().IsTasksDone());
         Assert.NotNull(GameObject.FindObjectOfType<MenuOutOfMoves>());
