@@ -20,6 +20,25 @@ public static class MapScene
         return new[] { new Location { number = 1, startRound = 4, minutesUnlock = 1 }, new Location { number = 2, startRound = 8, hoursUnlock = 1 } };
     }
 
+    // GameController.rounds: the example's levels (RoundScene.Fill), then plain copies of level 1 up to the round after the
+    // last door, so that each location has its rounds; a level without pre-level boosters gets the three of the level
+    // details (BoosterLev: a tap opens its buy menu, "bb_done" marks it bought)
+    public static void Levels(GameController gc)
+    {
+        while (gc.rounds.Length <= Locations().Max(l => l.startRound)) gc.rounds = gc.rounds.Concat(new[] { gc.rounds[0] }).ToArray();
+        GameObject[] boosters = new GameObject[3];
+        for (int i = 0; i < boosters.Length; i++)
+            boosters[i] = B.Prefab("booster_lev_" + (i + 1), p =>
+            {
+                B.Add<SpriteRenderer>(p, s => s.sprite = new Sprite(p.name));
+                B.Add<BoxCollider>(p, c => c.size = new Vector3(1, 1, 0.2f));
+                B.Add<BoosterLev>(p).numbooster = i + 1;
+                B.Sprite("bb_done", p, 0.3f, -0.3f, -0.05f).GetComponent<SpriteRenderer>().enabled = false;
+            });
+        foreach (GameObject r in gc.rounds)
+            if (r.GetComponent<Round>().boosters_lev.Length == 0) r.GetComponent<Round>().boosters_lev = boosters;
+    }
+
     // GameController.chests: opened on the way to startRound, then the chest menu chestBoosterMenu[number - 1]
     public static Chest[] Chests() { return new[] { new Chest { number = 1, startRound = 3 } }; }
 

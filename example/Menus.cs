@@ -17,7 +17,8 @@ public static class Menus
         GameObject topRow = Row<FBFriendTopRow>("fb_friend_toprow", r => { Build.Text("number", r, "", -0.7f, 0.5f); Build.Text("scores", r, "", 0, -0.7f); Build.Sprite("b_box", r, 0.6f, 0.5f); Build.Sprite("fb_portraitframe", r); });
         GameObject topRowInvite = Row<FBFriendTopRowInvite>("fb_friend_toprow_invite", r => { Build.Sprite("b_box", r, 0.6f, 0.5f); Build.Sprite("b_box_plus", r, 0.6f, 0.5f); Build.Sprite("fb_portraitframe", r); });
         GameObject messageRow = Row<FBMessageRow>("fb_message_row", r => Build.Sprite("bb_heart", r, 0.6f, 0));
-        ic.toplistOffMenu = TopList("fb_m_toplist_off", false, topRow, topRowInvite, p => B("b_connect", p, 0, 0));
+        ic.FBfeedLink = "https://games.example/sweetcandymania"; ic.FBfeedPicture = "https://games.example/sweetcandymania/icon.png";
+        ic.toplistOffMenu = TopList("fb_m_toplist_off", false, topRow, topRowInvite, p => { B("b_connect", p, -1.2f, 0); B("b_share", p, 1.2f, 0); });
         ic.toplistOnDetailsMenu = TopList("fb_m_toplist_details", true, topRow, topRowInvite, p => B("b_invite", p, 0, -1.3f));
         ic.toplistOnCompleteMenu = TopList("fb_m_toplist_complete", true, topRow, topRowInvite, p => { B("b_invite", p, -1.2f, -1.3f); B("b_share", p, 1.2f, -1.3f); });
         ic.topfriendlevel = Build.Prefab("fb_friend_toplevel", p => { Build.Add<FBFriendTopLevelPortrait>(p).idUser = ""; Portrait(p); });
@@ -105,7 +106,7 @@ public static class Menus
         // the round's menus: pause, exit, out of moves, boosters, the cat's win, complete and failed, the double-coins ad
         ic.pauseMenu = Menu<MenuPause>("round_m_pause", (p, m) => { Close(p); Sound(p); B("b_back_to_game", p, 0, 0); B("b_quit_level", p, 0, -1.5f); });
         ic.exitMenu = Menu<MenuExit>("round_m_exit", (p, m) => { Close(p); B("b_exit", p, 0, -1.5f); });
-        ic.outofmovesMenu = Menu<MenuOutOfMoves>("round_m_outofmoves", (p, m) => { Close(p); Price(p, "b_buy5moves", "9"); });
+        ic.outofmovesMenu = Menu<MenuOutOfMoves>("round_m_outofmoves", (p, m) => { B("b_close", p, Right, 2.2f); Build.Text("price", B("b_buy5moves", p, 1.2f, -1.5f), "9", 0.3f, 0); });
         ic.boosterMenu = new GameObject[8];
         for (int i = 0; i < ic.boosterMenu.Length; i++)
             ic.boosterMenu[i] = Menu<MenuBooster>("round_m_booster" + (i + 1), (p, m) =>

@@ -26,7 +26,16 @@ public static class RoundScene
         gc.movesparticle = B.Prefab("movesparticle", go => B.Add<ChipMovesParticle>(go));
         gc.splashbomb = Splash("splashbomb", 2.4f);
         gc.splashbombdouble = Splash("splashbombdouble", 4f);
-        GameObject crossSplash = Splash("cross_splash", 0.4f);
+        // the cross's splash reaches the walls of its row and column only (below the chips' depth)
+        GameObject crossSplash = B.Prefab("cross_splash", go =>
+        {
+            foreach (Vector3 size in new[] { new Vector3(13f, 0.3f, 0.05f), new Vector3(0.3f, 13f, 0.05f) })
+            {
+                GameObject s = B.Obj("cross_splash", go, 0, 0, -0.25f);
+                B.Add<BoxCollider>(s, b => { b.isTrigger = true; b.size = size; });
+                B.Add<Rigidbody>(s);
+            }
+        });
         GameObject plusParticle = B.Prefab("plus_particle", p =>
         {
             B.Add<ChipPlusParticle>(p, q => { q.chipSpeed = 0.4f; q.chipAcelerate = 0.9f; q.particleDestination = particle; });
@@ -59,7 +68,7 @@ public static class RoundScene
         gc.maniatime_text = FadeText("maniatime_text", "Mania time");
         gc.task_count_complete_text = B.Prefab("task_count_complete_text", go => B.Text("text", go, ""));
         gc.task_count_failed_text = B.Prefab("task_count_failed_text", go => B.Text("text", go, ""));
-        gc.booster_lock = Sprite("booster_lock");
+        gc.booster_lock = B.Prefab("booster_lock", go => { B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite(go.name)); B.Add<Booster>(go, b => b.enabled = false); });
         gc.roundsun = Sprite("roundsun");
         gc.transporter = B.Prefab("transporter", go => B.Add<Transporter>(go));
         gc.lines = new GameObject[6];
@@ -70,11 +79,12 @@ public static class RoundScene
         {
             int n = i;
             gc.lines[i] = B.Prefab("line_" + Colours[i], go => { B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite(go.name)); B.Add<ChipLine>(go, l => l.subtypeChip = n + 1); });
-            gc.vdin[i] = Chip<ChipVDin>("vdin_" + Colours[i], i + 1, TypeChip.ChipVDin, c => { c.particle = particle; c.splash = Splash("vdin_splash", 0.4f); });
-            gc.hdin[i] = Chip<ChipHDin>("hdin_" + Colours[i], i + 1, TypeChip.ChipHDin, c => { c.particle = particle; c.splash = Splash("hdin_splash", 0.4f); });
+            // a rocket flies down (v) or left (h) with its tail over the rest of its line
+            gc.vdin[i] = Chip<ChipVDin>("vdin_" + Colours[i], i + 1, TypeChip.ChipVDin, c => { c.particle = particle; c.splash = Splash("tail_splash_v", 0.4f, 7f, 0, 3.5f); });
+            gc.hdin[i] = Chip<ChipHDin>("hdin_" + Colours[i], i + 1, TypeChip.ChipHDin, c => { c.particle = particle; c.splash = Splash("tail_splash_h", 7f, 0.4f, 3.5f, 0); });
             gc.bomb[i] = Chip<ChipBomb>("bomb_" + Colours[i], i + 1, TypeChip.ChipBomb, c => { c.particle = particle; c.splash = gc.splashbomb; });
         }
-        gc.sandwich = Chip<ChipSandwich>("sandwich", 7, TypeChip.ChipSandwich, c => { c.particle = particle; c.particleSandwich = particle; });
+        gc.sandwich = Chip<ChipSandwich>("sandwich", 7, TypeChip.ChipSandwich, c => { c.particle = particle; c.particleSandwich = rainbowParticle; });
         gc.crystal = Chip<ChipCrystal>("crystal", 0, TypeChip.ChipCrystal, c => c.particle = particle);
         gc.stone = B.Prefab("stone", go =>
         {
@@ -96,6 +106,28 @@ public static class RoundScene
             B.Add<ChipBehaviour>(go, b => b.typeChip = TypeChip.ChipIce);
             B.Add<ChipIce>(go, c => c.crackparticle = particle);
         });
+        // the obstacles: hard in two stages, wood and bamboo (two stages) under the chips, a bottle,
+        // a wrapped red chip, a cannon shooting right, the crystal's task
+        GameObject hard2 = Obstacle<ChipHard>("hard_2", TypeChip.ChipHard, c => c.subtypeChip = 2);
+        GameObject hard = Obstacle<ChipHard>("hard", TypeChip.ChipHard, c => { c.subtypeChip = 1; c.chipnext = hard2; c.crackparticle = particle; });
+        GameObject wood = Obstacle<ChipWood>("wood", TypeChip.ChipWood, c => c.chipexit = particle);
+        GameObject bamboo = Obstacle<ChipBamboo>("bamboo", TypeChip.ChipBamboo, c => c.chipnext = Obstacle<ChipBamboo>("bamboo_2", TypeChip.ChipBamboo, d => { }));
+        GameObject bottle = Chip<ChipBottle>("bottle", 0, TypeChip.ChipBottle, c =>
+        {
+            GameObject outBottle = B.Obj("out_bottle", c.gameObject);
+            B.Add<Animator>(outBottle);
+            B.Add<SpriteRenderer>(B.Obj("piece", outBottle), r => r.enabled = false);
+        });
+        GameObject wrap = Chip<ChipWrap>("wrap_red", 1, TypeChip.ChipWrap, c => { c.chipnext = simple[0]; c.particle = particle; });
+        GameObject bullet = B.Prefab("bullet", go =>
+        {
+            B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite("bullet"));
+            B.Add<BoxCollider>(go, b => { b.isTrigger = true; b.size = new Vector3(0.3f, 0.3f, 0.2f); });
+            B.Add<Rigidbody>(go);
+            B.Add<ChipBullet>(go, b => b.blastparticle = particle);
+        });
+        GameObject cannon = Obstacle<ChipCannon>("cannon", TypeChip.ChipCannon, c => { c.bullet = bullet; c.direct = CellDirect.CellRight; });
+        GameObject crystalTask = Task("task_crystal", TypeChip.ChipCrystal, 0);
 
         GameObject[] boosters = new GameObject[6];
         for (int i = 0; i < 6; i++)
@@ -106,6 +138,7 @@ public static class RoundScene
                 B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite(go.name));
                 B.Add<BoxCollider>(go, b => b.size = new Vector3(0.8f, 0.8f, 0.2f));
                 B.Add<Booster>(go, b => b.numbooster = n);
+                B.Text("text", go, "", 0.3f, -0.3f);
                 B.Clips(go, B.Clip("hint_loop_boosterPlusFive", 1f));
             });
         }
@@ -123,8 +156,41 @@ public static class RoundScene
                 {
                     new CellObject { cell = 49, layer = 1, chip = gc.stone }, new CellObject { cell = 54, layer = 1, chip = gc.stone },
                     new CellObject { cell = 58, layer = 2, chip = ice }, new CellObject { cell = 61, layer = 2, chip = ice },
-                    new CellObject { cell = 9, layer = 0, chip = gc.bonusLayer[0] },
+                    new CellObject { cell = 9, layer = 0, chip = gc.bonusLayer[0] }, new CellObject { cell = 51, layer = 0, chip = gc.bonusLayer[0] },
+                    new CellObject { cell = 16, layer = 1, chip = cannon },
                 };
+                r.layout[6] = "..111...";
+            }),
+            // level 3: chains of 4, 5 and 8 (rows 1, 3, 5); a sandwich, a rocket and two bombs to collect; plus and rainbow tiles
+            Level("round3", 8, 8, 30, four, boosters, new[] { Goal(tasks[2], 60), Goal(tasks[3], 60) }, r =>
+            {
+                r.layout = new[] { "11.43434", "11112222", "34343434", "11111343", "43434343", "22222222", "3..43434", "11.34343" };
+                r.objects = new[]
+                {
+                    new CellObject { cell = 2, layer = 1, chip = gc.sandwich }, new CellObject { cell = 58, layer = 1, chip = gc.hdin[0] },
+                    new CellObject { cell = 49, layer = 1, chip = gc.bomb[2] }, new CellObject { cell = 50, layer = 1, chip = gc.bomb[2] },
+                    new CellObject { cell = 33, layer = 0, chip = gc.bonusLayer[1] }, new CellObject { cell = 34, layer = 0, chip = gc.bonusLayer[2] },
+                };
+            }),
+            // level 4, crystals: one to bring down to the exit below it; a wrap, hard, wood, bamboo, a bottle
+            Level("round4", 8, 8, 12, four, boosters, new[] { Goal(crystalTask, 1) }, r =>
+            {
+                r.typround = RoundType.Crystal;
+                r.layout = new[] { ".11.3222", "1.34.224", "34343434", "43434343", "34343434", "43434343", "343.3434", "344v4434" };
+                r.objects = new[]
+                {
+                    new CellObject { cell = 0, layer = 1, chip = wrap }, new CellObject { cell = 7, layer = 1, chip = hard },
+                    new CellObject { cell = 51, layer = 1, chip = gc.crystal }, new CellObject { cell = 47, layer = 1, chip = bottle },
+                    new CellObject { cell = 60, layer = 0, chip = wood }, new CellObject { cell = 61, layer = 0, chip = wood },
+                    new CellObject { cell = 62, layer = 0, chip = bamboo }, new CellObject { cell = 59, layer = 1, chip = simple[3] },
+                };
+            }),
+            // level 5, the dragon: its life is the tasks; it throws ice first, then hard chips
+            Level("round5", 7, 8, 25, four, boosters, new[] { Goal(tasks[0], 6), Goal(tasks[1], 6) }, r =>
+            {
+                r.typround = RoundType.Boss;
+                r.bossThrowsSet = new[] { new BossThrow { chips = new[] { ice, ice } } };
+                r.bossThrowsRand = new[] { new BossThrow { chips = new[] { hard } } };
             }),
         };
     }
@@ -149,7 +215,13 @@ public static class RoundScene
             B.Text("boss_life_text", cloud, "");
         }
         B.Add<CharacterCatCloud>(B.Obj("cat", moves), c => { c.cat_sit = B.Prefab("cat_sit", go => { B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite("cat_sit")); B.Add<BoxCollider>(go); B.Add<CharacterCatSit>(go); }); c.cat_stomp = Sprite("cat_stomp"); c.cat_jump = Sprite("cat_jump"); });
-        B.Add<CharacterDragonCloud>(B.Obj("dragon", moves));
+        B.Add<CharacterDragonCloud>(B.Obj("dragon", moves), d =>
+        {
+            d.dragon_idle = Dragon("dragon_idle", 1f); d.dragon_stomp = Dragon("dragon_stomp", 1f); d.dragon_stun = Dragon("dragon_stun", 1f);
+            d.dragon_rage = Dragon("dragon_rage", 1f);
+            d.dragon_hit = Dragon("dragon_hit", 1f, new AnimationEvent(0.5f, "DragonHit"), new AnimationEvent(1f, "DragonHitEnd"));
+            d.dragon_surprise = Dragon("dragon_surprise", 0.6f, new AnimationEvent(0.6f, "DragonSurpriseEnd"));
+        });
         GameObject scores = B.Obj("ScoresPivot", moves, -2.8f, 4.8f);
         B.Text("scorestext", scores, "0");
         for (int i = 1; i <= 3; i++)
@@ -239,6 +311,30 @@ public static class RoundScene
         });
     }
 
+    // the dragon in one of its states: the state's clip plays from the start, with its events
+    static GameObject Dragon(string name, float length, params AnimationEvent[] events)
+    {
+        return B.Prefab(name, go =>
+        {
+            B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite(name));
+            B.Add<CharacterDragon>(go);
+            B.Add<Animator>(go).AddState("State", 0, new AnimationClip(name, length, events));
+        });
+    }
+
+    // an obstacle that is not a chip: its sprite on the root and in "sprite", a trigger for rockets and splashes
+    static GameObject Obstacle<T>(string name, TypeChip type, Action<T> set) where T : MonoBehaviour
+    {
+        return B.Prefab(name, go =>
+        {
+            B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite(name));
+            B.Add<ChipBehaviour>(go, b => b.typeChip = type);
+            B.Add<T>(go, set);
+            B.Add<BoxCollider>(go, b => { b.isTrigger = true; b.size = new Vector3(0.7f, 0.7f, 0.2f); });
+            B.Sprite("sprite", go);
+        });
+    }
+
     static GameObject Task(string name, TypeChip type, int subtype)
     {
         return B.Prefab(name, go =>
@@ -272,12 +368,12 @@ public static class RoundScene
     }
 
     // a splash: a trigger with a body that hits the chips it overlaps
-    static GameObject Splash(string name, float size)
+    static GameObject Splash(string name, float size, float h = 0, float x = 0, float y = 0)
     {
         return B.Prefab(name, go =>
         {
             GameObject s = B.Obj(name, go);
-            B.Add<BoxCollider>(s, b => { b.isTrigger = true; b.size = new Vector3(size, size, 0.2f); });
+            B.Add<BoxCollider>(s, b => { b.isTrigger = true; b.size = new Vector3(size, h > 0 ? h : size, 0.2f); b.center = new Vector3(x, y, 0); });
             B.Add<Rigidbody>(s);
         });
     }

@@ -82,6 +82,7 @@ public static class Scenes
         gc.locations = MapScene.Locations();
         gc.chests = MapScene.Chests();
         RoundScene.Fill(gc);
+        MapScene.Levels(gc);
         Menus.Fill(Build.Add<InterfaceController>(Build.Obj("InterfaceController")));
         Build.Add<BaseController>(Build.Obj("BaseController"));
         Build.Add<StoreController>(Build.Obj("StoreController"));

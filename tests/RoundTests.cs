@@ -7,9 +7,9 @@ using Xunit;
 // Level 1 of the example (four colours, collect 8 red and 8 yellow in 10 moves), played by dragging.
 public class RoundTests
 {
-    const int Red = 1, Yellow = 2, Green = 3, Blue = 4;
+    internal const int Red = 1, Yellow = 2, Green = 3, Blue = 4;
 
-    static Round StartLevel1()
+    internal static Round StartLevel1()
     {
         Game.Start();
         Base.curRound = 1;
@@ -26,7 +26,7 @@ public class RoundTests
     }
 
     // a path of neighbouring chips of one of the colours, the longest up to 8 chips
-    static List<int> Chain(Round r, int length, params int[] colours)
+    internal static List<int> Chain(Round r, int length, params int[] colours)
     {
         for (int len = 8; len >= length; len--)
             for (int c = 0; c < r.cells.Length; c++)
@@ -52,7 +52,7 @@ public class RoundTests
         return null;
     }
 
-    static void Drag(Round r, List<int> cells)
+    internal static void Drag(Round r, List<int> cells)
     {
         Device.Drag(cells.Select(c => (Vector2)Camera.main.WorldToScreenPoint(new Vector3(r.CellX(c), r.CellY(c), 0))).ToArray());
         Settle();
@@ -125,6 +125,8 @@ public class RoundTests
             Drag(r, Chain(r, 3, left) ?? Chain(r, 3, Red, Yellow, Green, Blue));
         }
         Assert.True(Base.hudTarget().IsTasksDone());
+        for (int i = 0; i < 40 && GameObject.FindObjectOfType<CharacterCatWin>() == null; i++)
+            EngineHost.RunSeconds(0.5f); // mania time first, with the moves left
         Assert.NotNull(GameObject.FindObjectOfType<CharacterCatWin>());
 
         EngineHost.RunSeconds(3);
@@ -144,7 +146,7 @@ public class RoundTests
         Assert.True(GameObject.Find("sound_catsit").GetComponent<AudioSource>().isPlaying);
         for (int move = 0; move < 10; move++)
         {
-            Drag(r, Chain(r, 3, Green, Blue) ?? Chain(r, 3, Red, Yellow).Take(3).ToList());
+            Drag(r, (Chain(r, 3, Green, Blue) ?? Chain(r, 3, Red, Yellow)).Take(3).ToList());
             if (move == 4) Assert.Equal("cat_stomp(Clone)", Cat());
         }
 

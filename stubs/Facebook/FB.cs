@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): there is no Facebook here, so sign-in
 // is not available. Init answers at once, nobody is ever logged in (IsLoggedIn false,
-// AccessToken.CurrentAccessToken null), and log-in, Graph API calls and app requests answer on the
-// next frame (as after the SDK's dialog) with an error result. Only the members the game calls.
+// AccessToken.CurrentAccessToken null), and log-in, Graph API calls, app requests and shares answer
+// on the next frame (as after the SDK's dialog) with an error result. Only the members the game calls.
 using System.Collections.Generic;
 using System.Text.Json;
 
@@ -21,6 +21,7 @@ namespace Facebook.Unity
     public interface ILoginResult : IResult { }
     public interface IGraphResult : IResult { }
     public interface IAppRequestResult : IResult { }
+    public interface IShareResult : IResult { }
 
     public class AccessToken
     {
@@ -61,9 +62,17 @@ namespace Facebook.Unity
             FacebookDelegate<IAppRequestResult> callback = null)
             => UnityEngine.EngineHost.NextFrame(() => callback?.Invoke(new ErrorResult("Facebook app requests are not available here")));
 
+        // The share dialog shows as a line of the log.
+        public static void FeedShare(string toId = "", System.Uri link = null, string linkName = "", string linkCaption = "",
+            string linkDescription = "", System.Uri picture = null, string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
+        {
+            UnityEngine.Debug.Log("Facebook share dialog: " + linkName + ", " + linkCaption + ", " + link + ", " + picture + ": sharing is not available here");
+            UnityEngine.EngineHost.NextFrame(() => callback?.Invoke(new ErrorResult("Facebook sharing is not available here")));
+        }
+
         // The answer to a call that could not be made: Error is the message, RawResult a Graph API
         // style error object, {"error":{"message":...}}.
-        class ErrorResult : ILoginResult, IGraphResult, IAppRequestResult
+        class ErrorResult : ILoginResult, IGraphResult, IAppRequestResult, IShareResult
         {
             public ErrorResult(string message)
             {

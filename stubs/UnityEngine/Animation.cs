@@ -196,8 +196,17 @@ namespace UnityEngine
             else if (old != value && current != null && currentKey.Item1 == name) current = null;
         }
 
+        // Like Unity's default state: the state of a parameter's starting value plays from the first update.
+        bool entered;
+
         internal override void EngineUpdate()
         {
+            if (!entered)
+            {
+                entered = true;
+                foreach (var s in states)
+                    if (current == null && s.Key.Item2 == GetInteger(s.Key.Item1)) { current = new ClipPlayer(s.Value, s.Value.name); currentKey = s.Key; }
+            }
             if (!enabled || current == null) return;
             ClipPlayer p = current;
             p.Advance(gameObject, () => current == p && !destroyed);

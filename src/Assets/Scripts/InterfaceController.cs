@@ -959,6 +959,7 @@ public class InterfaceController : MonoBehaviour
 
 		public void ShareResults()
 		{
+			FB.FeedShare(string.Empty, new System.Uri(FBfeedLink), Base.nameGame, "Level " + Base.curRound, string.Empty, new System.Uri(FBfeedPicture), string.Empty, feedCallback);
 		}
 		private void feedCallback(IResult result)
 		{

@@ -40,6 +40,7 @@ public class MapLocation : MonoBehaviour {
 			}
 			else
 			{
+				LocationInDataController.OnLocationOpen -= AddEventOpenLocation2;
 				LocationInDataController.OnLocationOpen += AddEventOpenLocation2;
 			}
 		}

@@ -337,7 +337,7 @@ public class ChipSimple : MonoBehaviour
 					hudtarget.AddScore(score);
 
 
-					if ((int)this.currentRound.typround == 0 && chipInTasks >= 0) {
+					if (this.currentRound.typround != RoundType.Scores && chipInTasks >= 0) {
 						GameObject task = hudtarget.tasks [chipInTasks];
 						task.GetComponent<ChipTask> ().AddCount (GetCountChip());
 					}
@@ -407,7 +407,7 @@ public class ChipSimple : MonoBehaviour
 				AddCountChip (1);
 			}
 
-			if (other.name.Contains ("splash")) {
+			if (other.name.Contains ("splash") && other.gameObject.transform.parent.transform.parent != null) {
 
 				Combination combochip = other.gameObject.transform.parent.transform.parent.GetComponent<ChipBehaviour>().combo;
 				if (combochip != this.combo || combochip == null) {

@@ -217,6 +217,8 @@ public class Round : MonoBehaviour
     private GameObject arrowcur;
     private GameObject combocount;
     private float hinttime;
+    private int boostercell = -1;
+    private GameObject backlightcur;
 
     private IEnumerator Start()
     {
@@ -237,13 +239,20 @@ public class Round : MonoBehaviour
             ChainTouch();
             HintUser();
         }
+        if ((Base.GamePhase >= Phases.Booster1 && Base.GamePhase <= Phases.Booster6) || Base.GamePhase == Phases.Booster2_step2)
+        {
+            BoosterTouch();
+        }
         if (Base.GamePhase == Phases.Combinations && animdelay.Count == 0)
         {
             FillField();
         }
-        if ((Base.GamePhase == Phases.ChipMove || Base.GamePhase == Phases.Nomatches) && IsFieldStill())
+        // a still field is filled again (a crystal that left); the move ends when nothing falls
+        if ((Base.GamePhase == Phases.ChipMove || Base.GamePhase == Phases.Nomatches || Base.GamePhase == Phases.SwapCells) && IsFieldStill())
         {
-            Base.GamePhase = Phases.BeforeWaitUser;
+            FillField();
+            if (chipsmove.Count == 0)
+                Base.GamePhase = Phases.BeforeWaitUser;
         }
         if (Base.GamePhase == Phases.BeforeWaitUser)
         {
@@ -320,13 +329,8 @@ public class Round : MonoBehaviour
                 break;
             GameObject chip = cells[cell].curObjLayers[1];
             int colour = Colour(chip.GetComponent<ChipBehaviour>().SubtypeChip);
-            GameObject prefab = gamecontroller.sandwich;
-            if (num == 1)
-                prefab = Random.Range(0, 2) == 0 ? gamecontroller.hdin[colour - 1] : gamecontroller.vdin[colour - 1];
-            if (num == 2)
-                prefab = gamecontroller.bomb[colour - 1];
             Destroy(chip);
-            cells[cell].curObjLayers[1] = NewObj(prefab, cell, 1);
+            NewSpecial(num == 1 ? 4 : num == 2 ? 5 : 8, cell, colour, Random.Range(0, 2) == 0, null);
         }
         Base.boosterlev.Clear();
     }
@@ -440,23 +444,96 @@ public class Round : MonoBehaviour
         Base.hudMoves().AddMoves(-1);
         ShowComboText(cellsconnect.Count);
         List<int> chain = new List<int>(cellsconnect);
+        int last = chain[chain.Count - 1];
+        int colour = Colour(ChipSubtype(last));
+        List<GameObject> paired = PairCombo(chain, colour);
         foreach (int c in chain)
         {
             GameObject chip = cells[c].curObjLayers[1];
+            if (chip == null || paired.Contains(chip))
+                continue;
             chip.GetComponent<ChipBehaviour>().ResetScale();
-            chip.GetComponent<ChipBehaviour>().DeleteChip(null);
+            if (chip.GetComponent<ChipBehaviour>().typeChip == TypeChip.ChipSandwich)
+                chip.GetComponent<ChipSandwich>().ComboSandwich("simple", colour);
+            else
+                chip.GetComponent<ChipBehaviour>().DeleteChip(null);
             GameObject bonus = cells[c].curObjLayers[0];
             if (bonus != null)
                 bonus.GetComponent<ChipBehaviour>().ActivateBonusChip(chip);
         }
+        if (cells[last].curObjLayers[1] == null && chain.Count >= 4)
+            NewSpecial(chain.Count, last, colour, cells[last].row == cells[chain[chain.Count - 2]].row, combo);
+        List<ChipWrap> wraps = new List<ChipWrap>();
         foreach (int n in near)
         {
-            if (cells[n].curObjLayers[1] != null)
-                cells[n].curObjLayers[1].GetComponent<ChipBehaviour>().AddNearActionChip();
+            GameObject chip = cells[n].curObjLayers[1];
+            if (chip != null && chip.GetComponent<ChipBehaviour>().typeChip == TypeChip.ChipWrap)
+                wraps.Add(chip.GetComponent<ChipWrap>());
+            else if (chip != null)
+                chip.GetComponent<ChipBehaviour>().AddNearActionChip();
         }
+        // a wrap beside the chain opens; several beside it wrap up into one
+        for (int i = 1; i < wraps.Count; i++)
+            wraps[0].AddChipWrap(CellXY(wraps[i].transform.position));
+        if (wraps.Count == 1)
+            wraps[0].ChipNext();
+        else if (wraps.Count > 1)
+            wraps[0].DoWrap();
         cellsconnect.Clear();
         ClearChain();
         Base.hudMoves().CheckStateDragon();
+    }
+
+    // a special chip where the chain ends: 4 chips a rocket along the last step, 5 to 7 a bomb, 8 and more a sandwich
+    private void NewSpecial(int count, int cell, int colour, bool horizontal, Combination combo)
+    {
+        GameObject prefab = gamecontroller.sandwich;
+        if (count == 4)
+            prefab = horizontal ? gamecontroller.hdin[colour - 1] : gamecontroller.vdin[colour - 1];
+        else if (count < 8)
+            prefab = gamecontroller.bomb[colour - 1];
+        GameObject chip = NewObj(prefab, cell, 1);
+        if (prefab == gamecontroller.sandwich)
+            chip.GetComponent<ChipSandwich>().subtypeChip = colour + 6;
+        chip.GetComponent<ChipBehaviour>().combo = combo;
+        cells[cell].curObjLayers[1] = chip;
+    }
+
+    // two special chips in one chain: sandwich with sandwich, bomb or rocket, or two bombs; they go as one
+    private List<GameObject> PairCombo(List<int> chain, int colour)
+    {
+        List<GameObject> sandwiches = new List<GameObject>();
+        List<GameObject> bombs = new List<GameObject>();
+        List<GameObject> dins = new List<GameObject>();
+        foreach (int c in chain)
+        {
+            GameObject chip = cells[c].curObjLayers[1];
+            TypeChip type = chip.GetComponent<ChipBehaviour>().typeChip;
+            if (type == TypeChip.ChipSandwich)
+                sandwiches.Add(chip);
+            if (type == TypeChip.ChipBomb)
+                bombs.Add(chip);
+            if (type == TypeChip.ChipHDin || type == TypeChip.ChipVDin)
+                dins.Add(chip);
+        }
+        List<GameObject> pair = new List<GameObject>();
+        string mode = sandwiches.Count > 1 ? "sandwich_sandwich" : bombs.Count > 0 ? "sandwich_bomb" : "sandwich_din";
+        if (sandwiches.Count > 0 && sandwiches.Count + bombs.Count + dins.Count > 1)
+        {
+            pair.Add(sandwiches[0]);
+            pair.Add(sandwiches.Count > 1 ? sandwiches[1] : bombs.Count > 0 ? bombs[0] : dins[0]);
+            pair[1].GetComponent<ChipBehaviour>().SilentDeleteChip(null);
+            pair[0].GetComponent<ChipSandwich>().ComboSandwich(mode, colour);
+        }
+        else if (bombs.Count > 1)
+        {
+            pair.Add(bombs[0]);
+            pair.Add(bombs[1]);
+            BombDamage(CellXY(bombs[0].transform.position), true, colour);
+            bombs[0].GetComponent<ChipBehaviour>().SilentDeleteChip(null);
+            bombs[1].GetComponent<ChipBehaviour>().SilentDeleteChip(null);
+        }
+        return pair;
     }
 
     private void ShowComboText(int count)
@@ -482,7 +559,7 @@ public class Round : MonoBehaviour
             for (int row = rows - 1; row >= -1; row--)
             {
                 int cell = row * columns + column;
-                if (row < 0 || !cellon[cell])
+                if (row < 0 || !cellon[cell] || IsWall(cell, cell + columns))
                 {
                     int top = cell + columns;
                     for (int i = 0; i < empty.Count; i++)
@@ -492,8 +569,10 @@ public class Round : MonoBehaviour
                         MoveChip(chip, top, empty[i], order++);
                     }
                     empty.Clear();
+                    if (row < 0 || !cellon[cell])
+                        continue;
                 }
-                else if (cells[cell].curObjLayers[1] == null)
+                if (cells[cell].curObjLayers[1] == null)
                 {
                     empty.Add(cell);
                 }
@@ -537,7 +616,7 @@ public class Round : MonoBehaviour
             return false;
         foreach (GameObject chip in chipsmove)
         {
-            if (chip != null && chip.GetComponent<ChipBehaviour>().MoveCount > 0)
+            if (chip != null && (chip.GetComponent<ChipBehaviour>().MoveCount > 0 || chip.GetComponent<ChipSimple>().isMoving > 0))
                 return false;
         }
         return true;
@@ -546,11 +625,16 @@ public class Round : MonoBehaviour
     // BeforeWaitUser: won, out of moves, no chain left (reshuffle) or the player's turn
     private void EndMove()
     {
+        if (Base.hudMoves().GetCountMoves() < moves)
+            ShotCannons();
         moves = Base.hudMoves().GetCountMoves();
         if (Base.hudTarget().IsTasksDone())
         {
             Base.GamePhase = Phases.Complete;
-            Base.sendMessageToObject("InterfaceController", "OpenCatWin");
+            if (moves > 0)
+                StartCoroutine(ManiaTime());
+            else
+                Base.sendMessageToObject("InterfaceController", "OpenCatWin");
         }
         else if (Base.hudMoves().IsMovesDone())
         {
@@ -568,6 +652,165 @@ public class Round : MonoBehaviour
         }
     }
 
+    // each cannon shoots once a move
+    private void ShotCannons()
+    {
+        foreach (Cell cell in cells)
+        {
+            if (cell.curObjLayers[1] != null && cell.curObjLayers[1].GetComponent<ChipBehaviour>().typeChip == TypeChip.ChipCannon)
+                cell.curObjLayers[1].GetComponent<ChipCannon>().Shot();
+        }
+    }
+
+    // Mania time: each move left flies to a cell and leaves a bonus tile, then the plus, rainbow and cross tiles go off
+    private IEnumerator ManiaTime()
+    {
+        Base.GamePhase = Phases.ManiaTimeStart;
+        GameObject text = Instantiate(gamecontroller.maniatime_text, new Vector3(transform.position.x, transform.position.y, Base.zLayer(5)), Quaternion.identity);
+        text.GetComponent<TextFade>().FadeTextInOut();
+        Destroy(text, 2f);
+        Base.GamePhase = Phases.ManiaTimeActivateMovesStart;
+        List<int> taken = new List<int>();
+        while (Base.hudMoves().GetCountMoves() > 0)
+        {
+            int cell = RandomCellBonus();
+            for (int t = 0; t < 20 && taken.Contains(cell); t++)
+                cell = RandomCellBonus();
+            if (cell < 0 || taken.Contains(cell))
+                break;
+            taken.Add(cell);
+            GameObject particle = Instantiate(gamecontroller.movesparticle, Base.hudMoves().GetPositionTextMoves(), Quaternion.identity);
+            particle.GetComponent<ChipMovesParticle>().cellmove = cell;
+            particle.GetComponent<ChipMovesParticle>().bonus = gamecontroller.bonusLayer[Random.Range(0, gamecontroller.bonusLayer.Length)];
+            Base.hudMoves().AddMoves(-1);
+            yield return new WaitForSeconds(0.2f);
+        }
+        while (animdelay.Count > 0)
+            yield return null;
+        Base.GamePhase = Phases.ManiaTimeActivateMovesEnd;
+        TypeChip[] kinds = { TypeChip.ChipPlus, TypeChip.ChipRainbow, TypeChip.ChipCross };
+        Phases[] steps = { Phases.ManiaTimeActivatePlus, Phases.ManiaTimeActivateRainbow, Phases.ManiaTimeActivateCross };
+        for (int k = 0; k < kinds.Length; k++)
+        {
+            Base.GamePhase = steps[k];
+            while (ActivateBonus(kinds[k]))
+            {
+                while (animdelay.Count > 0)
+                    yield return null;
+                Base.GamePhase = Phases.ManiaTimeFillField;
+                FillField();
+                Base.GamePhase = Phases.ManiaTimeChipMove;
+                while (!IsFieldStill())
+                    yield return null;
+                Base.GamePhase = steps[k];
+            }
+        }
+        Base.GamePhase = Phases.Complete;
+        Base.sendMessageToObject("InterfaceController", "OpenCatWin");
+    }
+
+    // the tiles of a kind under a chip go off with it; false when none is left
+    private bool ActivateBonus(TypeChip kind)
+    {
+        bool any = false;
+        for (int i = 0; i < cells.Length; i++)
+        {
+            GameObject bonus = cells[i].curObjLayers[0];
+            GameObject chip = cells[i].curObjLayers[1];
+            if (bonus != null && chip != null && bonus.GetComponent<ChipBehaviour>().typeChip == kind)
+            {
+                chip.GetComponent<ChipBehaviour>().DeleteChip(null);
+                bonus.GetComponent<ChipBehaviour>().ActivateBonusChip(chip);
+                any = true;
+            }
+        }
+        return any;
+    }
+
+    // Booster1..6 after a booster's tap: 1 breaks the tapped chip, 2 swaps two chips (two taps), 3 clears the
+    // tapped row and column, 4 breaks the marked obstacle, 5 shuffles the chips, 6 gives five moves at once;
+    // a tap elsewhere leaves the booster unused
+    private void BoosterTouch()
+    {
+        int num = Base.GamePhase == Phases.Booster2_step2 ? 2 : Base.GamePhase - Phases.Booster1 + 1;
+        if (num == 6)
+        {
+            Base.hudMoves().AddMoves(5);
+            UseBooster(6, Phases.BeforeWaitUser);
+            return;
+        }
+        if (!BaseController.touchEvent(PhasesTouch.Began))
+            return;
+        int cell = CellXY(Camera.main.ScreenToWorldPoint(Input.mousePosition));
+        GameObject chip = cell >= 0 ? cells[cell].curObjLayers[1] : null;
+        TypeChip type = chip != null ? chip.GetComponent<ChipBehaviour>().typeChip : TypeChip.None;
+        if (num == 1 && chip != null)
+        {
+            chip.GetComponent<ChipBehaviour>().ActivateBooster(1);
+            UseBooster(1, Phases.Combinations);
+        }
+        else if (Base.GamePhase == Phases.Booster2 && chip != null && IsMovable(cell))
+        {
+            boostercell = cell;
+            backlightcur = Instantiate(gamecontroller.backlight, new Vector3(CellX(cell), CellY(cell), Base.zLayer(3)), Quaternion.identity);
+            Base.GamePhase = Phases.Booster2_step2;
+        }
+        else if (Base.GamePhase == Phases.Booster2_step2 && chip != null && cell != boostercell && IsMovable(cell))
+        {
+            chipsmove.Clear();
+            foreach (int c in new[] { boostercell, cell })
+            {
+                GameObject other = cells[c == cell ? boostercell : cell].curObjLayers[1];
+                other.GetComponent<ChipBehaviour>().AddCellMove(c);
+                chipsmove.Add(other);
+            }
+            cells[cell].curObjLayers[1] = cells[boostercell].curObjLayers[1];
+            cells[boostercell].curObjLayers[1] = chip;
+            UseBooster(2, Phases.SwapCells);
+        }
+        else if (num == 3 && chip != null)
+        {
+            for (int i = 0; i < cells.Length; i++)
+            {
+                if (cells[i].curObjLayers[1] != null && (cells[i].row == cells[cell].row || cells[i].column == cells[cell].column))
+                {
+                    cells[i].curObjLayers[1].GetComponent<ChipBehaviour>().ActivateBooster(3);
+                    if (IsChipConnect(i))
+                        cells[i].curObjLayers[1].GetComponent<ChipBehaviour>().DeleteChip(null);
+                }
+            }
+            UseBooster(3, Phases.Combinations);
+        }
+        else if (num == 4 && (type == TypeChip.ChipStone || type == TypeChip.ChipHard || type == TypeChip.ChipBottle || (type == TypeChip.ChipCandy && cells[cell].curObjLayers[2] != null)))
+        {
+            if (type == TypeChip.ChipHard)
+                chip.GetComponent<ChipBehaviour>().ActivateBooster(4);
+            else if (type == TypeChip.ChipCandy)
+                cells[cell].curObjLayers[2].GetComponent<ChipBehaviour>().DeleteChip(null);
+            else
+                chip.GetComponent<ChipBehaviour>().DeleteChip(null);
+            UseBooster(4, Phases.Combinations);
+        }
+        else if (num == 5 && cell >= 0)
+        {
+            Shuffle();
+            UseBooster(5, Phases.Nomatches);
+        }
+        else
+        {
+            UseBooster(0, Phases.WaitUser);
+        }
+    }
+
+    private void UseBooster(int num, Phases phase)
+    {
+        if (num > 0)
+            Base.hudBosters().UseBooster(num);
+        Base.hudBosters().ClearBoosterTouch();
+        Destroy(backlightcur);
+        Base.GamePhase = phase;
+    }
+
     // Nomatches: the text, and the chips change places until a chain is possible
     private void Nomatches()
     {
@@ -575,6 +818,11 @@ public class Round : MonoBehaviour
         GameObject text = Instantiate(gamecontroller.nomatches_text, new Vector3(transform.position.x, transform.position.y, Base.zLayer(5)), Quaternion.identity);
         text.GetComponent<TextFade>().FadeTextInOut();
         Destroy(text, 2f);
+        Shuffle();
+    }
+
+    private void Shuffle()
+    {
         int[] sub = Subtypes();
         List<int> place = new List<int>();
         List<GameObject> mix = new List<GameObject>();
@@ -701,12 +949,18 @@ public class Round : MonoBehaviour
     {
         if (cell1 == cell2 || Mathf.Abs(cells[cell1].row - cells[cell2].row) > 1 || Mathf.Abs(cells[cell1].column - cells[cell2].column) > 1)
             return false;
+        return !IsWall(cell1, cell2);
+    }
+
+    // a wall stands between the cells: no chain and no fall across it
+    private bool IsWall(int cell1, int cell2)
+    {
         for (int i = 0; i < walls.Length; i++)
         {
             if (walls[i].wallcur != null && ((walls[i].cell1 == cell1 && walls[i].cell2 == cell2) || (walls[i].cell1 == cell2 && walls[i].cell2 == cell1)))
-                return false;
+                return true;
         }
-        return true;
+        return false;
     }
 
     public int CellXY(Vector3 position)
@@ -768,8 +1022,21 @@ public class Round : MonoBehaviour
         return cellsconnect.Contains(cell);
     }
 
+    // the chips around a bomb (two cells round for two bombs) go, but not those of its own chain
     public void BombDamage(int cell, bool isDouble, int subtype)
     {
+        GameObject bomb = cells[cell].curObjLayers[1];
+        Combination combo = bomb.GetComponent<ChipBehaviour>().combo;
+        int range = isDouble ? 2 : 1;
+        if (isDouble)
+            Instantiate(gamecontroller.splashbombdouble, bomb.transform.position, Quaternion.identity).transform.parent = bomb.transform;
+        for (int i = 0; i < cells.Length; i++)
+        {
+            GameObject chip = cells[i].curObjLayers[1];
+            if (i != cell && chip != null && Mathf.Abs(cells[i].row - cells[cell].row) <= range && Mathf.Abs(cells[i].column - cells[cell].column) <= range
+                && chip.GetComponent<ChipBehaviour>().typeChip != TypeChip.ChipCrystal && (combo == null || chip.GetComponent<ChipBehaviour>().combo != combo))
+                chip.GetComponent<ChipBehaviour>().DeleteChip(bomb);
+        }
     }
 
     // a cell fit for a thrown chip or a bonus: a simple chip, nothing under or over it

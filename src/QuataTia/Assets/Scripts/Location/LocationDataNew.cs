@@ -215,7 +215,7 @@ public class LocationDataNew : MonoBehaviour
     {
         if (ContainsLocations(numLocation))
         {
-            foreach (LocationVar loc in _Locations)
+            foreach (LocationVar loc in _Locations.ToArray())
             {
                 if (loc._numOfLocation == numLocation)
                 {

@@ -97,7 +97,7 @@ public class TouchMethodHolder
 				{
 					ani.Play(animOnPressed.name);
 			
-					if (DataController.instance.GetMusicState() == 1)
+					if (DataController.instance.GetSoundState() == 1)
 						GameController.instance.PlaySoundOnButtonPresed();
 					isPresed = true;
 

@@ -107,7 +107,7 @@ public class ChipWrap : ChipSimple {
 
 		public void ChipNext(){
 				int cell = currentRound.CellXY (gameObject.transform.position);
-				if (cell > 0) {
+				if (cell >= 0) {
 						GameObject next = currentRound.cells [cell].curObjLayers [2];
 						if (next != null) {
 								    next.GetComponent<ChipBehaviour>().DeleteChip (gameObject);
