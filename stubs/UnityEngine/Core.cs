@@ -458,6 +458,7 @@ namespace UnityEngine
 
             FlushStarts();
             foreach (MonoBehaviour mb in Behaviours()) Message(mb, "Update");
+            FlushStarts();
             foreach (MonoBehaviour mb in Behaviours(false))
                 foreach (Invocation inv in mb.invokes.ToArray())
                 {
@@ -511,7 +512,7 @@ namespace UnityEngine
             while (true)
             {
                 MonoBehaviour mb = pendingLife.FirstOrDefault(m => m.destroyed || (m.enabled && m.gameObject.activeInHierarchy));
-                if (mb == null) return;
+                if (ReferenceEquals(mb, null)) return;
                 pendingLife.Remove(mb);
                 if (mb.destroyed) continue;
                 mb.started = true;
