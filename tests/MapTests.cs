@@ -54,7 +54,7 @@ public class MapTests
         Assert.Null(GameObject.FindWithTag("menu_level_details"));
         Tap("round3");
         Assert.Equal("Level 3", Text("textLevel"));
-        Assert.Contains("task_green(Clone)", Device.Look());
+        Assert.Equal(GameController.instance.rounds[2].GetComponent<Round>().tasks.Length, Device.Look().Split('\n').Count(l => l.StartsWith("task_")));
         Tap("b_play");
         EngineHost.RunSeconds(1);
         Assert.Equal("Round", SceneManager.GetActiveScene().name);
