@@ -73,7 +73,6 @@ namespace UnityEngine
             this.events.AddRange(events);
         }
         public void AddEvent(AnimationEvent evt) { events.Add(evt); }
-        public AnimationEvent[] animationEvents { get { return events.ToArray(); } }
     }
 
     // One clip playing on an object: advances with the game clock, calling each event once it is passed.

@@ -42,7 +42,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             EngineHost.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
         }
-        public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -85,7 +84,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return _active; } }
         public bool activeInHierarchy { get { return !destroyed && _active && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy); } }
-        public bool CompareTag(string t) { return tag == t; }
 
         internal void SetActiveSilently(bool value) { _active = value; }
         internal void SetScene(string s)
@@ -162,10 +160,6 @@ namespace UnityEngine
                 if (go.tag == tag && go.activeInHierarchy) return go;
             return null;
         }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return EngineHost.LiveGameObjects().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
-        }
     }
 
     public class Component : Object
@@ -174,10 +168,8 @@ namespace UnityEngine
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-        public bool CompareTag(string t) { return gameObject.tag == t; }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -235,24 +227,14 @@ namespace UnityEngine
             EngineHost.Step(c);
             return c;
         }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            MethodInfo m = EngineHost.FindMethod(GetType(), methodName, 0);
-            return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
         public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.done = true; coroutines.Remove(routine); } }
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (Coroutine c in coroutines.ToArray()) if (c.stack.Contains(routine)) StopCoroutine(c);
         }
-        public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) StopCoroutine(c); }
 
         public void Invoke(string methodName, float time) { invokes.Add(new Invocation { method = methodName, at = Time.time + time, repeat = -1 }); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { invokes.Add(new Invocation { method = methodName, at = Time.time + time, repeat = repeatRate }); }
-        public void CancelInvoke() { invokes.Clear(); }
-        public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking(string methodName) { return invokes.Any(i => i.method == methodName); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     internal class Invocation { public string method; public float at; public float repeat; }
@@ -298,7 +280,6 @@ namespace UnityEngine
             if (was != now) EngineHost.ActivationChanged(gameObject, now);
         }
         internal void SetParentSilently(Transform p) { _parent = p; p.children.Add(this); }
-        public Transform root { get { return _parent == null ? this : _parent.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public Transform Find(string n)
@@ -318,24 +299,17 @@ namespace UnityEngine
             get { return _parent == null ? localRotation : _parent.rotation * localRotation; }
             set { localRotation = _parent == null ? value : Inverse(_parent.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return _parent == null ? localScale : Mul(_parent.lossyScale, localScale); } }
-        public Vector3 forward { get { return rotation * new Vector3(0, 0, 1); } }
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Translate(Vector3 v) { position = position + v; }
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32, Return = 13 }
+    public enum KeyCode { None = 0, Escape = 27 }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     public static class Input
@@ -348,7 +322,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
         public static int touchCount { get { return pressed ? 1 : 0; } }
-        public static bool touchSupported { get { return true; } }
         public static Touch GetTouch(int index)
         {
             if (index != 0 || !pressed) throw new ArgumentException("Index out of bounds.");
@@ -356,13 +329,10 @@ namespace UnityEngine
             {
                 position = pointer,
                 deltaPosition = pointer - lastPointer,
-                phase = down ? TouchPhase.Began : up ? TouchPhase.Ended : moved ? TouchPhase.Moved : TouchPhase.Stationary,
-                tapCount = 1
+                phase = down ? TouchPhase.Began : up ? TouchPhase.Ended : moved ? TouchPhase.Moved : TouchPhase.Stationary
             };
         }
-        public static Touch[] touches { get { return pressed ? new[] { GetTouch(0) } : new Touch[0]; } }
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKey(KeyCode key) { return false; }
         public static DeviceOrientation deviceOrientation = DeviceOrientation.Portrait;
     }
 
@@ -371,10 +341,7 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get { return EngineHost.FrameStep; } }
         public static float fixedDeltaTime { get { return EngineHost.FrameStep; } set { } }
-        public static float timeScale = 1f;
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup { get { return time; } }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
     }
 
     // The host's part (not Unity's): scenes registered by name, the frame loop, the pointer.
@@ -417,7 +384,6 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> LiveGameObjects() { return objects.Where(o => !o.destroyed).ToList(); }
         public static IEnumerable<GameObject> SceneObjects() { return LiveGameObjects().Where(o => o.scene == activeScene); }
-        public static string SceneOf(GameObject go) { return go.scene; }
 
         // Clears every object, the clock and the input (tests start from nothing).
         public static void Reset()
@@ -812,13 +778,11 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded { get { return true; } }
     }
     public static class SceneManager
     {
         public static UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static Scene GetActiveScene() { return new Scene { name = EngineHost.activeScene }; }
         public static void LoadScene(string sceneName) { EngineHost.RequestScene(sceneName); }
-        public static void LoadScene(int sceneBuildIndex) { }
     }
 }

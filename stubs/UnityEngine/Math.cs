@@ -109,29 +109,6 @@ namespace UnityEngine
         }
         public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                // inverse of Euler (Z, X, Y order)
-                float sinx = 2f * (w * x - y * z);
-                float ex, ey, ez;
-                if (MathF.Abs(sinx) >= 0.99999f)
-                {
-                    ex = MathF.CopySign(MathF.PI / 2, sinx);
-                    ey = MathF.Atan2(2f * (w * y - x * z), 1f - 2f * (y * y + z * z));
-                    ez = 0;
-                }
-                else
-                {
-                    ex = MathF.Asin(sinx);
-                    ey = MathF.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
-                    ez = MathF.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
-                }
-                return new Vector3(Norm(ex * Mathf.Rad2Deg), Norm(ey * Mathf.Rad2Deg), Norm(ez * Mathf.Rad2Deg));
-            }
-            set { this = Euler(value); }
-        }
         static float Norm(float a) { a %= 360f; if (a < 0) a += 360f; if (a >= 359.9999f) a = 0; return a; }
 
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
@@ -170,7 +147,6 @@ namespace UnityEngine
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
         public static Color white => new Color(1, 1, 1, 1);
-        public static Color black => new Color(0, 0, 0, 1);
         public static Color red => new Color(1, 0, 0, 1);
         public static Color green => new Color(0, 1, 0, 1);
         public static Color blue => new Color(0, 0, 1, 1);
@@ -211,16 +187,11 @@ namespace UnityEngine
         public static float Cos(float f) => MathF.Cos(f);
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
         public static float Sqrt(float f) => MathF.Sqrt(f);
-        public static float Pow(float f, float p) => MathF.Pow(f, p);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static float Round(float f) => MathF.Round(f, MidpointRounding.ToEven);
         public static int RoundToInt(float f) => (int)MathF.Round(f, MidpointRounding.ToEven);
         public static float Floor(float f) => MathF.Floor(f);
         public static int FloorToInt(float f) => (int)MathF.Floor(f);
-        public static float Ceil(float f) => MathF.Ceiling(f);
-        public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
-        public static bool Approximately(float a, float b) =>
-            MathF.Abs(b - a) < MathF.Max(1E-06f * MathF.Max(MathF.Abs(a), MathF.Abs(b)), float.Epsilon * 8f);
         public static float MoveTowards(float current, float target, float maxDelta) =>
             MathF.Abs(target - current) <= maxDelta ? target : current + MathF.Sign(target - current) * maxDelta;
     }

@@ -82,9 +82,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
         public bool loop;
-        public bool mute;
         bool playing;
         float startedAt;
 
