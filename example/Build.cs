@@ -44,6 +44,17 @@ public static class Build
         return go;
     }
 
+    // a private [SerializeField] (of the object's class or a base class), as the editor's inspector sets it
+    public static void Serialized(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            System.Reflection.FieldInfo f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new ArgumentException("no field " + field + " in " + target.GetType().Name);
+    }
+
     public static GameObject Prefab(string name, Action<GameObject> build) { return EngineHost.Prefab(name, build); }
 
     public static AnimationClip Clip(string name, float length, params string[] eventsAtEnd)

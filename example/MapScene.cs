@@ -3,7 +3,6 @@
 // runs upwards from "map_begin"; the rounds wind up it, a door before each location's first round.
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using B = Build; // the builders (MapScene.Build is the scene's own)
 
@@ -95,7 +94,7 @@ public static class MapScene
             GameObject loc = l.mapObject = B.Obj("location" + l.number, map, dx, dy, -0.2f);
             loc.AddComponent<BoxCollider>().size = new Vector3(1.6f, 0.9f, 0.2f);
             // Unity's serializer leaves MapLocation.location a blank Location (number 0): it is found by mapObject
-            typeof(MapLocation).GetField("location", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(B.Add<MapLocation>(loc), new Location());
+            B.Serialized(B.Add<MapLocation>(loc), "location", new Location());
             B.Sprite("door", loc);
             B.Sprite("arc", loc, 0, 0.3f, -0.05f);
             B.Obj("door_pivot", loc, 0, -0.45f);

@@ -3,7 +3,6 @@
 // colliders, apart from each other in the menu's own space) and its tags.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public static class Menus
@@ -157,9 +156,8 @@ public static class Menus
             if (script is MenuWindow)
             {
                 EnumAnimations anims = new EnumAnimations();
-                typeof(EnumAnimations).GetField("refList", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .SetValue(anims, new MenuAnimationRefferences { _refferences = new List<MenuAnimationStruct>() });
-                typeof(MenuWindow).GetField("_animList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(script, anims);
+                Build.Serialized(anims, "refList", new MenuAnimationRefferences { _refferences = new List<MenuAnimationStruct>() });
+                Build.Serialized(script, "_animList", anims);
             }
             if (build != null) build(p, script);
         });

@@ -2,7 +2,6 @@
 // plain layout data), the chip and effect prefabs that GameController hands to the round, and the
 // Round scene's own HUD objects. Blank placeholder art: a chip shows as a sprite named by its colour.
 using System;
-using System.Reflection;
 using UnityEngine;
 using B = Build;
 
@@ -201,8 +200,8 @@ public static class RoundScene
         GameObject sparkles = Sprite("sparkles");
         GameObject moves = B.Obj("Hud_moves", null, 0, 0, -1);
         HudMoves hudMoves = B.Add<HudMoves>(moves);
-        Set(hudMoves, "sparklesOnMoves", sparkles);
-        Set(hudMoves, "sparklesOnBooster", sparkles);
+        B.Serialized(hudMoves, "sparklesOnMoves", sparkles);
+        B.Serialized(hudMoves, "sparklesOnBooster", sparkles);
         GameObject portrait = B.Obj("hud_moves_portrait", moves, -3.6f, 6.4f);
         GameObject pivot = B.Obj("textPivot", portrait, 0.8f, -0.8f);
         B.Clips(pivot, B.Clip("hint_loop", 1f));
@@ -386,11 +385,5 @@ public static class RoundScene
     static GameObject Sprite(string name)
     {
         return B.Prefab(name, go => B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite(name)));
-    }
-
-    // a private [SerializeField] of a component, as the editor's inspector sets it
-    static void Set(Component c, string field, object value)
-    {
-        c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, value);
     }
 }
