@@ -127,6 +127,12 @@ public class MapTests
         Assert.Equal("Searching...", Text("textRecharge"));
         Assert.Matches("^00:0[01]:[0-9][0-9]$", Text("textTime"));
 
+        // the player comes back 20 seconds into the search: the rest of the wait is left
+        Data.LocationsController.AddOrModify(1, "true", DateTime.Now.AddSeconds(-20).ToString(), "0", "0", "0");
+        Map(won: 3, path: path);
+        Tap("location1");
+        Assert.Matches("^00:00:(39|40)$", Text("textTime"));
+
         // the player comes back two minutes later
         Data.LocationsController.AddOrModify(1, "true", DateTime.Now.AddMinutes(-2).ToString(), "0", "0", "0");
         Map(path: path);

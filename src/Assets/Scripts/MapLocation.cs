@@ -76,7 +76,7 @@ public class MapLocation : MonoBehaviour {
 				int waitSec = 0;
 				waitSec = location.hoursUnlock * 60 * 60 + location.minutesUnlock * 60;			
 				SubscribeOnOpenLocation();
-				resp.StartTimer(waitSec - (int)(DateTime.Now - resp.date).TotalSeconds);
+				resp.StartTimer(waitSec);
 			}
 		});
 		Buttons.Button(gameObject, () => 
