@@ -294,7 +294,7 @@ public static class RoundScene
             B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite(name));
             B.Add<ChipBehaviour>(go, b => b.typeChip = type);
             B.Add<T>(go, c => { c.subtypeChip = subtype; c.isMovableChip = true; set(c); });
-            B.Add<BoxCollider>(go, b => { b.isTrigger = true; b.size = new Vector3(0.7f, 0.7f, 0.2f); });
+            B.Add<BoxCollider>(go, b => { b.isTrigger = true; b.size = new Vector3(0.6f, 0.6f, 0.2f); });
             B.Add<Rigidbody>(go);
             B.Clips(go, B.Clip("hint", 0.5f), B.Clip("delete_scale", 0.5f));
             GameObject sprite = B.Obj("sprite", go);

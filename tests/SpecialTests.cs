@@ -67,6 +67,28 @@ public class SpecialTests
     }
 
     [Fact]
+    public void ARocketMadeEarlierSweepsItsRowWhenALaterChainTakesIt()
+    {
+        Round r = Start(3);
+        Drag(r, 24, 25, 26, 27);
+        GameObject[] row3 = Enumerable.Range(24, 8).Select(c => Chip(r, c)).ToArray();
+        Drag(r, 17, 18, 27);
+        Assert.All(row3, c => Assert.True(c == null));
+        Assert.All(Enumerable.Range(0, 64), c => Assert.Equal(c, r.CellXY(Chip(r, c).transform.position)));
+        Assert.DoesNotContain("Exception", Game.Output.ToString());
+    }
+
+    [Fact]
+    public void AHoleUnderAChipThatCantFallTakesAChipSlidingInFromTheSide()
+    {
+        Round r = Start(2);
+        Device.Command("tap booster_1(Clone)");
+        Drag(r, 24);
+        Assert.Equal(TypeChip.ChipCannon, Type(r, 16));
+        Assert.Equal(24, r.CellXY(Chip(r, 24).transform.position));
+    }
+
+    [Fact]
     public void SpecialChipsSweepTheirLineTheirAreaAndTheirColourAndPairUp()
     {
         Round r = Start(3);

@@ -589,6 +589,14 @@ public class Round : MonoBehaviour
                 }
             }
         }
+        // a hole under a chip that can't fall takes a chip sliding in from the row above it in a neighbouring column
+        for (int cell = cells.Length - 1; cell >= columns && chipsmove.Count == 0; cell--)
+            foreach (int from in new int[] { cell - columns - 1, cell - columns + 1 })
+                if (cellon[cell] && cells[cell].curObjLayers[1] == null && from >= 0 && from / columns == cell / columns - 1 && cellon[from] && cells[from].curObjLayers[1] != null && IsMovable(from))
+                {
+                    MoveChip(cells[from].curObjLayers[1], cell, cell, order++);
+                    cells[from].curObjLayers[1] = null;
+                }
         Base.GamePhase = Phases.ChipMove;
     }
 
