@@ -64,10 +64,10 @@ public static class Build
         return clip;
     }
 
-    // a legacy Animation holding clips by name
+    // a legacy Animation holding clips by name; its default clip waits for the code to play it
     public static Animation Clips(GameObject go, params AnimationClip[] clips)
     {
-        Animation a = Add<Animation>(go);
+        Animation a = Add<Animation>(go, n => n.playAutomatically = false);
         foreach (AnimationClip c in clips) a.AddClip(c, c.name);
         if (clips.Length > 0) a.clip = clips[0];
         return a;

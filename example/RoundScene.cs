@@ -146,7 +146,7 @@ public static class RoundScene
         GameObject[] four = { simple[0], simple[1], simple[2], simple[3] };
         gc.rounds = new[]
         {
-            Level("round1", 7, 8, 10, four, boosters, new[] { Goal(tasks[0], 8), Goal(tasks[1], 8) }, r => { }),
+            Level("round1", 7, 8, 10, four, boosters, new[] { Goal(tasks[0], 8), Goal(tasks[1], 8) }, r => B.Add<FirstRound>(B.Sprite("first_round", r.gameObject, 0, -4.2f, -3))),
             Level("round2", 8, 8, 16, new[] { simple[0], simple[1], simple[2], simple[3], simple[4] }, boosters, new[] { Goal(tasks[2], 20), Goal(tasks[3], 20) }, r =>
             {
                 r.layout = new[] { "........", "........", "........", "...  ...", "........", "........", "........", "........" };
@@ -261,6 +261,26 @@ public static class RoundScene
         B.Add<HudMapCoins>(panel);
         B.Text("textCoins", panel, "0");
         B.Button("b_map_plus", panel, 1f, 0, 0, 0.6f, 0.6f);
+
+        // the background hangs from the top of the camera, behind the board
+        GameObject background = B.Obj("RoundBackground", null, 0, 0, 10);
+        B.Add<RoundBackground>(background);
+        B.Sprite("sprite", background, 0, -5.68f);
+
+        // the banner of the level's tasks: its clip takes it in, holds it and takes it out again
+        GameObject banner = B.Obj("TasksOnRoundStart", null, 0, 1, -5);
+        B.Add<TasksOnRoundStart>(banner);
+        GameObject parrent = B.Sprite("parrent", banner);
+        AnimationClip inAndOut = B.Clip("tasks_in_out", 3f);
+        foreach (string axis in new[] { "x", "y", "z" })
+            inAndOut.SetCurve("", typeof(Transform), "localScale." + axis, new AnimationCurve(new Keyframe(0, 1), new Keyframe(2.7f, 1), new Keyframe(3f, 0)));
+        B.Clips(parrent, inAndOut).playAutomatically = true;
+        for (int n = 1; n <= 4; n++)
+        {
+            GameObject tasks = B.Obj("tasks" + n, parrent);
+            for (int i = 0; i < n; i++)
+                B.Obj("tasks" + n + "_" + i, tasks, (i - (n - 1) / 2f) * 1.5f, 0);
+        }
     }
 
     static GameObject Level(string name, int columns, int rows, int moves, GameObject[] chips, GameObject[] boosters, Tasks[] tasks, Action<Round> set)

@@ -85,6 +85,23 @@ public class RoundTests
     }
 
     [Fact]
+    public void ABannerShowsTheTasksThenLeavesAndTheFirstLevelsHintGoesWithTheFirstMove()
+    {
+        Round r = StartLevel1();
+        string screen = Device.Look();
+        Assert.Contains("sprite @ 360,640 (level1)", screen);
+        Assert.Contains("first_round @", screen);
+        Assert.Contains("task_red(Clone) @ 275,640", screen);
+        Assert.Contains("task_yellow(Clone) @ 445,640", screen);
+
+        EngineHost.RunSeconds(1.5f);
+        Assert.DoesNotContain("@ 275,640", Device.Look());
+        Assert.Contains("first_round @", Device.Look());
+        Drag(r, Chain(r, 3, Red, Yellow).Take(3).ToList());
+        Assert.DoesNotContain("first_round", Device.Look());
+    }
+
+    [Fact]
     public void AShortChainCostsNothing()
     {
         Round r = StartLevel1();

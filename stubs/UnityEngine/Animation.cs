@@ -118,6 +118,8 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         public AnimationClip clip;
+        public bool playAutomatically = true;
+        bool started;
         Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
         ClipPlayer current;
 
@@ -161,7 +163,10 @@ namespace UnityEngine
 
         internal override void EngineUpdate()
         {
-            if (!enabled || current == null) return;
+            if (!enabled) return;
+            // the default clip plays on its own once the object is in play, unless another plays already
+            if (!started && (started = true) && playAutomatically && clip != null && current == null) Play();
+            if (current == null) return;
             ClipPlayer p = current;
             if (!p.Advance(gameObject, () => current == p && !destroyed) && current == p) current = null;
         }

@@ -23,7 +23,7 @@ public class FirstRound : MonoBehaviour
         if(!isMovesStarted)
         {
             movesAtStart = GetHudMoves().GetCountMoves();
-            isMovesStarted = true;
+            isMovesStarted = movesAtStart > 0;
         }
         if(movesAtStart != GetHudMoves().GetCountMoves())
         {
