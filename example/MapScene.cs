@@ -130,14 +130,17 @@ public static class MapScene
         B.Sprite("mail_num", hud, -0.2f, -2.05f, -0.05f).GetComponent<SpriteRenderer>().enabled = false;
         B.Text("mail_text", hud, "", -0.2f, -2.05f, -0.1f);
 
-        GameObject energy = B.Obj("HudMapEnergy", camera, -2.75f, 5.2f, 9);
+        // energy and coins in the top left corner (HudMap at 0%, 100% of the view)
+        GameObject left = B.Obj("hud_top_left", camera, -3.2f, Half, 9);
+        B.Add<HudMap>(left, h => { h.posX = 0; h.posY = 100; });
+        GameObject energy = B.Obj("HudMapEnergy", left, 0.45f, -0.49f);
         B.Add<HudMapEnergy>(energy);
         B.Sprite("hud_energy", energy);
         B.Text("textEnergy", energy, "5", 0, 0, -0.05f);
         B.Text("textTimerEnergy", energy, "Full", 0.6f, 0, -0.05f);
         B.Button("b_map_plus", energy, 1.05f, 0, -0.05f, 0.45f, 0.45f);
 
-        GameObject coins = B.Obj("HudMapCoins", camera, -1f, 5.2f, 9);
+        GameObject coins = B.Obj("HudMapCoins", left, 2.2f, -0.49f);
         B.Add<HudMapCoins>(coins);
         B.Sprite("hud_coins", coins);
         B.Text("textCoins", coins, "0", 0.5f, 0, -0.05f);

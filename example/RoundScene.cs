@@ -209,9 +209,10 @@ public static class RoundScene
         foreach (string orient in new[] { "portrait", "landscape" })
         {
             GameObject cloud = B.Obj("hud_cloud_character_" + orient, moves, 2.6f, 5.6f);
-            B.Sprite("cloud", cloud);
-            B.Sprite("boss_life", cloud);
-            B.Text("boss_life_text", cloud, "");
+            float x = orient == "landscape" ? 3.6f : 0; // landscape: right of the tasks
+            B.Sprite("cloud", cloud, x);
+            B.Sprite("boss_life", cloud, x);
+            B.Text("boss_life_text", cloud, "", x);
         }
         B.Add<CharacterCatCloud>(B.Obj("cat", moves), c => { c.cat_sit = B.Prefab("cat_sit", go => { B.Add<SpriteRenderer>(go, s => s.sprite = new Sprite("cat_sit")); B.Add<BoxCollider>(go); B.Add<CharacterCatSit>(go); }); c.cat_stomp = Sprite("cat_stomp"); c.cat_jump = Sprite("cat_jump"); });
         B.Add<CharacterDragonCloud>(B.Obj("dragon", moves), d =>
@@ -234,7 +235,8 @@ public static class RoundScene
             GameObject pivots = B.Obj("tasks_" + orient, hud);
             for (int n = 1; n <= 4; n++)
                 for (int i = 0; i < n; i++)
-                    B.Obj("task" + n + "_" + i, pivots, (i - (n - 1) / 2f) * 1.2f, -0.9f);
+                    if (orient == "portrait") B.Obj("task" + n + "_" + i, pivots, (i - (n - 1) / 2f) * 1.2f, -0.9f);
+                    else B.Obj("task" + n + "_" + i, pivots, 1.2f, ((n - 1) / 2f - i) * 1.2f); // a column by the left edge
         }
 
         GameObject boosters = B.Obj("Hud_boosters", null, 0, 0, -1);
@@ -242,13 +244,14 @@ public static class RoundScene
         foreach (string orient in new[] { "portrait", "landscape" })
         {
             GameObject hud = B.Obj("hud_boosters_" + orient, boosters, 0, -6.4f);
-            GameObject hide = B.Obj("hud_boosters_" + orient + "_hide", hud, 0, -2f);
+            bool landscape = orient == "landscape"; // landscape: a column by the right edge, hidden to the right
+            GameObject hide = B.Obj("hud_boosters_" + orient + "_hide", hud, landscape ? 2f : 0, landscape ? 0 : -2f);
             foreach (GameObject g in new[] { hud, hide })
             {
-                B.Obj("pivot_pause", g, -3.1f, 0.6f);
+                B.Obj("pivot_pause", g, landscape ? -0.9f : -3.1f, landscape ? -3.6f : 0.6f);
                 for (int i = 1; i <= 6; i++)
-                    B.Obj("pivot_booster_" + i, g, -2.9f + 0.9f * i, 0.6f);
-                B.Obj("pivot_taptoset", g, 0, 1.6f);
+                    B.Obj("pivot_booster_" + i, g, landscape ? -0.9f : -2.9f + 0.9f * i, landscape ? 3.6f - 0.9f * i : 0.6f);
+                B.Obj("pivot_taptoset", g, landscape ? -2.4f : 0, landscape ? 0 : 1.6f);
             }
         }
         B.Button("b_pause", boosters, -3.1f, -5.8f, 0, 0.8f, 0.8f);
@@ -257,7 +260,10 @@ public static class RoundScene
         GameObject coins = B.Obj("HudRoundEnergyAndCoins", null, 0, 0, -1);
         B.Add<HudRoundEnergyAndCoins>(coins);
         GameObject panel = B.Obj("hud_coins", coins);
-        B.Clips(panel, B.Clip("HudCoinsShow", 0.3f), B.Clip("HudCoinsHide", 0.3f));
+        AnimationClip coinsShow = B.Clip("HudCoinsShow", 0.3f), coinsHide = B.Clip("HudCoinsHide", 0.3f);
+        coinsShow.SetCurve("", typeof(Transform), "localPosition.y", AnimationCurve.Linear(0, 0, 0.3f, -1.2f)); // down from above the view
+        coinsHide.SetCurve("", typeof(Transform), "localPosition.y", AnimationCurve.Linear(0, -1.2f, 0.3f, 0));
+        B.Clips(panel, coinsShow, coinsHide);
         B.Add<HudMapCoins>(panel);
         B.Text("textCoins", panel, "0");
         B.Button("b_map_plus", panel, 1f, 0, 0, 0.6f, 0.6f);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -99,6 +100,23 @@ public class RoundTests
         Assert.Contains("first_round @", Device.Look());
         Drag(r, Chain(r, 3, Red, Yellow).Take(3).ToList());
         Assert.DoesNotContain("first_round", Device.Look());
+    }
+
+    [Fact]
+    public void TurnedToLandscapeTheRoundKeepsItsHudOnTheScreenAndTakesAChain()
+    {
+        Round r = StartLevel1();
+        Device.Command("rotate landscape");
+        Assert.Equal(1280, Screen.width);
+        EngineHost.RunSeconds(1); // the tasks banner has left
+        MatchCollection parts = Regex.Matches(Device.Look(), @"^(task_\w+|booster_\d|b_pause|cat_sit|scorestext)\S* @ (-?\d+),(-?\d+)", RegexOptions.Multiline);
+        Assert.Equal(11, parts.Count);
+        Assert.All(parts, m => { Assert.InRange(int.Parse(m.Groups[2].Value), 0, 1280); Assert.InRange(int.Parse(m.Groups[3].Value), 0, 720); });
+
+        Drag(r, Chain(r, 3, Red, Yellow).Take(3).ToList());
+        Assert.Equal(9, Base.hudMoves().GetCountMoves());
+        Device.Command("rotate portrait");
+        Assert.Contains("task_red(Clone) @ 300,1190", Device.Look());
     }
 
     [Fact]

@@ -393,6 +393,7 @@ namespace UnityEngine
             pendingScene = null; activeScene = ""; Time.time = 0; Time.frameCount = 0;
             Random.Restart();
             Input.pressed = Input.down = Input.up = Input.moved = false;
+            Input.deviceOrientation = DeviceOrientation.Portrait; Screen.orientation = ScreenOrientation.Portrait;
             SceneManager.sceneLoaded = null;
         }
 

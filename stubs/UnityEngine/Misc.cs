@@ -55,7 +55,18 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        static ScreenOrientation current = ScreenOrientation.Portrait;
+        // turned to the other kind (portrait or landscape), the screen swaps its width and height, as a phone's does
+        public static ScreenOrientation orientation
+        {
+            get { return current; }
+            set
+            {
+                if (IsLandscape(value) != IsLandscape(current)) { int w = width; width = height; height = w; }
+                current = value;
+            }
+        }
+        static bool IsLandscape(ScreenOrientation o) { return o == ScreenOrientation.LandscapeLeft || o == ScreenOrientation.LandscapeRight; }
     }
 
     public static class Resources
