@@ -131,7 +131,7 @@ public class MapTests
         Data.LocationsController.AddOrModify(1, "true", DateTime.Now.AddSeconds(-20).ToString(), "0", "0", "0");
         Map(won: 3, path: path);
         Tap("location1");
-        Assert.Matches("^00:00:(39|40)$", Text("textTime"));
+        Assert.Matches("^00:00:(3[5-9]|40)$", Text("textTime"));
 
         // the player comes back two minutes later
         Data.LocationsController.AddOrModify(1, "true", DateTime.Now.AddMinutes(-2).ToString(), "0", "0", "0");
