@@ -165,7 +165,11 @@ namespace UnityEngine
         {
             if (!enabled) return;
             // the default clip plays on its own once the object is in play, unless another plays already
-            if (!started && (started = true) && playAutomatically && clip != null && current == null) Play();
+            if (!started)
+            {
+                started = true;
+                if (playAutomatically && clip != null && current == null) Play();
+            }
             if (current == null) return;
             ClipPlayer p = current;
             if (!p.Advance(gameObject, () => current == p && !destroyed) && current == p) current = null;
