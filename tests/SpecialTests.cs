@@ -125,13 +125,29 @@ public class SpecialTests
         Assert.DoesNotContain(Enumerable.Range(0, 64), c => Type(r, c) == TypeChip.ChipWrap);
         Drag(r, 6, 14, 13);
         Assert.Equal("hard_2(Clone)", Chip(r, 7).name);
+        int score = Base.hudTarget().GetScore();
         Drag(r, 60, 61, 53);
         Assert.True(r.cells[60].curObjLayers[0] == null && r.cells[61].curObjLayers[0] == null);
+        Assert.Equal(score + 3 * 20 + 2 * 50, Base.hudTarget().GetScore()); // a wood not in the tasks: 50
         Drag(r, 62, 54, 45);
         Assert.Equal("bamboo_2(Clone)", r.cells[62].curObjLayers[0].name);
         Drag(r, 57, 58, 59);
         Assert.Equal("1/1", Base.getChildObjectByName(Base.hudTarget().tasks[0], "textVisible").GetComponent<TextMesh>().text);
         Assert.DoesNotContain("Exception", Game.Output.ToString());
+    }
+
+    [Fact]
+    public void AHardChipSweptByTwoRocketsAtOnceCracksOnce()
+    {
+        Round r = Start(4);
+        foreach (int c in new[] { 4, 5 })
+        {
+            GameObject rocket = Object.Instantiate(Base.gameController().hdin[1], Chip(r, c).transform.position, Quaternion.identity, r.transform);
+            Object.Destroy(Chip(r, c));
+            r.cells[c].curObjLayers[1] = rocket;
+        }
+        Drag(r, 13, 5, 4);
+        Assert.Equal("hard_2(Clone)", Assert.Single(r.GetComponentsInChildren<ChipHard>()).name);
     }
 
     [Fact]
@@ -197,6 +213,21 @@ public class SpecialTests
             Drag(r, Enumerable.Range(0, r.cells.Length).OrderBy(c => Colour(r, c) == (Base.hudTarget().tasks[0].GetComponent<ChipTask>().IsDone() ? 2 : 1) ? 0 : 1).Select(c => ChainFrom(r, c)).First(c => c != null));
         Assert.Contains("\"0%\"", Device.Look());
         Assert.True(Base.hudTarget().IsTasksDone() && Base.GamePhase >= Phases.ManiaTimeStart);
+        Assert.DoesNotContain("Exception", Game.Output.ToString());
+    }
+
+    [Fact]
+    public void TheDragonThrowsNoMoreChipsThanThereAreFreeCells()
+    {
+        Round r = Start(5);
+        GameObject cover = new GameObject("cover");
+        for (int c = 1; c < r.cells.Length; c++)
+            r.cells[c].curObjLayers[0] = cover; // only cell 0 is free for the throw of two ices
+        Assert.True(System.Threading.Tasks.Task.Run(() => GameObject.FindObjectOfType<CharacterDragonCloud>().DragonHit()).Wait(5000));
+        for (int c = 1; c < r.cells.Length; c++)
+            r.cells[c].curObjLayers[0] = null;
+        EngineHost.RunSeconds(2);
+        Assert.Equal("ice(Clone)", r.cells[0].curObjLayers[2].name);
         Assert.DoesNotContain("Exception", Game.Output.ToString());
     }
 }

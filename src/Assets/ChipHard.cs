@@ -35,6 +35,8 @@ public class ChipHard : MonoBehaviour
 
 	private bool delayTrigger;
 
+	private bool deleted;
+
 	public ChipHard()
 	{
 	}
@@ -91,6 +93,11 @@ public class ChipHard : MonoBehaviour
 
 	public void DeleteChip()
 	{
+		if (this.deleted)
+		{
+			return;
+		}
+		this.deleted = true;
 		this.currentRound = GameObject.FindGameObjectWithTag("round").GetComponent<Round>();
 		this.hudtarget = GameObject.Find("Hud_target").GetComponent<HudTarget>();
 		this.numtask = this.currentRound.ChipInTasks(TypeChip.ChipHard, this.subtypeChip);

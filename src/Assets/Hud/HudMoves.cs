@@ -143,7 +143,7 @@ public class HudMoves : MonoBehaviour {
 			dragon.GetComponent<CharacterDragonCloud> ().lifeCur = lifecur;
 			dragon.GetComponent<CharacterDragonCloud> ().CheckLifPerc ();
 
-			var perc = lifecur * 1f / lifecountall;
+			var perc = Mathf.Max(lifecur, 0) * 1f / lifecountall;
 			dragon_life_portrait.transform.localScale = new Vector3 (perc, 1f, 1f);
 			dragon_life_landscape.transform.localScale = new Vector3 (perc, 1f, 1f);
 			var percint = (int)(perc * 100f);

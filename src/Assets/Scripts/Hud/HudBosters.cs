@@ -327,6 +327,7 @@ public class HudBosters : MonoBehaviour
         {
             Destroy(obj);
         }
+        targetbooster.Clear();
     }
 
     // выключить все бустеры

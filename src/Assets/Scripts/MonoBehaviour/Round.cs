@@ -1047,19 +1047,19 @@ public class Round : MonoBehaviour
         }
     }
 
-    // a cell fit for a thrown chip or a bonus: a simple chip, nothing under or over it
-    public bool ExistFreeCellBonus()
+    // a cell fit for a thrown chip or a bonus: a simple chip, nothing under or over it, not taken already
+    public bool ExistFreeCellBonus(List<int> taken = null)
     {
-        return RandomCellBonus() >= 0;
+        return RandomCellBonus(taken) >= 0;
     }
 
-    public int RandomCellBonus()
+    public int RandomCellBonus(List<int> taken = null)
     {
         List<int> free = new List<int>();
         for (int i = 0; i < cells.Length; i++)
         {
             GameObject chip = cells[i].curObjLayers[1];
-            if (chip != null && chip.GetComponent<ChipBehaviour>().typeChip == TypeChip.ChipSimple && cells[i].curObjLayers[0] == null && cells[i].curObjLayers[2] == null)
+            if (chip != null && chip.GetComponent<ChipBehaviour>().typeChip == TypeChip.ChipSimple && cells[i].curObjLayers[0] == null && cells[i].curObjLayers[2] == null && (taken == null || !taken.Contains(i)))
                 free.Add(i);
         }
         if (free.Count == 0)

@@ -114,7 +114,7 @@ public class CharacterDragonCloud : MonoBehaviour
                     Base.playSound(GameObject.Find("sound_bosshit"));
                 }
             }
-            else if (lifeperc<=0.33f)
+            else if (lifeperc<=0.33f && lifeperc >= 0.01f)
             {
                 if (!CurStateDragon("dragon_stomp"))
                 {
@@ -179,7 +179,7 @@ public class CharacterDragonCloud : MonoBehaviour
             for (int i = 0; i < bossthrow.chips.Length; i ++)
             {
                 GameObject chip = bossthrow.chips[i];
-                if (Base.currentRound().ExistFreeCellBonus())
+                if (Base.currentRound().ExistFreeCellBonus(cells))
                 {
                     cell = currentRound.RandomCellBonus();
                     while(cells.Contains(cell))

@@ -38,7 +38,6 @@ public class ChipWood : MonoBehaviour
 			Instantiate (chipexit, pos, Quaternion.identity);
 		}
 		currentRound.cells [cell].curObjLayers [0] = null;
-		Base.hudTarget ().AddScore (1000);
 		Invoke ("DestroyChip", 0.2f);
 	}
 	
