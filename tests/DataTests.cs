@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -109,10 +112,24 @@ public class DataTests
         Data.ScoresController.Add(1, 1200);
         Data.ScoresController.Add(1, 900);
         Data.ScoresController.Add(2, 500);
+        Data.ScoresController.Add(4, 700);
 
         Game.Start(path);
         Assert.Equal(1200, Data.ScoresController.GetScore(1));
         Assert.Equal(500, Data.ScoresController.GetScore(2));
+        Assert.Equal(700, Data.ScoresController.GetScore(4));
+    }
+
+    [Fact]
+    public void ASyncKeepsTheBestScoreOfEachLevel()
+    {
+        Game.Start();
+        // what Sync merges: the local scores with the server's, which leaves out the levels scored 0
+        MethodInfo merge = typeof(ScoreData).GetMethod("Compire", BindingFlags.NonPublic | BindingFlags.Instance);
+        var local = new List<Score> { new Score(1, 100), new Score(3, 300) };
+        var server = new List<Score> { new Score(2, 200), new Score(3, 250) };
+        var merged = (List<Score>)merge.Invoke(Data.ScoresController, new object[] { local, server });
+        Assert.Equal(new[] { "1:100", "2:200", "3:300" }, merged.Select(s => s.level + ":" + s.score).OrderBy(s => s));
     }
 
     [Fact]
@@ -128,6 +145,21 @@ public class DataTests
         Assert.Equal(LocationStates.Started, location.state._locationState);
         Assert.Equal(started, location.date);
         Assert.Equal("-1", location._key1);
+    }
+
+    [Fact]
+    public void ANewLocationIsClosedUntil2099OnADeviceOfAnotherCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        try
+        {
+            Assert.Equal(new DateTime(2099, 1, 1, 13, 0, 0), new LocationVar(3).date);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

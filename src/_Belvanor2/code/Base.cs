@@ -459,18 +459,18 @@ public static class Base
 	#region SerializeXML
 	public static void SerializeToXmlFile<T> (string namefile, T typ)
 	{
-		FileStream writer = new FileStream (Application.persistentDataPath + "/" + namefile, FileMode.Create);
-		System.Xml.Serialization.XmlSerializer f = new System.Xml.Serialization.XmlSerializer (typeof(T));
-		f.Serialize (writer, typ);
-		writer.Close ();
+		using (FileStream writer = new FileStream (Application.persistentDataPath + "/" + namefile, FileMode.Create)) {
+			System.Xml.Serialization.XmlSerializer f = new System.Xml.Serialization.XmlSerializer (typeof(T));
+			f.Serialize (writer, typ);
+		}
 	}
 
 	public static void DeserializeFromXmlFile<T> (string namefile, out T item)
 	{
-		FileStream reader = new FileStream (Application.persistentDataPath + "/" + namefile, FileMode.Open);
-		System.Xml.Serialization.XmlSerializer f = new System.Xml.Serialization.XmlSerializer (typeof(T));
-		item = (T)f.Deserialize (reader);
-		reader.Close ();
+		using (FileStream reader = new FileStream (Application.persistentDataPath + "/" + namefile, FileMode.Open)) {
+			System.Xml.Serialization.XmlSerializer f = new System.Xml.Serialization.XmlSerializer (typeof(T));
+			item = (T)f.Deserialize (reader);
+		}
 	}
 	#endregion
 

@@ -122,7 +122,7 @@ public class ScoreData : MonoBehaviour
     {
         if (scores.Count != 0)
         {
-            if (level_ <= scores.Count)
+            if (ContainsKey(level_))
             {
                 for (int i = 0; i < scores.Count; i++)
                 {
@@ -180,29 +180,31 @@ public class ScoreData : MonoBehaviour
     private List<Score> Compire(List<Score> localScores, List<Score> servScore)
     {
         List<Score> result = new List<Score>();
-        int lenghtComp = (localScores.Count >= servScore.Count) ? localScores.Count : servScore.Count;
+        List<int> levels = localScores.Select(s => s.level).Union(servScore.Select(s => s.level)).ToList();
 
-        for (int i = 0; i < lenghtComp; i++)
+        for (int i = 0; i < levels.Count; i++)
         {
-            if (i < servScore.Count && i < localScores.Count)
+            Score local = localScores.Find(s => s.level == levels[i]);
+            Score serv = servScore.Find(s => s.level == levels[i]);
+            if (serv != null && local != null)
             {
-                if (servScore[i].score < localScores[i].score)
+                if (serv.score < local.score)
                 {
-                    result.Add(localScores[i]);
+                    result.Add(local);
                 }
                 else
                 {
-                    result.Add(servScore[i]);
+                    result.Add(serv);
                 }
             }
-            else if (i < localScores.Count)
+            else if (local != null)
             {
-                result.Add(localScores[i]);
-                WriteScoreValueServ(localScores[i].level, localScores[i].score);
+                result.Add(local);
+                WriteScoreValueServ(local.level, local.score);
             }
             else
             {
-                result.Add(servScore[i]);
+                result.Add(serv);
             }
         }
 

@@ -155,11 +155,14 @@ public class EnergyData : MonoBehaviour
     IEnumerator WriteSpecificallyEnergyValueServ(Energy specifically)
     {
         bool isSyncDone = false;
+        // with the server read failing, gives up as DataController's sync does
+        float timeToFail = Time.time + DataController.instance.SecondsToSync;
         if (Facebook.Unity.FB.IsLoggedIn)
         {
             StartDataCoroutine("IsAppHaveConnectionToInternet",
                 IsAppHaveConnectionToInternet((bool IsAppHaveConnectToInternet) =>
                 {
+                    isSyncDone = !IsAppHaveConnectToInternet;
                     if (IsAppHaveConnectToInternet)
                     {
                         ReadEnergyValueServ((Energy callback) =>
@@ -171,7 +174,7 @@ public class EnergyData : MonoBehaviour
                     }
                 }));
         }
-        while (!isSyncDone)
+        while (!isSyncDone && Time.time <= timeToFail)
         {
             yield return null;
         }
@@ -187,7 +190,6 @@ public class EnergyData : MonoBehaviour
                     if (IsAppHaveConnectToInternet)
                     {
                         // write to serv
-                        date = DateTime.Now;
                         WWWForm form = new WWWForm();
                         form.AddField("IDU", Facebook.Unity.AccessToken.CurrentAccessToken.UserId.ToString()); // Collect information
                         form.AddField("COUNT", count_plus);
@@ -230,9 +232,8 @@ public class EnergyData : MonoBehaviour
                         WWWForm form = new WWWForm();
                         form.AddField("IDU", Facebook.Unity.AccessToken.CurrentAccessToken.UserId.ToString()); // Collect information
                         form.AddField("COUNT", count_plus);
-                        form.AddField("TIME", DateTime.Now.ToString());
+                        form.AddField("TIME", date.ToString());
                         // send to the server
-                        date = DateTime.Now;
                         StartDataCoroutine("SaveEnergyToServer", CouroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "SetEnergyCountServ.php", (string myReturnValue) =>
                         {
                             if(Coroutines.Contains("SaveEnergyToServer"))
@@ -312,7 +313,10 @@ public class EnergyData : MonoBehaviour
 
         XmlReader xmlReader = XmlReader.Create(filePath);
         XmlDocument xmlDocument = new XmlDocument();
-        xmlDocument.Load(xmlReader);
+        using (xmlReader)
+        {
+            xmlDocument.Load(xmlReader);
+        }
 
         XmlNodeList countValue = xmlDocument.GetElementsByTagName("count");
         int count = int.Parse(countValue[0].InnerText);
@@ -321,7 +325,6 @@ public class EnergyData : MonoBehaviour
         string dataTimeDate = dateValue[0].InnerText;
         DateTime date = System.DateTime.Parse(dataTimeDate);
 
-        xmlReader.Close();
         return new Energy(count, date);
     }
 

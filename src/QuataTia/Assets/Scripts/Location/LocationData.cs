@@ -58,7 +58,7 @@ public class LocationVar
     {
         _numOfLocation = numOfLocation;
         state._locationState = LocationStates.Closed;
-        date = System.DateTime.Parse("1/1/2099 1:00:00 PM");
+        date = new System.DateTime(2099, 1, 1, 13, 0, 0);
         _key1 = "0";
         _key2 = "0";
         _key3 = "0";

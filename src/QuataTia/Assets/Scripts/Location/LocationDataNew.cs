@@ -291,7 +291,7 @@ public class LocationDataNew : MonoBehaviour
                                 }
                                 catch
                                 {
-                                    Resp(new LocationVar(numLocation, LocationStates.Closed, "0", "0", "0", System.DateTime.Parse("1/1/2099 1:00:00 PM")));
+                                    SomethingWentWrong();
                                 }
                             }
                             else
