@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
@@ -70,6 +71,20 @@ public class MapTests
         Assert.True(y - Device.ScreenPointOf("round1").Value.y > 30);
         Tap("round1");
         Assert.Equal("Level 1", Text("textLevel"));
+    }
+
+    // a touch method run each frame is found once and kept, not added again
+    [Fact]
+    public void ATouchMethodRunAsUpdateIsKeptOnce()
+    {
+        Game.Start();
+        GameObject play = GameObject.Find("b_play");
+        int runs = 0;
+        BaseController._touchMethodList.Add(TouchButtonTrigger.Ended, play, () => runs++);
+        for (int i = 0; i < 3; i++) BaseController._touchMethodList.ExequteAsUpdate(play);
+        Assert.Equal(3, runs);
+        var updates = (System.Collections.IDictionary)typeof(TouchMethodList).GetField("_Updates", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(BaseController._touchMethodList);
+        Assert.Single(updates);
     }
 
     [Fact]

@@ -209,4 +209,23 @@ public class RoundTests
         Assert.NotNull(Chain(r, 3, Red, Yellow, Green, Blue));
         Assert.All(r.cells, cell => Assert.Equal(r.CellXY(cell.curObjLayers[1].transform.position), cell.row * r.columns + cell.column));
     }
+
+    // a fade in-out or out-in ends once; the next fade then holds
+    [Fact]
+    public void AFadingTextFadesOnceThenTakesTheNextFade()
+    {
+        StartLevel1();
+        TextFade fade = Object.Instantiate(GameController.instance.nomatches_text).GetComponent<TextFade>();
+        TextMesh text = fade.GetComponentInChildren<TextMesh>();
+        fade.FadeTextInOut();
+        EngineHost.RunSeconds(6);
+        fade.FadeTextIn();
+        EngineHost.RunSeconds(3);
+        Assert.Equal(1f, text.color.a);
+        fade.FadeTextOutIn();
+        EngineHost.RunSeconds(6);
+        fade.FadeTextOut();
+        EngineHost.RunSeconds(3);
+        Assert.Equal(0f, text.color.a);
+    }
 }

@@ -244,7 +244,7 @@ public static class Base
 					break;
 				}
 				foreach (Transform child2 in child.transform) {
-					if (child2.name == namechild) {
+					if (child2.name == namechild && retchild == null) {
 						retchild = child2.gameObject;
 						break;
 					}

@@ -141,11 +141,13 @@ public class MenuWindow : MonoBehaviour
             {
                 StartCoroutine(HideCoroutine(FadeObj, (isHiden) =>
                 {
-                    if (isHiden && gameObject.activeInHierarchy)
+                    if (isHiden && gameObject.activeInHierarchy && _objectsToFade.TrueForAll(m => m.color.a <= 0))
                         gameObject.SetActive(false);
                 }));
             }
         }
+        else if (gameObject.activeInHierarchy)
+            gameObject.SetActive(false);
     }
 
     public virtual void ShowWindow()

@@ -137,11 +137,11 @@ public class HudMap : ButtonClass
     {
         if (Base.ScreenOrient() == GameOrient.Landscape)
         {
-            this.gameObject.transform.localScale = new Vector3(0.6f, 0.6f, this.gameObject.transform.position.z);
+            this.gameObject.transform.localScale = new Vector3(0.6f, 0.6f, this.gameObject.transform.localScale.z);
         }
         if (Base.ScreenOrient() == GameOrient.Portrait)
         {
-            this.gameObject.transform.localScale = new Vector3(1.0f, 1.0f, this.gameObject.transform.position.z);
+            this.gameObject.transform.localScale = new Vector3(1.0f, 1.0f, this.gameObject.transform.localScale.z);
         }
         transform.position = Base.objPositionCam(this.gameObject, posX, posY);
     }

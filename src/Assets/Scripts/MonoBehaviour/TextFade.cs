@@ -49,10 +49,12 @@ public class TextFade : MonoBehaviour
 		}
 		if (this.fadeinout && !this.fadein)
 		{
+			this.fadeinout = false;
 			base.Invoke("FadeOutActive", this.delay);
 		}
 		if (this.fadeoutin && !this.fadeout)
 		{
+			this.fadeoutin = false;
 			base.Invoke("FadeInActive", this.delay);
 		}
 	}

@@ -53,7 +53,7 @@ public class WindowHierarchy
     {
         if (_windowHierarchy.Count > 0)
             for (int i = 0; i < _windowHierarchy.Count; i++)
-                if (_windowHierarchy[i]._MenuGameObj == G_objToDeduct) _windowHierarchy.Remove(_windowHierarchy[i]);
+                if (_windowHierarchy[i]._MenuGameObj == G_objToDeduct) _windowHierarchy.RemoveAt(i--);
     }
 
     public override string ToString()

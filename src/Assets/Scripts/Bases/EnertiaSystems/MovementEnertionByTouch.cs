@@ -137,6 +137,8 @@ public class MovementEnertionByTouchParams
     /// </summary>
     public void TapStart()
     {
+        if (CoroutinesList.ContainsKey("Inertion"))
+            _mono.StopCoroutine(CoroutinesList["Inertion"]);
         mousePos = new InertionCalculation();
         if (!_isStartStarted)
         {
@@ -181,7 +183,9 @@ public class MovementEnertionByTouchParams
         _isStartStarted = false;
         _isUpdateStarted = false;
 
-        _mono.StartCoroutine(Inertion());
+        if (CoroutinesList.ContainsKey("Inertion"))
+            _mono.StopCoroutine(CoroutinesList["Inertion"]);
+        CoroutinesList["Inertion"] = _mono.StartCoroutine(Inertion());
     }
 
     private IEnumerator OnTapPressed()
@@ -239,7 +243,7 @@ public class MovementEnertionByTouchParams
                 {
                     try
                     {
-                        getInertDistanse = getInertDistanse * _ForceCoef - dragForceLocal;
+                        getInertDistanse = Mathf.Max(getInertDistanse * _ForceCoef - dragForceLocal, 0f);
                         dragForceLocal += Time.fixedDeltaTime * _dragForceCoef;
                         ObjToInnert.transform.position = new Vector3(
                             ObjToInnert.transform.position.x,
@@ -257,7 +261,7 @@ public class MovementEnertionByTouchParams
                 {
                     try
                     {
-                        getInertDistanse = getInertDistanse * _ForceCoef + dragForceLocal;
+                        getInertDistanse = Mathf.Min(getInertDistanse * _ForceCoef + dragForceLocal, 0f);
                         dragForceLocal += Time.fixedDeltaTime * _dragForceCoef;
                         ObjToInnert.transform.position = new Vector3(
                             ObjToInnert.transform.position.x,
@@ -278,7 +282,7 @@ public class MovementEnertionByTouchParams
                 {
                     try
                     {
-                        getInertDistanse = getInertDistanse * _ForceCoef - dragForceLocal;
+                        getInertDistanse = Mathf.Max(getInertDistanse * _ForceCoef - dragForceLocal, 0f);
                         dragForceLocal += Time.fixedDeltaTime * _dragForceCoef;
                         ObjToInnert.transform.position = new Vector3(
                             ObjToInnert.transform.position.x,
@@ -295,7 +299,7 @@ public class MovementEnertionByTouchParams
                 {
                     try
                     {
-                        getInertDistanse = getInertDistanse * _ForceCoef + dragForceLocal;
+                        getInertDistanse = Mathf.Min(getInertDistanse * _ForceCoef + dragForceLocal, 0f);
                         dragForceLocal += Time.fixedDeltaTime * _dragForceCoef;
                         ObjToInnert.transform.position = new Vector3(
                             ObjToInnert.transform.position.x,

@@ -24,7 +24,7 @@ public class menu_complete_coins_double : MonoBehaviour
         TextCoins = Base.getChildObjectByName(gameObject, "textCoins").GetComponent<TextMesh>();
         ColliderToX2Button = gameObject.GetComponent<BoxCollider>();
         X2Button = Base.getChildObjectByName(gameObject, "X2Button");
-        GameController.instance.StartMyCoroutine(StartAnim(SecondsForFirstAnim, CoinsEarned));
+        StartCoroutine(StartAnim(SecondsForFirstAnim, CoinsEarned));
 
         if (temp && AdsController.IsSomeVideoAvalible())
         {
@@ -56,7 +56,7 @@ public class menu_complete_coins_double : MonoBehaviour
         CoinsEarned *= 2;
         X2Button.GetComponent<SpriteRenderer>().sprite = Base.getSpriteFromAtlas("atlas_animations", "button_middle_off");
         ColliderToX2Button.enabled = false;
-        GameController.instance.StartMyCoroutine(StartAnim(SecondsForSecondAnim, CoinsEarned));
+        StartCoroutine(StartAnim(SecondsForSecondAnim, CoinsEarned));
     }
     
     void OnAdFailed()

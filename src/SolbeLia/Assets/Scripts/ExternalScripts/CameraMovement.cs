@@ -342,6 +342,8 @@ public class CameraMovement
             CoroutinesList.Remove("OnTapPressed");
         }
 
+        if (CoroutinesList.ContainsKey("Inertion"))
+            _mono.StopCoroutine(CoroutinesList["Inertion"]);
         CoroutinesList["Inertion"] = _mono.StartCoroutine(Inertion(method));
 
         _isStartStarted = false;

@@ -220,7 +220,7 @@ public class TouchMethodList
                 if (_touchMethodHolder[i]._TagTrigger == tagTriggered)
                 {
                     _touchMethodHolder[i]._Method();
-                    _Updates.Add(new ObjAndTag(_touchMethodHolder[i]._TagTrigger), _touchMethodHolder[i]._Method);
+                    _Updates[tmpObjAndTagValue] = (_Updates.ContainsKey(tmpObjAndTagValue) ? _Updates[tmpObjAndTagValue] : null) + _touchMethodHolder[i]._Method;
                 }
             }
     }
@@ -633,5 +633,16 @@ public class ObjAndTag
     }
 
 	#endregion
+
+	public override bool Equals(object obj)
+	{
+		ObjAndTag other = obj as ObjAndTag;
+		return other != null && other.gameObject == gameObject && other.tag == tag;
+	}
+
+	public override int GetHashCode()
+	{
+		return HashCode.Combine(gameObject, tag);
+	}
 
 }
