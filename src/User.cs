@@ -146,7 +146,7 @@ public class User
 								}
 						}
 					
-						if (csResult != null && method != null) {
+						if (!CallbackVar.RawResult.Contains ("cancelled") && !CallbackVar.RawResult.Contains ("error_code") && !CallbackVar.RawResult.Contains ("canceled") && !CallbackVar.RawResult.Contains ("error") && method != null) {
 				method ();
 						}
 				}

@@ -92,4 +92,11 @@ public class SocialTests
         Assert.Equal(Phases.MenuComplete, Base.GamePhase);
         Assert.DoesNotContain("Exception", Game.Output.ToString());
     }
+
+    // the friends' names that the invites send to the game server: one \uXXXX escape a character
+    [Fact]
+    public void FriendsNamesGoToTheServerAsOneEscapeACharacter()
+    {
+        Assert.Equal("\\u0041\\u00E9\\u4E2D", Base.GetUnicodeString("A\u00E9\u4E2D"));
+    }
 }

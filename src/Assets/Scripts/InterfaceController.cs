@@ -775,6 +775,7 @@ public class InterfaceController : MonoBehaviour
 						Dictionary<string, string> fromrow = new Dictionary<string, string>();
 						fromrow["id"] = (string)row["id"];
 						fromrow["message"] = (string)row["message"];
+						if (!System.Text.RegularExpressions.Regex.IsMatch(fromrow["message"], "I need more lives|I give you life|I need key|I give you key")) continue;
 
 						Dictionary<string, object> sender = (Dictionary<string, object>)row["from"];
 						Dictionary<string, string> friend = new Dictionary<string, string>();

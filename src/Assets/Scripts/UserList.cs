@@ -548,7 +548,7 @@ public class UserList : MonoBehaviour
     {
         if (_FriendsInvitableDict.Count != 0)
         {
-            howMuch = howMuch >= _FriendsInvitableDict.Count ? _FriendsInvitableDict.Count - 1 : howMuch;
+            howMuch = howMuch > _FriendsInvitableDict.Count ? _FriendsInvitableDict.Count : howMuch;
             howMuch = howMuch < 0 ? 0 : howMuch;
             int counterCopy = howMuch;
             List<User> listToReturn = new List<User>();
@@ -556,7 +556,7 @@ public class UserList : MonoBehaviour
             int runner = 0;
             while (runner < howMuch)
             {
-                int random = UnityEngine.Random.Range(0, rootList.Count - 1);
+                int random = UnityEngine.Random.Range(0, rootList.Count);
                 if (!listToReturn.Contains(_FriendsInvitableDict[rootList[random]]))
                 {
                     listToReturn.Add(_FriendsInvitableDict[rootList[random]]);
@@ -670,6 +670,10 @@ public class UserList : MonoBehaviour
                         {
                             coins.Invoke(countcoins);
                         }
+                        else
+                        {
+                            coins.Invoke(0);
+                        }
                     }
                 }
             );
@@ -721,12 +725,12 @@ public class UserList : MonoBehaviour
     public List<User> GetRandomFakeFriends(int howMuch)
     {
         List<User> listToReturn = new List<User>();
-        howMuch = howMuch > _fakeFriends.Count ? _fakeFriends.Count - 1 : howMuch;
+        howMuch = howMuch > _fakeFriends.Count ? _fakeFriends.Count : howMuch;
         howMuch = howMuch < 0 ? 0 : howMuch;
         List<User> listTemp = new List<User>(_fakeFriends);
         for (int i = 0; i < howMuch; i++)
         {
-            int random = UnityEngine.Random.Range(0, listTemp.Count - 1);
+            int random = UnityEngine.Random.Range(0, listTemp.Count);
             listToReturn.Add(listTemp[random]);
             listTemp.Remove(listTemp[random]);
         }
@@ -738,7 +742,7 @@ public class UserList : MonoBehaviour
 
     public void UpdateUserData(User newData)
     {
-        if (thisUser.idUser == newData.idUser)
+        if (thisUser != null && thisUser.idUser == newData.idUser)
         {
             thisUser = newData;
             _thisUser = new UserSerialized(thisUser);
@@ -889,6 +893,7 @@ public class UserList : MonoBehaviour
         else
         {
             Debug.LogError("Server Error.");
+            isLoad.Invoke(false);
         }
     }
     #endregion

@@ -275,6 +275,13 @@ public class MenuComplete : MenuWindow
     void HandleOnFBLogin()
     {
         Destroy(curtoplist);
-        SetToplistOn();
+        if (Base.isPermissionFriends)
+        {
+            SetToplistOn();
+        }
+        else
+        {
+            SetToplistPermissionsOff();
+        }
     }
 }

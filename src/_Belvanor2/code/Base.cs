@@ -491,8 +491,8 @@ public static class Base
 		byte[] bytes = Encoding.Unicode.GetBytes (str);
 
 		string res = string.Empty;
-		foreach (byte item in bytes) {
-			res += string.Format ("{0}{1}", "\\u", item.ToString ("X"));
+		for (int i = 0; i < bytes.Length; i += 2) {
+			res += string.Format ("{0}{1}", "\\u", (bytes [i] | bytes [i + 1] << 8).ToString ("X4"));
 		}
 
 		return res;

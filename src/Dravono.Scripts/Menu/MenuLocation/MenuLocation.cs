@@ -391,6 +391,7 @@ public class MenuLocation : MenuWindow
 
         var www = new WWW(url);
         yield return www;
+        if (!string.IsNullOrEmpty(www.error)) yield break;
         Texture2D profilePic = www.texture;
 
         Base.getChildObjectByName(gkey,"portrait").GetComponent<MeshRenderer>().GetComponent<Renderer>().material.mainTexture = profilePic;

@@ -88,12 +88,12 @@ public class FBMenuSendLives : MenuWindow
 				{
 					_inertionControll.TapStart();
 				}
-
-				if (BaseController.touchEvent(PhasesTouch.Moved))
-				{
-					_inertionControll.TapUpdate();
-				}
 			}
+		}
+
+		if (BaseController.touchEvent(PhasesTouch.Moved))
+		{
+			_inertionControll.TapUpdate();
 		}
 
 		if (BaseController.touchEvent(PhasesTouch.Ended))

@@ -93,7 +93,7 @@ public class FBMenuTopList : MonoBehaviour
 			if (_usersToLevDetails.Count < 4)
 			{
 				List<User> result = new List<User>(DataController.instance.socialNetworkController
-					.GetRandomInvitableUsers(4 - _usersToLevDetails.Count));
+					.GetRandomInvitableUsers(4 - _usersToLevDetails.Count) ?? new List<User>());
 				
 				for (int i = 0; i < result.Count; i++)
 				{
@@ -282,7 +282,7 @@ public class FBMenuTopList : MonoBehaviour
 		int countrow = 4 - (count/2);
 		List<string> ids = Base.InviteFriendId;
 
-		if(RefreshNums(countrow, 0, ids.Count-1))
+		if(RefreshNums(countrow, 0, ids.Count))
 		{
 			for (int i = 0; i < countrow; i++)
 			{
@@ -307,11 +307,11 @@ public class FBMenuTopList : MonoBehaviour
 	
 	bool RefreshNums(int countrow, int RangeMin, int RangeMax)
 	{
-		if(RangeMax > countrow && countrow > 0)
+		if(RangeMax >= countrow && countrow > 0)
 		{
 			for(int k = 0; k < countrow; k++)
 			{
-				for(int i = UnityEngine.Random.Range(RangeMin, RangeMax); !Nums.Contains(i) && k < countrow; i = UnityEngine.Random.Range(RangeMin, RangeMax))
+				for(int i = UnityEngine.Random.Range(RangeMin, RangeMax); Nums.Count <= k; i = UnityEngine.Random.Range(RangeMin, RangeMax))
 				{
 					if(!Nums.Contains(i))
 					{

@@ -64,6 +64,10 @@ public class WhoIsSynchronized
         {
            isAllSynchronized = true;
         }
+        else
+        {
+           isAllSynchronized = false;
+        }
     }
 
     public int Count()

@@ -150,6 +150,13 @@ public class MenuFailed : MenuWindow
     void HandleOnFBLogin()
     {
         Destroy(curtoplist);
-        SetToplistOn();
+        if (Base.isPermissionFriends)
+        {
+            SetToplistOn();
+        }
+        else
+        {
+            SetToplistPermissionsOff();
+        }
     }
 }

@@ -159,7 +159,14 @@ public class MenuLevelDetais : MenuWindow
     void HandleOnFBLogin()
     {
         Destroy(curtoplist);
-        SetToplistOn();
+        if (Base.isPermissionFriends)
+        {
+            SetToplistOn();
+        }
+        else
+        {
+            SetToplistPermissionsOff();
+        }
     }
 
     void SetBoosters()

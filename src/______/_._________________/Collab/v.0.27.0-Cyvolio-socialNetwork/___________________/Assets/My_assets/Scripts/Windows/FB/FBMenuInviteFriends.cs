@@ -86,11 +86,11 @@ public class FBMenuInviteFriends : MenuWindow {
 				{
 					_inertionControll.TapStart();
 				}
-				if (BaseController.touchEvent(PhasesTouch.Moved))
-				{	
-					_inertionControll.TapUpdate();
-				}
 			}
+		}
+		if (BaseController.touchEvent(PhasesTouch.Moved))
+		{	
+			_inertionControll.TapUpdate();
 		}
 		if (BaseController.touchEvent(PhasesTouch.Ended))
 		{

@@ -45,9 +45,9 @@ public class FBFriendTopRow : MonoBehaviour {
 		}
 
 		Buttons.Button (gameObject, () => {
-			if (isFriendInstalledAPP) {
+			if (isFriendInstalledAPP && !userInfo.Box) {
 				userInfo.SendLife(delegate() {
-					userInfo.Box = false;
+					userInfo.Box = true;
 					Sprite textur = Base.getSpriteFromAtlas("atlas_menu02","fb_heart_off");
 					checkBox.sprite = textur;
 				});
