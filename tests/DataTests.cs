@@ -125,7 +125,7 @@ public class DataTests
     {
         Game.Start();
         // what Sync merges: the local scores with the server's, which leaves out the levels scored 0
-        MethodInfo merge = typeof(ScoreData).GetMethod("Compire", BindingFlags.NonPublic | BindingFlags.Instance);
+        MethodInfo merge = typeof(ScoreData).GetMethod("Compare", BindingFlags.NonPublic | BindingFlags.Instance);
         var local = new List<Score> { new Score(1, 100), new Score(3, 300) };
         var server = new List<Score> { new Score(2, 200), new Score(3, 250) };
         var merged = (List<Score>)merge.Invoke(Data.ScoresController, new object[] { local, server });

@@ -58,7 +58,7 @@ public class ScoreData : MonoBehaviour
         ReadAndReturnScoresValueServ((List<Score> scoreOnServer) => {
 
             List<Score> localScores = GetScoreFromXml();
-            scores = Compire(localScores, scoreOnServer) ?? scores;
+            scores = Compare(localScores, scoreOnServer) ?? scores;
             SaveScoreToLocalXML();
             DataController.instance.WhoIsSynchronized.Set("Scores", true);
         });
@@ -177,7 +177,7 @@ public class ScoreData : MonoBehaviour
         return false;
     }
 
-    private List<Score> Compire(List<Score> localScores, List<Score> servScore)
+    private List<Score> Compare(List<Score> localScores, List<Score> servScore)
     {
         List<Score> result = new List<Score>();
         List<int> levels = localScores.Select(s => s.level).Union(servScore.Select(s => s.level)).ToList();
@@ -234,7 +234,7 @@ public class ScoreData : MonoBehaviour
                     StartDataCoroutine
                     (
                     "ReadScoresValueServ",
-                    CouroutinerWithWWWResponse(form, DataController.instance.PHPFolderOnServer + "LevelsScores.php",
+                    CoroutinerWithWWWResponse(form, DataController.instance.PHPFolderOnServer + "LevelsScores.php",
                     (myReturnValue) => {
                         if (string.IsNullOrEmpty(myReturnValue.error))
                         {
@@ -267,7 +267,7 @@ public class ScoreData : MonoBehaviour
         }
     }
 
-    private void ReadAndReturnScoresValueServ(System.Action<List<Score>> ScoreList)
+    private void ReadAndReturnScoresValueServ(System.Action<List<Score>> callback)
     {
         if (FB.IsLoggedIn)
         {
@@ -282,7 +282,7 @@ public class ScoreData : MonoBehaviour
                     StartDataCoroutine
                     (
                     "ReadScoresValueServ",
-                    CouroutinerWithWWWResponse(form, DataController.instance.PHPFolderOnServer + "LevelsScores.php",
+                    CoroutinerWithWWWResponse(form, DataController.instance.PHPFolderOnServer + "LevelsScores.php",
                     (myReturnValue) => {
                         if (string.IsNullOrEmpty(myReturnValue.error))
                         {
@@ -302,7 +302,7 @@ public class ScoreData : MonoBehaviour
                                 }
                             }
 
-                            ScoreList(servScores);
+                            callback(servScores);
                         }
                         else
                         {
@@ -336,7 +336,7 @@ public class ScoreData : MonoBehaviour
                     StartDataCoroutine
                     (
                     "ReadScoresValueServ",
-                    CouroutinerWithWWWResponse(form, DataController.instance.PHPFolderOnServer + "LevelsScores.php",
+                    CoroutinerWithWWWResponse(form, DataController.instance.PHPFolderOnServer + "LevelsScores.php",
                     (myReturnValue) => {
                         if (string.IsNullOrEmpty(myReturnValue.error))
                         {
@@ -386,11 +386,11 @@ public class ScoreData : MonoBehaviour
                     StartDataCoroutine
                     (
                     "ReadOneScoreValueServ",
-                    CouroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "GetScoreServ.php",
-                    (Reponse) => {
+                    CoroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "GetScoreServ.php",
+                    (response) => {
                         try
                         {
-                            string[] data = Reponse.Split(',');
+                            string[] data = response.Split(',');
                             callback(new Score(levelnum, int.Parse(data[0])));
                         }
                         catch
@@ -428,7 +428,7 @@ public class ScoreData : MonoBehaviour
                     StartDataCoroutine
                     (
                     "WriteScoreValueServ",
-                    CouroutinerWithWWWResponse(form, DataController.instance.PHPFolderOnServer + "SetScoreServ.php",
+                    CoroutinerWithWWWResponse(form, DataController.instance.PHPFolderOnServer + "SetScoreServ.php",
                     (myReturnValue) => {
                         if (string.IsNullOrEmpty(myReturnValue.error))
                         {
@@ -451,7 +451,7 @@ public class ScoreData : MonoBehaviour
     #region Local Xml
     public List<Score> GetScoreFromXml()
     {
-        string filePath = (string)(Application.persistentDataPath + "/" + _fileNameToSave);
+        string filePath = Application.persistentDataPath + "/" + _fileNameToSave;
         List<Score> result = new List<Score>();
         if (!File.Exists(filePath))
         {
@@ -459,10 +459,10 @@ public class ScoreData : MonoBehaviour
         }
         XmlReader xmlReader = XmlReader.Create(filePath);
 
-        XmlDocument temp = new XmlDocument();
-        temp.Load(xmlReader);
+        XmlDocument document = new XmlDocument();
+        document.Load(xmlReader);
 
-        XmlNodeList items = temp.GetElementsByTagName("level");
+        XmlNodeList items = document.GetElementsByTagName("level");
         for (int i = 0; i < items.Count; i++)
         {
             result.Add(new Score(int.Parse(items.Item(i).Attributes[0].Value), int.Parse(items.Item(i).InnerText)));
@@ -473,31 +473,31 @@ public class ScoreData : MonoBehaviour
 
     public void SaveScoreToLocalXML()
     {
-        string filePath = (string)(Application.persistentDataPath + "/" + _fileNameToSave);
+        string filePath = Application.persistentDataPath + "/" + _fileNameToSave;
 
         #region Create
-        XmlDocument temp = new XmlDocument();
+        XmlDocument document = new XmlDocument();
 
         XmlDeclaration xmldecl;
-        xmldecl = temp.CreateXmlDeclaration("1.0", "utf-8", null);
-        temp.AppendChild(xmldecl);
+        xmldecl = document.CreateXmlDeclaration("1.0", "utf-8", null);
+        document.AppendChild(xmldecl);
 
-        XmlElement root = temp.CreateElement("score");
-        temp.AppendChild(root);
+        XmlElement root = document.CreateElement("score");
+        document.AppendChild(root);
 
-        XmlElement levels = temp.CreateElement("levels");
+        XmlElement levels = document.CreateElement("levels");
         root.AppendChild(levels);
 
         for (int i = 0; i < scores.Count; i++)
         {
-            XmlElement level = temp.CreateElement("level");
+            XmlElement level = document.CreateElement("level");
             level.SetAttribute("num", scores[i].level.ToString());
             level.InnerText = scores[i].score.ToString();
             levels.AppendChild(level);
 
         }
         #endregion
-        temp.Save(filePath);
+        document.Save(filePath);
     }
     #endregion
     #region Event/Delegate handler
@@ -535,7 +535,7 @@ public class ScoreData : MonoBehaviour
         return StartCoroutine(firstIterationResult);
     }
 
-    IEnumerator CouroutinerWithWWWResponse(WWWForm form, string URL, Action<WWW> callback)
+    IEnumerator CoroutinerWithWWWResponse(WWWForm form, string URL, Action<WWW> callback)
     {
         WWW connect = new WWW(URL, form);
 
@@ -567,7 +567,7 @@ public class ScoreData : MonoBehaviour
             callback(false);
         }
     }
-    IEnumerator CouroutinerWithStringResponse(WWWForm form, string URL, System.Action<string> callback)
+    IEnumerator CoroutinerWithStringResponse(WWWForm form, string URL, System.Action<string> callback)
     {
         if (_badInternet)
         {
@@ -581,8 +581,7 @@ public class ScoreData : MonoBehaviour
         {
             if (string.IsNullOrEmpty(connect.error))
             {
-                string result = Base.respDeserialize(connect);
-                callback(result);
+                callback(Base.respDeserialize(connect));
             }
             else
             {

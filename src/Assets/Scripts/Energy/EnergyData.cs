@@ -113,9 +113,9 @@ public class EnergyData : MonoBehaviour
         Coroutines.Clear();
         if (Facebook.Unity.FB.IsLoggedIn)
         {
-            ReadEnergyValueServ((Energy callback) => 
+            ReadEnergyValueServ((Energy energyServ) => 
             {
-                Debug.Log("ReadEnergyValueServ: " + callback.DebugString());
+                Debug.Log("ReadEnergyValueServ: " + energyServ.DebugString());
             });
             Sync();
         }
@@ -165,9 +165,9 @@ public class EnergyData : MonoBehaviour
                     isSyncDone = !IsAppHaveConnectToInternet;
                     if (IsAppHaveConnectToInternet)
                     {
-                        ReadEnergyValueServ((Energy callback) =>
+                        ReadEnergyValueServ((Energy energyServ) =>
                         {
-                            int countToSet = specifically.count - callback.count;
+                            int countToSet = specifically.count - energyServ.count;
                             WriteEnergyValueServ(countToSet);
                             isSyncDone = true;
                         });
@@ -195,7 +195,7 @@ public class EnergyData : MonoBehaviour
                         form.AddField("COUNT", count_plus);
                         form.AddField("TIME", date.ToString());
                         // send to the server
-                        StartDataCoroutine("SaveEnergyToServer", CouroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "SetEnergyCountServ.php", (string myReturnValue) =>
+                        StartDataCoroutine("SaveEnergyToServer", CoroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "SetEnergyCountServ.php", (string myReturnValue) =>
                         {
                             if (myReturnValue != "fail")
                             {
@@ -219,7 +219,7 @@ public class EnergyData : MonoBehaviour
         }
     }
 
-    public void WriteEnergyValueServ(int count_plus, Action<bool> pesponse)
+    public void WriteEnergyValueServ(int count_plus, Action<bool> response)
     {
         if (Facebook.Unity.FB.IsLoggedIn)
         {
@@ -234,15 +234,14 @@ public class EnergyData : MonoBehaviour
                         form.AddField("COUNT", count_plus);
                         form.AddField("TIME", date.ToString());
                         // send to the server
-                        StartDataCoroutine("SaveEnergyToServer", CouroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "SetEnergyCountServ.php", (string myReturnValue) =>
+                        StartDataCoroutine("SaveEnergyToServer", CoroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "SetEnergyCountServ.php", (string myReturnValue) =>
                         {
                             if(Coroutines.Contains("SaveEnergyToServer"))
                             {
                                 Coroutines.Remove("SaveEnergyToServer");
                             }
                             
-                            bool result = (myReturnValue != "fail");
-                            pesponse(result);
+                            response(myReturnValue != "fail");
                         }));
                     }
                     if (Coroutines.Contains("IsAppHaveConnectionToInternet"))
@@ -253,7 +252,7 @@ public class EnergyData : MonoBehaviour
         }
     }
 
-    private void ReadEnergyValueServ(Action<Energy> energy)
+    private void ReadEnergyValueServ(Action<Energy> callback)
     {
         if (Facebook.Unity.FB.IsLoggedIn)
         {
@@ -267,7 +266,7 @@ public class EnergyData : MonoBehaviour
                         form.AddField("IDU", Facebook.Unity.AccessToken.CurrentAccessToken.UserId.ToString()); // Collect information
                         form.AddField("TIME", System.DateTime.Now.ToString());
                         // send to the server
-                        StartDataCoroutine("CouroutinerWithStringResponse", CouroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "GetEnergyCountServ.php", (string myReturnValue) =>
+                        StartDataCoroutine("CouroutinerWithStringResponse", CoroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "GetEnergyCountServ.php", (string myReturnValue) =>
                         {
                             if (myReturnValue != "fail")
                             {
@@ -277,7 +276,7 @@ public class EnergyData : MonoBehaviour
                                 {
                                     energyServ.count = int.Parse(dataSplitted[0]);
                                     energyServ.date = System.DateTime.Parse(dataSplitted[1]);
-                                    energy(energyServ);
+                                    callback(energyServ);
                                 }
                                 catch
                                 {
@@ -322,8 +321,7 @@ public class EnergyData : MonoBehaviour
         int count = int.Parse(countValue[0].InnerText);
 
         XmlNodeList dateValue = xmlDocument.GetElementsByTagName("date");
-        string dataTimeDate = dateValue[0].InnerText;
-        DateTime date = System.DateTime.Parse(dataTimeDate);
+        DateTime date = System.DateTime.Parse(dateValue[0].InnerText);
 
         return new Energy(count, date);
     }
@@ -461,7 +459,7 @@ public class EnergyData : MonoBehaviour
         }
     }
     
-    private IEnumerator CouroutinerWithStringResponse(WWWForm form, string URL, Action<string> callback)
+    private IEnumerator CoroutinerWithStringResponse(WWWForm form, string URL, Action<string> callback)
     {
         // Simulating bad loading files
         if(_badInternet)
@@ -477,8 +475,7 @@ public class EnergyData : MonoBehaviour
             if (string.IsNullOrEmpty(connect.error))
             {
                 //Save Ok
-                string myReturnValue = Base.respDeserialize(connect);
-                callback(myReturnValue);
+                callback(Base.respDeserialize(connect));
             }
             else
             {

@@ -84,9 +84,9 @@ public class LocationDataNew : MonoBehaviour
         List<bool> locationsList = new List<bool>();
         for (int i = 1; i <= GameController.instance.locations.Length; i++)
         {
-            ReadLocation(i, (LocationVar RespLocation) =>
+            ReadLocation(i, (LocationVar location) =>
             {
-                AddOrModify(RespLocation);
+                AddOrModify(location);
                 locationsList.Add(true);
                 if (locationsList.Count == GameController.instance.locations.Length)
                 {
@@ -141,7 +141,7 @@ public class LocationDataNew : MonoBehaviour
         }
     }
 
-    private IEnumerator CouroutinerWithStringResponse(WWWForm form, string URL, Action<string> callback)
+    private IEnumerator CoroutinerWithStringResponse(WWWForm form, string URL, Action<string> callback)
     {
         // Simulating bad loading files
         if (_badInternet)
@@ -157,8 +157,7 @@ public class LocationDataNew : MonoBehaviour
             if (string.IsNullOrEmpty(connect.error))
             {
                 //Save Ok
-                string myReturnValue = Base.respDeserialize(connect);
-                callback(myReturnValue);
+                callback(Base.respDeserialize(connect));
             }
             else
             {
@@ -271,7 +270,7 @@ public class LocationDataNew : MonoBehaviour
                         form.AddField("NumGate", numLocation);
                         
                         // send to the server
-                        StartDataCoroutine("ReadLocation.CouroutinerWithStringResponse", CouroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "GetLocationServ.php", (string myReturnValue) =>
+                        StartDataCoroutine("ReadLocation.CouroutinerWithStringResponse", CoroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "GetLocationServ.php", (string myReturnValue) =>
                         {
                             if (myReturnValue != "fail")
                             {
@@ -329,7 +328,7 @@ public class LocationDataNew : MonoBehaviour
                         form.AddField("Key2", location._key2);
                         form.AddField("Key3", location._key3);
                         // send to the server
-                        StartDataCoroutine("WriteLocation.CouroutinerWithStringResponse", CouroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "SetLocationServ.php", (string myReturnValue) =>
+                        StartDataCoroutine("WriteLocation.CouroutinerWithStringResponse", CoroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "SetLocationServ.php", (string myReturnValue) =>
                         {
                             if (myReturnValue != "fail")
                             {
@@ -348,14 +347,13 @@ public class LocationDataNew : MonoBehaviour
 
     private void CreateLocationsXml()
     {
-        List<LocationVar> vs = new List<LocationVar>();
+        List<LocationVar> locations = new List<LocationVar>();
         for (int i = 1; i <= GameController.instance.locations.Length; i++)
         {
-            vs.Add(new LocationVar(i));
+            locations.Add(new LocationVar(i));
         }
 
-        LocationVarXML _newSaveData = new LocationVarXML(vs);
-        Base.SerializeToXmlFile<LocationVarXML>(_fileNameToSave, _newSaveData);
+        Base.SerializeToXmlFile<LocationVarXML>(_fileNameToSave, new LocationVarXML(locations));
     }
 
     private List<LocationVar> GetLocationsFromLocalXML()
@@ -375,7 +373,6 @@ public class LocationDataNew : MonoBehaviour
 
     private void SaveLocationsToLocalXML(LocationVar newTypeLocation)
     {
-        LocationVarXML _newSaveData = new LocationVarXML(_Locations);
-        Base.SerializeToXmlFile<LocationVarXML>(_fileNameToSave, _newSaveData);
+        Base.SerializeToXmlFile<LocationVarXML>(_fileNameToSave, new LocationVarXML(_Locations));
     }
 }
