@@ -65,7 +65,7 @@ public static class Base
 	public static bool isNewLevelOpen;
 	public static bool isWebBanner;
 
-	public static float cameraHight ()
+	public static float cameraHeight ()
 	{
 		return Camera.main.orthographicSize * 2f;
 	}
@@ -82,9 +82,9 @@ public static class Base
 	public static Vector3 objPositionCam (GameObject obj, float percX, float percY)
 	{
 		float startCamX = Camera.main.transform.position.x - (cameraWidth () / 2f);
-		float startCamY = Camera.main.transform.position.y - (cameraHight () / 2f);
+		float startCamY = Camera.main.transform.position.y - (cameraHeight () / 2f);
 		float endCamX = startCamX + cameraWidth ();
-		float endCamY = startCamY + cameraHight ();
+		float endCamY = startCamY + cameraHeight ();
 		float posX = startCamX + (percX / 100) * (endCamX - startCamX);
 		float posY = startCamY + (percY / 100) * (endCamY - startCamY);
 
@@ -127,9 +127,9 @@ public static class Base
 		}
 	}
 
-	public static void SetObjScaleCameraHight (GameObject obj, float original_size)
+	public static void SetObjScaleCameraHeight (GameObject obj, float original_size)
 	{
-		float currentSize = cameraHight ();
+		float currentSize = cameraHeight ();
 		float multscale = currentSize / original_size;
 		obj.transform.localScale = new Vector3 (multscale, multscale, multscale);
 	}
@@ -151,15 +151,15 @@ public static class Base
 
 	public static float objPositionCamY (float percY)
 	{
-		float startCamY = Camera.main.transform.position.y - (cameraHight () / 2f);
-		float endCamY = startCamY + cameraHight ();
+		float startCamY = Camera.main.transform.position.y - (cameraHeight () / 2f);
+		float endCamY = startCamY + cameraHeight ();
 		float posY = startCamY + (percY / 100) * (endCamY - startCamY);
 		return posY;
 	}
 
 	public static void SetMenuOrientScreen (GameObject obj)
 	{
-		float currentSize = cameraHight ();
+		float currentSize = cameraHeight ();
 		float multscale = currentSize / 11.36f;
 		obj.transform.localScale = new Vector3 (multscale, multscale, multscale);
 		obj.transform.position = new Vector3 (Camera.main.transform.position.x, Camera.main.transform.position.y, obj.transform.position.z);
@@ -167,7 +167,7 @@ public static class Base
 
 	public static void SetObjOrientScreen (GameObject obj)
 	{
-		float hCurSize = cameraHight ();
+		float hCurSize = cameraHeight ();
 		float multiscaleH = hCurSize / 11.36f;
 		obj.transform.localScale = new Vector3 (multiscaleH, multiscaleH, multiscaleH);
 	}
@@ -176,7 +176,7 @@ public static class Base
 	{
 		GameOrient gmOrient = ScreenOrient ();
 		float wCurSize = cameraWidth ();
-		float hCurSize = cameraHight ();
+		float hCurSize = cameraHeight ();
 		float multiscale;
 		if (gmOrient == GameOrient.Portrait) {
 			multiscale = hCurSize / 11.36f;
@@ -293,21 +293,21 @@ public static class Base
 	public static string respDeserialize (WWW response)
 	{
 		string answer = string.Empty;
-		Dictionary<string, string> dict = response.responseHeaders;
-		string Value1 = string.Empty;
-		if (dict.TryGetValue ("CONTENT-TYPE", out Value1)) {
-			if (Value1.Contains ("xml")) {
+		Dictionary<string, string> headers = response.responseHeaders;
+		string contentType = string.Empty;
+		if (headers.TryGetValue ("CONTENT-TYPE", out contentType)) {
+			if (contentType.Contains ("xml")) {
 				XmlSerializer deserializer = new XmlSerializer (typeof(getmodel));
-				MemoryStream memStrm = new MemoryStream (response.bytes);
+				MemoryStream stream = new MemoryStream (response.bytes);
 				XmlReaderSettings settings = new XmlReaderSettings ();
 				settings.DtdProcessing = DtdProcessing.Prohibit;
 				settings.XmlResolver = null;
-				XmlReader xmlReader = XmlReader.Create (memStrm, settings);
+				XmlReader xmlReader = XmlReader.Create (stream, settings);
 				getmodel item = deserializer.Deserialize (xmlReader) as getmodel;
 				answer = item.resp;
 			} else {
-				Dictionary<string, object> dict2 = Json.Deserialize (response.text) as Dictionary<string, object>;
-				answer = (string)dict2 ["resp"];
+				Dictionary<string, object> json = Json.Deserialize (response.text) as Dictionary<string, object>;
+				answer = (string)json ["resp"];
 			}
 		}
 		return answer;
@@ -442,8 +442,8 @@ public static class Base
 	public static void playSound (GameObject obj)
 	{
 		var dataController = Base.dataController ();
-		var musicState = dataController.GetSoundState ();
-		if (musicState == 1) {
+		var soundState = dataController.GetSoundState ();
+		if (soundState == 1) {
 			if (obj != null)
 				obj.GetComponent<AudioSource> ().Play ();
 		}
@@ -457,19 +457,19 @@ public static class Base
 	}
 
 	#region SerializeXML
-	public static void SerializeToXmlFile<T> (string namefile, T typ)
+	public static void SerializeToXmlFile<T> (string namefile, T data)
 	{
 		using (FileStream writer = new FileStream (Application.persistentDataPath + "/" + namefile, FileMode.Create)) {
-			System.Xml.Serialization.XmlSerializer f = new System.Xml.Serialization.XmlSerializer (typeof(T));
-			f.Serialize (writer, typ);
+			System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer (typeof(T));
+			serializer.Serialize (writer, data);
 		}
 	}
 
 	public static void DeserializeFromXmlFile<T> (string namefile, out T item)
 	{
 		using (FileStream reader = new FileStream (Application.persistentDataPath + "/" + namefile, FileMode.Open)) {
-			System.Xml.Serialization.XmlSerializer f = new System.Xml.Serialization.XmlSerializer (typeof(T));
-			item = (T)f.Deserialize (reader);
+			System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer (typeof(T));
+			item = (T)serializer.Deserialize (reader);
 		}
 	}
 	#endregion

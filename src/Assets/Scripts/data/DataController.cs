@@ -148,9 +148,9 @@ public class DataController : MonoBehaviour
 
     IEnumerator SyncRoutine()
     {
-        GameObject SyncLogo = InstantiateSyncLogo();
+        GameObject syncLogo = InstantiateSyncLogo();
 
-        Sync SyncLogoScript = SyncLogo.GetComponent<Sync>();
+        Sync SyncLogoScript = syncLogo.GetComponent<Sync>();
         SyncLogoScript.ShowSync();
         float timeToFail = Time.time + SecondsToSync;
 
@@ -159,7 +159,7 @@ public class DataController : MonoBehaviour
             if (this.WhoIsSynchronized.isAllSynchronized)
             {
                 Debug.Log("All Data is synchronized");
-                if (SyncLogo != null)
+                if (syncLogo != null)
                 {
                     SyncLogoScript.SyncFinished();
                 }
@@ -170,7 +170,7 @@ public class DataController : MonoBehaviour
             }
             if (Time.time > timeToFail)
             {
-                if (SyncLogo != null)
+                if (syncLogo != null)
                 {
                     SyncLogoScript.SyncFailed();
                 }
@@ -248,13 +248,13 @@ public class DataController : MonoBehaviour
        xmlDoc.AppendChild(rootNode);
         
        // забиваем настройки пустышками для начала
-       XmlElement musicElement = xmlDoc.CreateElement("sound");
+       XmlElement soundElement = xmlDoc.CreateElement("sound");
+       soundElement.InnerText = 1.ToString();
+       rootNode.AppendChild(soundElement);
+        
+       XmlElement musicElement = xmlDoc.CreateElement("music");
        musicElement.InnerText = 1.ToString();
        rootNode.AppendChild(musicElement);
-        
-       XmlElement soundElement = xmlDoc.CreateElement("music");
-       soundElement.InnerText = (1).ToString();
-       rootNode.AppendChild(soundElement);
 
        xmlDoc.Save(path);
     }
@@ -316,9 +316,9 @@ public class DataController : MonoBehaviour
         soundtag.InnerText = sound.ToString();
         root.AppendChild(soundtag);
 
-        StreamWriter wroter = File.CreateText(settingsPath);
-        settingsDoc.Save(wroter);
-        wroter.Close();
+        StreamWriter writer = File.CreateText(settingsPath);
+        settingsDoc.Save(writer);
+        writer.Close();
     }
         
 
@@ -344,9 +344,9 @@ public class DataController : MonoBehaviour
         soundtag.InnerText = state.ToString();
         root.AppendChild(soundtag);
 
-        StreamWriter wroter = File.CreateText(settingsPath);
-        settingsDoc.Save(wroter);
-        wroter.Close();
+        StreamWriter writer = File.CreateText(settingsPath);
+        settingsDoc.Save(writer);
+        writer.Close();
     }
 
     #endregion

@@ -42,8 +42,8 @@ public class CameraControllerMap : MonoBehaviour
         begin = GameObject.Find("map_begin").transform.position;
         end = GameObject.Find("map_end").transform.position;
         _inertionControll = new CameraMovement(gameObject,
-            Mathf.Abs(begin.y - transform.position.y) - Base.cameraHight() / 2.0f,
-            Mathf.Abs(end.y - transform.position.y) - Base.cameraHight() / 2.0f);
+            Mathf.Abs(begin.y - transform.position.y) - Base.cameraHeight() / 2.0f,
+            Mathf.Abs(end.y - transform.position.y) - Base.cameraHeight() / 2.0f);
     }
 
     // Update is called once per frame
@@ -106,8 +106,8 @@ public class CameraControllerMap : MonoBehaviour
     {
         clampBeginX = GameObject.Find("map_begin").transform.position.x + Base.cameraWidth() / 2.0f;
         clampEndX = GameObject.Find("map_end").transform.position.x - Base.cameraWidth() / 2.0f;
-        clampBeginY = GameObject.Find("map_begin").transform.position.y + Base.cameraHight() / 2.0f;
-        clampEndY = GameObject.Find("map_end").transform.position.y - Base.cameraHight() / 2.0f;
+        clampBeginY = GameObject.Find("map_begin").transform.position.y + Base.cameraHeight() / 2.0f;
+        clampEndY = GameObject.Find("map_end").transform.position.y - Base.cameraHeight() / 2.0f;
 
         Vector3 objPos = numround.transform.position;
         if (direct.ToString() == "Vertical")
