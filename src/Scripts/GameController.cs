@@ -55,49 +55,49 @@ public class GameController : MonoBehaviour
     int numRound;
     TextMesh visualDebugger;
 
-    private AudioSource _butonPressSound;
+    private AudioSource _buttonPressSound;
     AudioSource buttonPressSound
     {
         get
         {
-            if (_butonPressSound == null)
+            if (_buttonPressSound == null)
             {
-                _butonPressSound = Base.getChildObjectByName(gameObject, "sound_buttonPressed").GetComponent<AudioSource>();
-                if (_butonPressSound == null)
+                _buttonPressSound = Base.getChildObjectByName(gameObject, "sound_buttonPressed").GetComponent<AudioSource>();
+                if (_buttonPressSound == null)
                 {
                     Debug.LogError("Can't find audio source: 'sound_buttonPressed'");
                 }
             }
-            return _butonPressSound;
+            return _buttonPressSound;
         }
         set
         {
-            _butonPressSound = value;
+            _buttonPressSound = value;
         }
     }
 
-    private AudioSource _butonReleseSound;
-    AudioSource buttonReleseSound
+    private AudioSource _buttonReleaseSound;
+    AudioSource buttonReleaseSound
     {
         get
         {
-            if (_butonReleseSound == null)
+            if (_buttonReleaseSound == null)
             {
-                _butonReleseSound = Base.getChildObjectByName(gameObject, "sound_buttonRelesed").GetComponent<AudioSource>();
-                if (_butonReleseSound == null)
+                _buttonReleaseSound = Base.getChildObjectByName(gameObject, "sound_buttonRelesed").GetComponent<AudioSource>();
+                if (_buttonReleaseSound == null)
                 {
                     Debug.LogError("Can't find audio source: 'sound_buttonRelesed'");
                 }
             }
-            return _butonReleseSound;
+            return _buttonReleaseSound;
         }
         set
         {
-            _butonReleseSound = value;
+            _buttonReleaseSound = value;
         }
     }
 
-    string PerenosStrok(string stringTo)
+    string WrapLines(string stringTo)
     {
         string stringToReturn = String.Empty;
         char[] CharText = stringTo.ToCharArray();
@@ -133,7 +133,7 @@ public class GameController : MonoBehaviour
             {
                 gameObject.transform.position = Base.objPositionCam(gameObject, 0, 100);
 
-                visualDebugger.text = visualDebugger.text + "\n" + PerenosStrok(stringToShow);
+                visualDebugger.text = visualDebugger.text + "\n" + WrapLines(stringToShow);
             }
         }
     }
@@ -182,7 +182,7 @@ public class GameController : MonoBehaviour
         }
     }
 
-    public IEnumerator CouroutinerWithStringResponse(WWWForm form, string URL, Action<string> callback)
+    public IEnumerator CoroutinerWithStringResponse(WWWForm form, string URL, Action<string> callback)
     {
         WWW connect = new WWW(URL, form);
         yield return connect;
@@ -198,7 +198,7 @@ public class GameController : MonoBehaviour
         }
     }
 
-    public IEnumerator CouroutinerWithWWWResponse(WWWForm form, string URL, Action<WWW> callback)
+    public IEnumerator CoroutinerWithWWWResponse(WWWForm form, string URL, Action<WWW> callback)
     {            
         WWW connect = new WWW(URL, form);
         yield return connect;
@@ -277,7 +277,7 @@ public class GameController : MonoBehaviour
         {
             numRound = Base.curRound;
 
-            curRound = Instantiate(rounds[numRound - 1], positonRound(), Quaternion.identity) as GameObject;
+            curRound = Instantiate(rounds[numRound - 1], positionRound(), Quaternion.identity);
 
             Base.interfaceController().ScoresFBSynhro();
         }
@@ -440,11 +440,11 @@ public class GameController : MonoBehaviour
     {
         if ((SceneManager.GetActiveScene().name == "Round") && (curRound != null))
         {
-            curRound.transform.position = positonRound();
+            curRound.transform.position = positionRound();
         }
     }
 
-    Vector3 positonRound()
+    Vector3 positionRound()
     {
         Vector3 pos = new Vector3(0.0f, 0.0f, 0.0f);
         if (Base.ScreenOrient() == GameOrient.Landscape)
@@ -462,14 +462,14 @@ public class GameController : MonoBehaviour
         return pos;
     }
 
-    public void PlaySoundOnButtonPresed()
+    public void PlaySoundOnButtonPressed()
     {
         buttonPressSound.Play();
     }
 
-    public void PlaySoundOnButtonRelesed()
+    public void PlaySoundOnButtonReleased()
     {
-        buttonReleseSound.Play();
+        buttonReleaseSound.Play();
     }
 
     public void PlaySoundCoinsDrop()
@@ -603,11 +603,11 @@ public class GameController : MonoBehaviour
     //Chest
     public int ChestBooster(int roundnum)
     {
-        foreach (Chest chs in chests)
+        foreach (Chest chest in chests)
         {
-            if (chs.startRound == roundnum)
+            if (chest.startRound == roundnum)
             {
-                return chs.number;
+                return chest.number;
             }
         }
         return 0;

@@ -35,7 +35,7 @@ public class AdsController : MonoBehaviour
 
     #endregion
 
-    public static bool IsSomeVideoAvalible()
+    public static bool IsSomeVideoAvailable()
     {
         if (UnityAdsIsInit)
             if (Advertisement.IsReady("rewardedVideo"))
@@ -136,7 +136,7 @@ public class AdsController : MonoBehaviour
     #endregion
     #region Open_Close_Menu
 
-    public static void OpenAdNotAvalible()
+    public static void OpenAdNotAvailable()
     {
         Base.sendMessageToObject("InterfaceController", "OpenMenuNoVideoAdsAvalible");
         _MenuDoubleRewardObj = GameObject.FindGameObjectWithTag("AdNotAvalible");
@@ -145,7 +145,7 @@ public class AdsController : MonoBehaviour
             { }
         ));
     }
-    public static void OpenWindowCoinsPonfirm(System.Action FuncToRunIfButtonPressed)
+    public static void OpenWindowCoinsConfirm(System.Action FuncToRunIfButtonPressed)
     {
         if (_LocalRequest.CoinsCountToDouble > 0)
         {
@@ -198,7 +198,7 @@ public class AdsController : MonoBehaviour
             if (AdsRequest.WindowType == ConfirmWindow.DoubleCoins && Advertisement.IsReady("rewardedVideo"))
             {
                 Debug.Log("<Unity ADS> Launch video");
-                OpenWindowCoinsPonfirm(PlayVideoFromUnityAds);
+                OpenWindowCoinsConfirm(PlayVideoFromUnityAds);
                 return;
             }
         }
@@ -209,7 +209,7 @@ public class AdsController : MonoBehaviour
             if (AdsRequest.WindowType == ConfirmWindow.DoubleCoins)
             { }
         }
-        OpenAdNotAvalible();
+        OpenAdNotAvailable();
     }
     public static void PlayVideoFromUnityAds()
     {

@@ -43,7 +43,7 @@ public class AnalyticsController : MonoBehaviour
                         form.AddField("DESCRIPTION", Description); DebugString += "DESCRIPTION: " + Description + "\n";
 
                         GameController.instance.StartMyCoroutine(
-                            GameController.instance.CouroutinerWithWWWResponse(form, "https://game-backend.example/PHPforAPP/BugAnalytics/BugAnalytics.php",
+                            GameController.instance.CoroutinerWithWWWResponse(form, "https://game-backend.example/PHPforAPP/BugAnalytics/BugAnalytics.php",
                                 delegate (WWW myReturnValue)
                                 {
                                     DebugString += "\nReponse: " + myReturnValue.text + "\n";
@@ -76,7 +76,7 @@ public class AnalyticsController : MonoBehaviour
             }
 
             GameController.instance.StartMyCoroutine(
-                GameController.instance.CouroutinerWithWWWResponse(form, "https://game-backend.example/PHPforAPP/Analytics/ExtendedAnalytics.php",
+                GameController.instance.CoroutinerWithWWWResponse(form, "https://game-backend.example/PHPforAPP/Analytics/ExtendedAnalytics.php",
                     delegate (WWW myReturnValue)
                     {
                         DebugString += "\n\nResponse: " + myReturnValue.text + "\n";

@@ -26,7 +26,7 @@ public class menu_complete_coins_double : MonoBehaviour
         X2Button = Base.getChildObjectByName(gameObject, "X2Button");
         StartCoroutine(StartAnim(SecondsForFirstAnim, CoinsEarned));
 
-        if (temp && AdsController.IsSomeVideoAvalible())
+        if (temp && AdsController.IsSomeVideoAvailable())
         {
             X2Button.SetActive(true);
             ColliderToX2Button.enabled = true;

@@ -98,7 +98,7 @@ public class TouchMethodHolder
 					ani.Play(animOnPressed.name);
 			
 					if (DataController.instance.GetSoundState() == 1)
-						GameController.instance.PlaySoundOnButtonPresed();
+						GameController.instance.PlaySoundOnButtonPressed();
 					isPresed = true;
 
 				}
@@ -135,7 +135,7 @@ public class TouchMethodHolder
 			
 				ani.Play(animOnRelesed.name);
 				if (DataController.instance.GetSoundState() == 1)
-					GameController.instance.PlaySoundOnButtonRelesed();
+					GameController.instance.PlaySoundOnButtonReleased();
 				isPresed = false;
 			} 
 			else
