@@ -41,7 +41,7 @@ public class MenuBooster : MenuWindow
         AnalyticsParametrs = new Dictionary<string, string>();
         AnalyticsParametrs.Add("ACTION", "boosterRD" + numbooster + " Level" + Base.curRound);
         AnalyticsParametrs.Add("ACTIONPART", "TRY");
-        AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+        AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
 
         textTime = Base.getChildObjectByName(Base.getChildObjectByName(gameObject, "m_booster"), "textTime").GetComponent<TextMesh>();
         textRecharge = Base.getChildObjectByName(Base.getChildObjectByName(gameObject, "m_booster"), "textRecharge").GetComponent<TextMesh>();
@@ -77,7 +77,7 @@ public class MenuBooster : MenuWindow
                 {
                     AnalyticsParametrs = new Dictionary<string, string>();
                     AnalyticsParametrs.Add("ACTION", "OpenStore_BoosterRD" + numbooster + " Level_" + Base.curRound);
-                    AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+                    AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
                     Base.sendMessageToObject("InterfaceController", "OpenStore");
                 }
                 else
@@ -87,7 +87,7 @@ public class MenuBooster : MenuWindow
                         AnalyticsParametrs = new Dictionary<string, string>();
                         AnalyticsParametrs.Add("ACTION", "boosterRD" + numbooster + " Level_" + Base.curRound);
                         AnalyticsParametrs.Add("ACTIONPART", "BUY");
-                        AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+                        AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
                         if (SceneManager.GetActiveScene().name == "Round")
                         {
                             hudboosters.ActivateBooster(numbooster);

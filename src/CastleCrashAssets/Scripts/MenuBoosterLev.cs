@@ -39,7 +39,7 @@ public class MenuBoosterLev : MenuWindow
         {
             AnalyticsParametrs = new Dictionary<string, string>();
             AnalyticsParametrs.Add("ACTION", "OpenStore_BoosterLD" + numbooster + " Level" + Base.curRound);
-            AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+            AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
             Base.sendMessageToObject("InterfaceController", "OpenStore");
         }
         else
@@ -54,7 +54,7 @@ public class MenuBoosterLev : MenuWindow
             AnalyticsParametrs.Add("ACTION", "BoosterLD" + numbooster + " Level" + Base.curRound);
             AnalyticsParametrs.Add("ACTIONPART", "BUY");
             AnalyticsParametrs.Add("COINS", DataController.instance.CoinsController.coins.ToString());
-            AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+            AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
             CloseWindowAnim();
         }
     }

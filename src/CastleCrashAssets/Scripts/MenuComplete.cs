@@ -57,7 +57,7 @@ public class MenuComplete : MenuWindow
                 AnalyticsParametrs.Add("ACTIONPART", " Next_action_Close");
                 AnalyticsParametrs.Add("MOVESLEFT", ScenesCommutator.instance.howManyMovesLeftFromRound.ToString());
                 AnalyticsParametrs.Add("SCORES", hudtarget.GetScore().ToString());
-                AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+                AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
 
                 SceneManager.LoadScene("Menu");
             }
@@ -75,7 +75,7 @@ public class MenuComplete : MenuWindow
                 AnalyticsParametrs.Add("ACTIONPART", " Next_action_Replay");
                 AnalyticsParametrs.Add("MOVESLEFT", ScenesCommutator.instance.howManyMovesLeftFromRound.ToString());
                 AnalyticsParametrs.Add("SCORES", hudtarget.GetScore().ToString());
-                AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+                AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
 
                 SceneManager.LoadScene("Menu");
             }
@@ -100,7 +100,7 @@ public class MenuComplete : MenuWindow
                 AnalyticsParametrs.Add("ACTIONPART", " Next_action_Next");
                 AnalyticsParametrs.Add("MOVESLEFT", ScenesCommutator.instance.howManyMovesLeftFromRound.ToString());
                 AnalyticsParametrs.Add("SCORES", hudtarget.GetScore().ToString());
-                AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+                AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
 
                 SceneManager.LoadScene("Menu");
             }

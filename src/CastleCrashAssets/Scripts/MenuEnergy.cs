@@ -98,7 +98,7 @@ public class MenuEnergy : MenuWindow
                 AnalyticsParametrs = new Dictionary<string, string>();
                 AnalyticsParametrs.Add("ACTION", "Buy_coins_from_map");
                 AnalyticsParametrs.Add("COINS", DataController.instance.CoinsController.coins.ToString());
-                AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+                AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
 
                 Base.sendMessageToObject("InterfaceController", "OpenEnergyAdded");
             },true);
@@ -107,7 +107,7 @@ public class MenuEnergy : MenuWindow
         {
             AnalyticsParametrs = new Dictionary<string, string>();
             AnalyticsParametrs.Add("ACTION", "Open_store_by_Menu_Energy");
-            AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+            AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
             Base.sendMessageToObject("InterfaceController", "OpenStore");
         }
     }

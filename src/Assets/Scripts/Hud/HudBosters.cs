@@ -355,7 +355,7 @@ public class HudBosters : MonoBehaviour
                 AnalyticsParametrs = new Dictionary<string, string>();
                 AnalyticsParametrs.Add("ACTION", "boosterRD"+ num_booster + " Level_" + Base.curRound);
                 AnalyticsParametrs.Add("ACTIONPART", "Used?");
-                AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+                AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
             }
         }
     }

@@ -30,7 +30,7 @@ public class HudMapCoins : MonoBehaviour
                     AnalyticsParametrs = new Dictionary<string, string>();
                     AnalyticsParametrs.Add("ACTION", "MapCoins");
                     AnalyticsParametrs.Add("ACTIONPART", "OpenStore");
-                    AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+                    AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
 
                     Base.sendMessageToObject("InterfaceController", "OpenStore");
                 }

@@ -56,7 +56,7 @@ public class AnalyticsController : MonoBehaviour
     }
 
 
-    public void ExtendedAalytics(Dictionary<string,string> eventData)
+    public void ExtendedAnalytics(Dictionary<string,string> eventData)
     {
         if(UseOurAnalytics && Facebook.Unity.FB.IsLoggedIn)
         {

@@ -124,7 +124,7 @@ public class MenuLocation : MenuWindow
                     AnalyticsParametrs = new Dictionary<string, string>();
                     AnalyticsParametrs.Add("ACTION", "MenuLocation"+numLocation);
                     AnalyticsParametrs.Add("ACTIONPART", "OpenStore");
-                    AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+                    AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
 
                     Base.sendMessageToObject("InterfaceController", "OpenStore");
                 }
@@ -136,7 +136,7 @@ public class MenuLocation : MenuWindow
                     AnalyticsParametrs.Add("ACTION", "MenuLocation"+numLocation);
                     AnalyticsParametrs.Add("ACTIONPART", "BuyKeys");
                     AnalyticsParametrs.Add("COINS", DataController.instance.CoinsController.coins.ToString());
-                    AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+                    AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
                     
                     Base.PhasesStack.Push(Phases.WaitUser);
 
@@ -180,7 +180,7 @@ public class MenuLocation : MenuWindow
                 AnalyticsParametrs = new Dictionary<string, string>();
                 AnalyticsParametrs.Add("ACTION", "MenuLocation"+numLocation);
                 AnalyticsParametrs.Add("ACTIONPART", "OpenAskKeyFriends");
-                AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+                AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
 
                 Base.sendMessageToObject("InterfaceController", "OpenAskKeyFriends");
             }
@@ -195,7 +195,7 @@ public class MenuLocation : MenuWindow
                     AnalyticsParametrs = new Dictionary<string, string>();
                     AnalyticsParametrs.Add("ACTION", "MenuLocation"+numLocation);
                     AnalyticsParametrs.Add("ACTIONPART", "StartSearchKeys");
-                    AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+                    AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
 
                     textRecharge.text = "Searching...";
                     DataController.instance.LocationsController.AddOrModify(numLocation, "true", System.DateTime.Now.ToString(), key1, key2, key3); 

@@ -40,7 +40,7 @@ public class MenuOutOfMoves : MenuWindow {
             AnalyticsParametrs.Add("ACTION", "MenuOutOfMoves_Level"+Base.curRound);
             AnalyticsParametrs.Add("ACTIONPART", "Buy5Moves");
             AnalyticsParametrs.Add("COINS", DataController.instance.CoinsController.coins.ToString());
-            AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+            AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
 
             Base.hudMoves().CheckStateCat();
 
@@ -52,7 +52,7 @@ public class MenuOutOfMoves : MenuWindow {
             AnalyticsParametrs = new Dictionary<string, string>();
             AnalyticsParametrs.Add("ACTION", "MenuOutOfMoves_Level"+Base.curRound);
             AnalyticsParametrs.Add("ACTIONPART", "OpenStore");
-            AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+            AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
 
             Base.sendMessageToObject("InterfaceController", "OpenStore");
         }

@@ -62,7 +62,7 @@ public class MenuFailed : MenuWindow
                     AnalyticsParametrs.Add("ACTION", "Level_failed" + Base.curRound);
                     AnalyticsParametrs.Add("ACTIONPART", "IsContinue_false");
                     AnalyticsParametrs.Add("SCORE", hudtarget.GetScore().ToString());
-                    AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+                    AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
                     Base.PhasesStack.Push(Phases.WaitUser);
 					DataController.instance.EnergyController.energy --;
                     SceneManager.LoadScene("Menu");
@@ -76,7 +76,7 @@ public class MenuFailed : MenuWindow
                     AnalyticsParametrs.Add("ACTION", "Level_failed" + Base.curRound);
                     AnalyticsParametrs.Add("ACTIONPART", "IsContinue_true");
                     AnalyticsParametrs.Add("SCORE", hudtarget.GetScore().ToString());
-                    AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+                    AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
                     Base.PhasesStack.Push(Phases.Replay);
                     DataController.instance.EnergyController.energy--;
                     SceneManager.LoadScene("Menu");

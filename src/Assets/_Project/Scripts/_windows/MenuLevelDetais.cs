@@ -53,7 +53,7 @@ public class MenuLevelDetais : MenuWindow
             {
                 AnalyticsParametrs = new Dictionary<string, string>();
                 AnalyticsParametrs.Add("ACTION", "Level_Start" + Base.curRound);
-                AnalyticsController.instance.ExtendedAalytics(AnalyticsParametrs);
+                AnalyticsController.instance.ExtendedAnalytics(AnalyticsParametrs);
                 Base.getChildObjectByName(Base.getChildObjectByName(gameObject, "b_play"), "b_play_pivot").GetComponentInChildren<Animator>().SetInteger("StateButton", 1);
             }
 
