@@ -152,7 +152,7 @@ public class EnergyData : MonoBehaviour
             });
     }
     
-    IEnumerator WriteSpecificallyEnergyValueServ(Energy specifically)
+    IEnumerator WriteSpecificallyEnergyValueServ(Energy energyToWrite)
     {
         bool isSyncDone = false;
         // with the server read failing, gives up as DataController's sync does
@@ -167,7 +167,7 @@ public class EnergyData : MonoBehaviour
                     {
                         ReadEnergyValueServ((Energy energyServ) =>
                         {
-                            int countToSet = specifically.count - energyServ.count;
+                            int countToSet = energyToWrite.count - energyServ.count;
                             WriteEnergyValueServ(countToSet);
                             isSyncDone = true;
                         });
@@ -180,7 +180,7 @@ public class EnergyData : MonoBehaviour
         }
     }
 
-    private void WriteEnergyValueServ(int count_plus)
+    private void WriteEnergyValueServ(int countToAdd)
     {
         if (Facebook.Unity.FB.IsLoggedIn)
         {
@@ -192,7 +192,7 @@ public class EnergyData : MonoBehaviour
                         // write to serv
                         WWWForm form = new WWWForm();
                         form.AddField("IDU", Facebook.Unity.AccessToken.CurrentAccessToken.UserId.ToString()); // Collect information
-                        form.AddField("COUNT", count_plus);
+                        form.AddField("COUNT", countToAdd);
                         form.AddField("TIME", date.ToString());
                         // send to the server
                         StartDataCoroutine("SaveEnergyToServer", CoroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "SetEnergyCountServ.php", (string myReturnValue) =>
@@ -219,7 +219,7 @@ public class EnergyData : MonoBehaviour
         }
     }
 
-    public void WriteEnergyValueServ(int count_plus, Action<bool> response)
+    public void WriteEnergyValueServ(int countToAdd, Action<bool> response)
     {
         if (Facebook.Unity.FB.IsLoggedIn)
         {
@@ -231,7 +231,7 @@ public class EnergyData : MonoBehaviour
                         // write to serv
                         WWWForm form = new WWWForm();
                         form.AddField("IDU", Facebook.Unity.AccessToken.CurrentAccessToken.UserId.ToString()); // Collect information
-                        form.AddField("COUNT", count_plus);
+                        form.AddField("COUNT", countToAdd);
                         form.AddField("TIME", date.ToString());
                         // send to the server
                         StartDataCoroutine("SaveEnergyToServer", CoroutinerWithStringResponse(form, DataController.instance.PHPFolderOnServer + "SetEnergyCountServ.php", (string myReturnValue) =>

@@ -186,23 +186,23 @@ public class LocationDataNew : MonoBehaviour
     {
         if (_Locations != null && _Locations != null)
         {
-            List<LocationVar> Locations = new List<LocationVar>();
+            List<LocationVar> sortedLocations = new List<LocationVar>();
             for (int i = 1; i <= _Locations.Count; i++)
             {
                 for(int j = 0; j < _Locations.Count; j++)
                 {
                     if(_Locations[j]._numOfLocation == i)
                     {
-                        Locations.Add(_Locations[j]);
+                        sortedLocations.Add(_Locations[j]);
                         break;
                     }
                 }
             }
-            for (int i = 0; i < Locations.Count; i++)
+            for (int i = 0; i < sortedLocations.Count; i++)
             {
-                if (Locations[i].state._locationState == LocationStates.Closed || Locations[i].state._locationState == LocationStates.Started)
+                if (sortedLocations[i].state._locationState == LocationStates.Closed || sortedLocations[i].state._locationState == LocationStates.Started)
                 {
-                    Resp(Locations[i]);
+                    Resp(sortedLocations[i]);
                     return;
                 }
             }
