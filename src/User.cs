@@ -87,12 +87,12 @@ public class User
 
 		
 
-	public virtual void SendInvite (string massege)
+	public virtual void SendInvite (string message)
 		{
 			if (idUser != null && Box == false) {
 				List<string> inviteUsers = new List<string> ();
 				inviteUsers.Add (idUser);
-				FB.AppRequest (massege, inviteUsers, null, null, null, string.Empty, Base.nameGame, (CallbackVar) => {
+				FB.AppRequest (message, inviteUsers, null, null, null, string.Empty, Base.nameGame, (CallbackVar) => {
 					
 					if (!CallbackVar.RawResult.Contains ("cancelled") && !CallbackVar.RawResult.Contains ("error_code") && !CallbackVar.RawResult.Contains ("canceled") && !CallbackVar.RawResult.Contains ("error")) {
 						Box = true;
@@ -101,12 +101,12 @@ public class User
 				});	
 			}
 		}
-		public virtual void SendInvite (string massege, Action<bool> resp)
+		public virtual void SendInvite (string message, Action<bool> resp)
 		{
 				if (idUser != null && Box == false) {
 						List<string> inviteUsers = new List<string> ();
 						inviteUsers.Add (idUser);
-						FB.AppRequest (massege, inviteUsers, null, null, null, string.Empty, Base.nameGame, (CallbackVar) => {
+						FB.AppRequest (message, inviteUsers, null, null, null, string.Empty, Base.nameGame, (CallbackVar) => {
 								if (!CallbackVar.RawResult.Contains ("cancelled") && !CallbackVar.RawResult.Contains ("error_code") && !CallbackVar.RawResult.Contains ("canceled") && !CallbackVar.RawResult.Contains ("error")) {
 										Box = true;
 										DataController.instance.socialNetworkController.UpdateUserData (this);
@@ -121,15 +121,15 @@ public class User
 		}
 		public virtual void SendLife (Action method = null)
 	{
-		string massege = "I give you life for beat a rounds";
-		List<string> idFriendsSE = new List<string> ();
-		idFriendsSE.Add (idUser);
-		string[] inviteUsers = idFriendsSE.ToArray ();
-		FB.AppRequest (massege, inviteUsers, null, null, null, string.Empty, Base.nameGame, SendTopListLivesReguestsCallback);
+		string message = "I give you life for beat a rounds";
+		List<string> recipients = new List<string> ();
+		recipients.Add (idUser);
+		string[] inviteUsers = recipients.ToArray ();
+		FB.AppRequest (message, inviteUsers, null, null, null, string.Empty, Base.nameGame, SendLifeCallback);
 		
 
 	
-		void SendTopListLivesReguestsCallback (IAppRequestResult CallbackVar)
+		void SendLifeCallback (IAppRequestResult CallbackVar)
 		{
 					
 						Dictionary<string, object> data = Json.Deserialize (CallbackVar.RawResult) as Dictionary<string, object>;

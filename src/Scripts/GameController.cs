@@ -279,7 +279,7 @@ public class GameController : MonoBehaviour
 
             curRound = Instantiate(rounds[numRound - 1], positonRound(), Quaternion.identity) as GameObject;
 
-            Base.interfaceController().ScoresFBSynhro();
+            Base.interfaceController().ScoresFBSynchro();
         }
 
         if (scene.name == "Menu")

@@ -250,7 +250,7 @@ public class InterfaceController : MonoBehaviour
                 {
                     Instantiate(connectMenu, posCon, Quaternion.identity);
                 });
-                ScoresFBSynhro();
+                ScoresFBSynchro();
             }
         }
     }
@@ -1156,7 +1156,7 @@ public class InterfaceController : MonoBehaviour
 		}
 
         #region User Score Synchro
-        public void ScoresFBSynhro()
+        public void ScoresFBSynchro()
         {
         }
         #endregion

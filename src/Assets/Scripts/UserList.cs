@@ -166,9 +166,9 @@ public class UserList : MonoBehaviour
 
             if (dataInDict.Count != 0)
             {
-                int lenghtList = dataInDict.Count;
-                lenghtList = lenghtList > 50 ? 50 : lenghtList;
-                for (int i = 0; i < lenghtList; i++)
+                int limit = dataInDict.Count;
+                limit = limit > 50 ? 50 : limit;
+                for (int i = 0; i < limit; i++)
                 {
                     var dictItemFriends = (Dictionary<string, object>)dataInDict[i];
                     Dictionary<string, string> detailsFriends = new Dictionary<string, string>();
@@ -211,7 +211,7 @@ public class UserList : MonoBehaviour
         List<string> tempList = new List<string>(_FriendsInAppDict.Keys);
         return tempList[(numInDict < tempList.Count ? numInDict : tempList.Count - 1)];
     }
-    public User GerInAPPUserByID(string ID)
+    public User GetInAppUserByID(string ID)
     {
         if (_FriendsInAppDict.ContainsKey(ID))
         {
@@ -274,7 +274,7 @@ public class UserList : MonoBehaviour
         return returnValue;
     }
 
-    public void SendLifes(List<User> listToSend)
+    public void SendLives(List<User> listToSend)
     {
         if (listToSend.Count > 0)
         {
@@ -291,10 +291,10 @@ public class UserList : MonoBehaviour
             }
             if (recipients.Count != 0)
             {
-                string[] messageReceipts = recipients.ToArray();
+                string[] recipientIds = recipients.ToArray();
                 FB.AppRequest(
                     message: title,
-                    to: messageReceipts,
+                    to: recipientIds,
                     filters: null,
                     excludeIds: null,
                     maxRecipients: null,
@@ -307,7 +307,7 @@ public class UserList : MonoBehaviour
 
     }
 
-    public void AskLifes(List<User> listToSend)
+    public void AskLives(List<User> listToSend)
     {
         if (listToSend.Count > 0)
         {
@@ -324,10 +324,10 @@ public class UserList : MonoBehaviour
             }
             if (recipients.Count != 0)
             {
-                string[] messageReceipts = recipients.ToArray();
+                string[] recipientIds = recipients.ToArray();
                 FB.AppRequest(
                     message: title,
-                    to: messageReceipts,
+                    to: recipientIds,
                     filters: null,
                     excludeIds: null,
                     maxRecipients: null,
@@ -356,10 +356,10 @@ public class UserList : MonoBehaviour
         }
         if (recipients.Count != 0)
         {
-            string[] messageReceipts = recipients.ToArray();
+            string[] recipientIds = recipients.ToArray();
             FB.AppRequest(
                 message: title,
-                to: messageReceipts,
+                to: recipientIds,
                 filters: null,
                 excludeIds: null,
                 maxRecipients: null,
@@ -431,9 +431,9 @@ public class UserList : MonoBehaviour
 
             if (dataInDict.Count != 0)
             {
-                int lenghtList = dataInDict.Count;
-                lenghtList = lenghtList > 50 ? 50 : lenghtList;
-                for (int i = 0; i < lenghtList; i++)
+                int limit = dataInDict.Count;
+                limit = limit > 50 ? 50 : limit;
+                for (int i = 0; i < limit; i++)
                 {
                     var dictItemFriends = (Dictionary<string, object>)dataInDict[i];
                     Dictionary<string, string> detailsFriends = new Dictionary<string, string>();
@@ -614,7 +614,7 @@ public class UserList : MonoBehaviour
         }
         return readyToInvite;
     }
-    public void SendInviteReguests(Action<int> coins)
+    public void SendInviteRequests(Action<int> coins)
     {
         string friends = string.Empty;
         string title = "Join to " + Base.nameGame + " adventures with me";
@@ -635,10 +635,10 @@ public class UserList : MonoBehaviour
         }
         if (recipients.Count != 0)
         {
-            string[] messageReceipts = recipients.ToArray();
+            string[] recipientIds = recipients.ToArray();
             FB.AppRequest(
                 message: title,
-                to: messageReceipts,
+                to: recipientIds,
                 filters: null,
                 excludeIds: null,
                 maxRecipients: null,
@@ -927,7 +927,7 @@ public class UserList : MonoBehaviour
     {
         for (int i = 0; i < listToSort.Count - 1; i++)
         {
-            bool swaped = false;
+            bool swapped = false;
             for (int j = 0; j < listToSort.Count - i - 1; j++)
             {
                 try
@@ -937,7 +937,7 @@ public class UserList : MonoBehaviour
                         User tmp = listToSort[j];
                         listToSort[j] = listToSort[j + 1];
                         listToSort[j + 1] = tmp;
-                        swaped = true;
+                        swapped = true;
                     }
                 }
                 catch
@@ -945,7 +945,7 @@ public class UserList : MonoBehaviour
                 }
 
             }
-            if (!swaped)
+            if (!swapped)
             {
                 break;
             }

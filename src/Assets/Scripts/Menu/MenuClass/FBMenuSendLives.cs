@@ -6,7 +6,7 @@ public class FBMenuSendLives : MenuWindow
 	public GameObject friendRow;
 	private List<GameObject> friendRows = new List<GameObject>();
 	private GameObject cameraList;
-	private List<User> UsersToSendLifes = new List<User>();
+	private List<User> usersToSendLives = new List<User>();
 
 	[SerializeField]
 	private MovementEnertionByTouchParams _inertionControll = null;
@@ -27,7 +27,7 @@ public class FBMenuSendLives : MenuWindow
 		cameraList.SetActive(true);
 
 		int countFriendsWhoPlayGame = DataController.instance.socialNetworkController.CountInAppFriends();
-		UsersToSendLifes = new List<User>(DataController.instance.socialNetworkController.GetRandomInAppUsers());
+		usersToSendLives = new List<User>(DataController.instance.socialNetworkController.GetRandomInAppUsers());
 		CheckBoxOnOff(true);
 		getListAskFriends();
 
@@ -110,11 +110,11 @@ public class FBMenuSendLives : MenuWindow
 		Vector3 place = new Vector3(gameObject.transform.position.x,
 		    startPlace, gameObject.transform.position.z - 0.1f);
 
-		for (int i = 0; i < UsersToSendLifes.Count; i++)
+		for (int i = 0; i < usersToSendLives.Count; i++)
 		{
 			GameObject row = (GameObject)Instantiate(friendRow, place, base.transform.rotation);
 
-			row.GetComponent<FBFriendRow>().userInfo = UsersToSendLifes[i];
+			row.GetComponent<FBFriendRow>().userInfo = usersToSendLives[i];
 			row.transform.localScale = pivot.transform.lossyScale;
 			row.transform.parent = pivot.transform;
 
@@ -140,7 +140,7 @@ public class FBMenuSendLives : MenuWindow
 			users.Add(item.GetComponent<FBFriendRow>().userInfo);
 		}
 
-		DataController.instance.socialNetworkController.SendLifes(users);
+		DataController.instance.socialNetworkController.SendLives(users);
 	}
 
 	void CheckBoxOnOff(bool on)

@@ -15,7 +15,7 @@ public class FBMenuTopList : MonoBehaviour
 	private FBFriendTopRow rowscript;
 	private List<User> _usersToLevDetails = new List<User>();
 	private List<User> _usersToInvite = new List<User>();
-	private List<User> _usersToSendLifes = new List<User>();
+	private List<User> _usersToSendLives = new List<User>();
 	private List<int> Nums = new List<int>();
 	private ButtonClass Buttons = new ButtonClass();
 

@@ -9,7 +9,7 @@ public class FBFriendTopLevelPortrait : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		userInfo = DataController.instance.socialNetworkController.GerInAPPUserByID (idUser);
+		userInfo = DataController.instance.socialNetworkController.GetInAppUserByID (idUser);
 
 		portrait = Base.getChildObjectByName (gameObject, "portrait");
 

@@ -8,7 +8,7 @@ public class FBMenuAskFriends : MenuWindow {
 
 	private GameObject cameraList;
 
-	List<User> UsersToSendLifes = new List<User> ();
+	List<User> usersToAsk = new List<User> ();
 
 	protected override void Awake() {
 		base.Awake ();
@@ -26,7 +26,7 @@ public class FBMenuAskFriends : MenuWindow {
 		cameraList.SetActive (true);
 		int count = DataController.instance.socialNetworkController.CountInAppFriends ();
 
-		UsersToSendLifes = new List<User>(DataController.instance.socialNetworkController.GetRandomInAppUsers ());
+		usersToAsk = new List<User>(DataController.instance.socialNetworkController.GetRandomInAppUsers ());
 
 		CheckBoxOnOff (true);
 		getListAskFriends();
@@ -80,9 +80,9 @@ public class FBMenuAskFriends : MenuWindow {
 		GameObject askRows = Base.getChildObjectByName (gameObject, "rows_pivot");
 		float orientation = gameObject.transform.position.y + (3.9f * askRows.transform.lossyScale.y);
 		Vector3 line = new Vector3 (gameObject.transform.position.x, orientation, gameObject.transform.position.z - 0.1f);
-		for (int i = 0; i < UsersToSendLifes.Count; i++) {
+		for (int i = 0; i < usersToAsk.Count; i++) {
 			GameObject newRowAsk = (GameObject)Instantiate(friendRow,line,base.transform.rotation);
-			newRowAsk.GetComponent<FBFriendRow>().userInfo = UsersToSendLifes[i];
+			newRowAsk.GetComponent<FBFriendRow>().userInfo = usersToAsk[i];
 			newRowAsk.transform.localScale = askRows.transform.lossyScale; // apply scale parent transfrom to child transform
 			newRowAsk.transform.parent = askRows.transform; // change parent object
 			line = new Vector3(line.x,line.y - 2f * askRows.transform.lossyScale.y,line.z);
@@ -104,7 +104,7 @@ public class FBMenuAskFriends : MenuWindow {
 			users.Add(rows.GetComponent<FBFriendRow>().userInfo);
 		}
 
-		DataController.instance.socialNetworkController.AskLifes (users);
+		DataController.instance.socialNetworkController.AskLives (users);
 	}
 
 	private void CheckBoxOnOff(bool on) {

@@ -51,7 +51,7 @@ public class FBMenuInviteFriends : MenuWindow {
 				if(Base.GamePhase == Phases.FBInviteFriends) {
 					CloseWindowAnim(delegate() { 
 						cameraList.transform.parent = gameObject.transform; 
-						DataController.instance.socialNetworkController.SendInviteReguests(delegate (int coinsCount) { 
+						DataController.instance.socialNetworkController.SendInviteRequests(delegate (int coinsCount) { 
 							if(coinsCount > 0){
 								Base.interfaceController().OpenMenu(Base.interfaceController().earnedCoinsMenu).GetComponent<MenuEarnedCoins>().SetCoins(coinsCount);
 							}} 
@@ -120,7 +120,7 @@ public class FBMenuInviteFriends : MenuWindow {
 		}
 	}
 
-	private List<int> ShufleInviteFriendsList(int count) {
+	private List<int> ShuffleInviteFriendsList(int count) {
 		List<int> mix = new List<int>();
 
 		if (count > 0) {
