@@ -92,9 +92,9 @@ public class User
 			if (idUser != null && Box == false) {
 				List<string> inviteUsers = new List<string> ();
 				inviteUsers.Add (idUser);
-				FB.AppRequest (message, inviteUsers, null, null, null, string.Empty, Base.nameGame, (CallbackVar) => {
+				FB.AppRequest (message, inviteUsers, null, null, null, string.Empty, Base.nameGame, (result) => {
 					
-					if (!CallbackVar.RawResult.Contains ("cancelled") && !CallbackVar.RawResult.Contains ("error_code") && !CallbackVar.RawResult.Contains ("canceled") && !CallbackVar.RawResult.Contains ("error")) {
+					if (!result.RawResult.Contains ("cancelled") && !result.RawResult.Contains ("error_code") && !result.RawResult.Contains ("canceled") && !result.RawResult.Contains ("error")) {
 						Box = true;
 						DataController.instance.socialNetworkController.UpdateUserData (this);
 					}
@@ -106,8 +106,8 @@ public class User
 				if (idUser != null && Box == false) {
 						List<string> inviteUsers = new List<string> ();
 						inviteUsers.Add (idUser);
-						FB.AppRequest (message, inviteUsers, null, null, null, string.Empty, Base.nameGame, (CallbackVar) => {
-								if (!CallbackVar.RawResult.Contains ("cancelled") && !CallbackVar.RawResult.Contains ("error_code") && !CallbackVar.RawResult.Contains ("canceled") && !CallbackVar.RawResult.Contains ("error")) {
+						FB.AppRequest (message, inviteUsers, null, null, null, string.Empty, Base.nameGame, (result) => {
+								if (!result.RawResult.Contains ("cancelled") && !result.RawResult.Contains ("error_code") && !result.RawResult.Contains ("canceled") && !result.RawResult.Contains ("error")) {
 										Box = true;
 										DataController.instance.socialNetworkController.UpdateUserData (this);
 										resp (true);
@@ -129,10 +129,10 @@ public class User
 		
 
 	
-		void SendLifeCallback (IAppRequestResult CallbackVar)
+		void SendLifeCallback (IAppRequestResult result)
 		{
 					
-						Dictionary<string, object> data = Json.Deserialize (CallbackVar.RawResult) as Dictionary<string, object>;
+						Dictionary<string, object> data = Json.Deserialize (result.RawResult) as Dictionary<string, object>;
 						Dictionary<string, string> csResult = new Dictionary<string, string> ();
 						foreach (string s in data.Keys) {
 								if (s == "response") {
@@ -146,7 +146,7 @@ public class User
 								}
 						}
 					
-						if (!CallbackVar.RawResult.Contains ("cancelled") && !CallbackVar.RawResult.Contains ("error_code") && !CallbackVar.RawResult.Contains ("canceled") && !CallbackVar.RawResult.Contains ("error") && method != null) {
+						if (!result.RawResult.Contains ("cancelled") && !result.RawResult.Contains ("error_code") && !result.RawResult.Contains ("canceled") && !result.RawResult.Contains ("error") && method != null) {
 				method ();
 						}
 				}

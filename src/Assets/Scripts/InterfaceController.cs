@@ -514,8 +514,8 @@ public class InterfaceController : MonoBehaviour
 			        string[] users = message.Split(';');
 			        for (int i = 0; i < users.Length; i++)
 			        {
-				        string[] name_flag = users[i].Split(':');
-				        Base.friendInvite[i] = int.Parse(name_flag[1]); 
+				        string[] nameAndFlag = users[i].Split(':');
+				        Base.friendInvite[i] = int.Parse(nameAndFlag[1]); 
 			        }
 
 				}
@@ -530,9 +530,9 @@ public class InterfaceController : MonoBehaviour
 	        void SendInviteReguests()
 		     {     
 			        string friends = string.Empty; 
-			        string link= "Join to " + Base.nameGame + " adventures with me";
+			        string message= "Join to " + Base.nameGame + " adventures with me";
 					int count = Base.friendName.Count;
-					List<string> tokenslist = new List<string>();
+					List<string> recipients = new List<string>();
 					int countcoins = 0;
 			        earnedmenu = null;
 
@@ -541,7 +541,7 @@ public class InterfaceController : MonoBehaviour
 						{ 
 							if (Base.friendBox[i] == 1) 
 							{ 
-								tokenslist.Add(Base.friendId[i]);
+								recipients.Add(Base.friendId[i]);
 						        if (friends == string.Empty)
 						        {
 									friends = Base.GetUnicodeString(Base.friendName[i]);
@@ -556,12 +556,12 @@ public class InterfaceController : MonoBehaviour
 						        }
 							} 
 						} 
-				if(tokenslist.Count!=0)
+				if(recipients.Count!=0)
 				{
-					string[] _token = tokenslist.ToArray();
-         			FB.AppRequest(link, _token, null, null,null, string.Empty, Base.nameGame, delegate (IAppRequestResult CallbackVar) 
+					string[] recipientIds = recipients.ToArray();
+         			FB.AppRequest(message, recipientIds, null, null,null, string.Empty, Base.nameGame, delegate (IAppRequestResult result) 
 						{
-                            if (CallbackVar.RawResult.Contains("cancelled") || CallbackVar.RawResult.Contains("error_code") || CallbackVar.RawResult.Contains("canceled") || CallbackVar.RawResult.Contains("error"))
+                            if (result.RawResult.Contains("cancelled") || result.RawResult.Contains("error_code") || result.RawResult.Contains("canceled") || result.RawResult.Contains("error"))
 							{  
                                 earnedmenu = OpenMenu(Base.interfaceController().earnedCoinsMenu);
                                 earnedmenu.GetComponent<MenuEarnedCoins>().SetCoins(0);
@@ -688,43 +688,43 @@ public class InterfaceController : MonoBehaviour
         }
         void SendAskReguests()
                      {     
-				        string link= "I need more lives for beat a rounds, help"; 
+				        string message= "I need more lives for beat a rounds, help"; 
 						int count = Base.friendName.Count;
-						List<string> tokenslist = new List<string>();
+						List<string> recipients = new List<string>();
 				        for (int i = 0; i < count; i++)
 				        {
 					        if (Base.friendBox[i] == 1)
 					        {
-						        tokenslist.Add(Base.friendId[i]);
+						        recipients.Add(Base.friendId[i]);
 					        }
 				        }
-				        if (tokenslist.Count != 0)
+				        if (recipients.Count != 0)
 				        {
-					        string[] _token = tokenslist.ToArray();
-         			        FB.AppRequest(link, _token, null, null, null, string.Empty, Base.nameGame, delegate (IAppRequestResult sendLivesCallback) 
+					        string[] recipientIds = recipients.ToArray();
+         			        FB.AppRequest(message, recipientIds, null, null, null, string.Empty, Base.nameGame, delegate (IAppRequestResult result) 
 					        {
-								AskCallback(sendLivesCallback);
+								AskCallback(result);
 							}); 
 				        }
 		        }
         void SendAskKeyReguests()
         {
-            string link = "I need key for open location, help";
+            string message = "I need key for open location, help";
             int count = Base.friendName.Count;
-            List<string> tokenslist = new List<string>();
+            List<string> recipients = new List<string>();
             for (int i = 0; i < count; i++)
             {
                 if (Base.friendBox[i] == 1)
                 {
-                    tokenslist.Add(Base.friendId[i]);
+                    recipients.Add(Base.friendId[i]);
                 }
             }
-            if (tokenslist.Count != 0)
+            if (recipients.Count != 0)
             {
-                string[] _token = tokenslist.ToArray();
-                FB.AppRequest(link, _token, null, null, null, string.Empty, Base.nameGame, delegate (IAppRequestResult sendLivesCallback)
+                string[] recipientIds = recipients.ToArray();
+                FB.AppRequest(message, recipientIds, null, null, null, string.Empty, Base.nameGame, delegate (IAppRequestResult result)
                 {
-                    AskCallback(sendLivesCallback);
+                    AskCallback(result);
                 });
             }
         }
@@ -832,7 +832,7 @@ public class InterfaceController : MonoBehaviour
         }
 		void SendMessagesReguests()
 		{
-            List<string> tokenslist = new List<string>();
+            List<string> recipients = new List<string>();
             int livescount = 0;
             for (int i = 0; i < Base.messageId.Count; i++)
 			{
@@ -840,7 +840,7 @@ public class InterfaceController : MonoBehaviour
 				{
 					if (Base.messageBox[i] == 1)
 					{
-						tokenslist.Add(Base.friendId[i]);
+						recipients.Add(Base.friendId[i]);
 					}
 				}
 				else if (Base.messageType[i] == 1)
@@ -855,66 +855,66 @@ public class InterfaceController : MonoBehaviour
 			{
                 DataController.instance.EnergyController.energy += livescount;                
 			}
-			if (tokenslist.Count > 0)
+			if (recipients.Count > 0)
 			{
                     GameController.instance.StartMyCoroutine(GameController.instance.IsAppHaveConnectionToInternet(delegate (bool response)
                     {
                         if (response)
                         {
-                            string link = "I give you life for beat a rounds";
-                            string[] _token = tokenslist.ToArray();
-                            FB.AppRequest(link, _token, null, null, null, string.Empty, Base.nameGame, delegate (IAppRequestResult sendLivesCallback)
+                            string message = "I give you life for beat a rounds";
+                            string[] recipientIds = recipients.ToArray();
+                            FB.AppRequest(message, recipientIds, null, null, null, string.Empty, Base.nameGame, delegate (IAppRequestResult result)
                             {
                             });
                         }
                     }));
 			}
-			string keysid=string.Empty;
-            tokenslist.Clear();
+			string keySenderIds=string.Empty;
+            recipients.Clear();
 			for (int i = 0; i < Base.messageId.Count; i++)
 			{
 				if (Base.messageType[i] == 2)
 				{
 					if (Base.messageBox[i] == 1)
 					{
-						tokenslist.Add(Base.friendId[i]);
+						recipients.Add(Base.friendId[i]);
 					}
 				}
 				else if (Base.messageType[i] == 3)
 				{
 					if (Base.messageBox[i] == 1)
 					{
-						if (keysid == string.Empty)
+						if (keySenderIds == string.Empty)
 						{
-							keysid = Base.friendId[i].ToString();
+							keySenderIds = Base.friendId[i].ToString();
 						}
 						else
 						{
-							keysid += "," + Base.friendId[i].ToString();
+							keySenderIds += "," + Base.friendId[i].ToString();
 						}
 					}
 				}
 				string deleteRequest = "/" + Base.messageId[i];
 				FB.API(deleteRequest, HttpMethod.DELETE, messagesDeleteCallback);
 			}
-			if (keysid != string.Empty)
+			if (keySenderIds != string.Empty)
 			{
-				string[] keysid1 = keysid.Split(',');
+				string[] keySenders = keySenderIds.Split(',');
                 DataController.instance.LocationsController.GetLastUnopenedLocation(delegate (LocationVar LastLocation)
                 {
 					bool IsKeyAdded = false;
                     if (LastLocation != null)
                     {
 						string keys = LastLocation._key1 + "," + LastLocation._key2 + "," + LastLocation._key3;
-						for (int i = 0; i < keysid1.Length; i++)
+						for (int i = 0; i < keySenders.Length; i++)
 						{
-							if (!keys.Contains(keysid1[i]))
+							if (!keys.Contains(keySenders[i]))
 							{
 								if (LastLocation._key1 == "0")
 								{
-									LastLocation._key1 = keysid1[i];
-									LastLocation._key2 = keysid1[i];
-									LastLocation._key3 = keysid1[i];
+									LastLocation._key1 = keySenders[i];
+									LastLocation._key2 = keySenders[i];
+									LastLocation._key3 = keySenders[i];
 									IsKeyAdded = true;
 								}
 							}
@@ -931,15 +931,15 @@ public class InterfaceController : MonoBehaviour
 					}
                 });
 			}
-			if (tokenslist.Count > 0)
+			if (recipients.Count > 0)
 			{ 
                     GameController.instance.StartMyCoroutine(GameController.instance.IsAppHaveConnectionToInternet(delegate (bool response)
                     {
                         if (response)
                         {
-                            string link = "I give you key for open a location";
-                            string[] _token = tokenslist.ToArray();
-                            FB.AppRequest(link, _token, null, null, null, string.Empty, Base.nameGame, delegate (IAppRequestResult sendLivesCallback)
+                            string message = "I give you key for open a location";
+                            string[] recipientIds = recipients.ToArray();
+                            FB.AppRequest(message, recipientIds, null, null, null, string.Empty, Base.nameGame, delegate (IAppRequestResult result)
                             {
                             });
                         }
@@ -967,19 +967,19 @@ public class InterfaceController : MonoBehaviour
 		}
 		void SendTopListLivesReguests()
 		{
-			List<string> tokenslist = new List<string>();
+			List<string> recipients = new List<string>();
 	        for (int i = 0; i < Base.topfriendId.Count; i++)
 	        {
 				if (Base.topfriendBox[i] == 1 && Base.topfriendId[i]!= AccessToken.CurrentAccessToken.UserId.ToString())
 		        {
-					tokenslist.Add(Base.topfriendId[i]);
+					recipients.Add(Base.topfriendId[i]);
 		        }
 	        }
-			if (tokenslist.Count > 0)
+			if (recipients.Count > 0)
 			{
-				string link = "I give you life for beat a rounds";
-				string[] _token = tokenslist.ToArray();
-				FB.AppRequest(link, _token, null, null, null, string.Empty, Base.nameGame, delegate (IAppRequestResult sendLivesCallback)
+				string message = "I give you life for beat a rounds";
+				string[] recipientIds = recipients.ToArray();
+				FB.AppRequest(message, recipientIds, null, null, null, string.Empty, Base.nameGame, delegate (IAppRequestResult result)
 				{
 				});
 			} 
@@ -1132,20 +1132,20 @@ public class InterfaceController : MonoBehaviour
 	        }
 		void SendLivesReguests()
 		     {     
-				    string link= "I give you life for beat a rounds"; 
+				    string message= "I give you life for beat a rounds"; 
 					int count = Base.friendName.Count;
-					List<string> tokenslist = new List<string>();
+					List<string> recipients = new List<string>();
 			        for (int i = 0; i < count; i++)
 			        {
 				        if (Base.friendBox[i] == 1)
 				        {
-					        tokenslist.Add(Base.friendId[i]);
+					        recipients.Add(Base.friendId[i]);
 				        }
 			        }
-			        if (tokenslist.Count != 0)
+			        if (recipients.Count != 0)
 			        {
-				        string[] _token = tokenslist.ToArray();
-         			    FB.AppRequest(link, _token, null, null, null, string.Empty, Base.nameGame, delegate (IAppRequestResult sendLivesCallback) 
+				        string[] recipientIds = recipients.ToArray();
+         			    FB.AppRequest(message, recipientIds, null, null, null, string.Empty, Base.nameGame, delegate (IAppRequestResult result) 
 				        {
 				        });
 			        }

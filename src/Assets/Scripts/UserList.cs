@@ -175,9 +175,9 @@ public class UserList : MonoBehaviour
                     detailsFriends["id"] = (string)dictItemFriends["id"];
                     detailsFriends["name"] = (string)dictItemFriends["name"];
 
-                    string ID_of_user = (string)dictItemFriends["id"];
+                    string userId = (string)dictItemFriends["id"];
 
-                    User userToAdd = new User(ID_of_user, detailsFriends["name"], false, false);
+                    User userToAdd = new User(userId, detailsFriends["name"], false, false);
 
                     if (!_FriendsInAppList.Contains(new UserSerialized(userToAdd)))
                     {
@@ -185,10 +185,10 @@ public class UserList : MonoBehaviour
                     }
 
 
-                    if (!_FriendsInAppDict.ContainsKey(ID_of_user))
+                    if (!_FriendsInAppDict.ContainsKey(userId))
                     {
                         
-                        _FriendsInAppDict.Add(ID_of_user, userToAdd);
+                        _FriendsInAppDict.Add(userId, userToAdd);
                     }
                 }
 
@@ -446,19 +446,19 @@ public class UserList : MonoBehaviour
                     Dictionary<string, string> url = new Dictionary<string, string>();
                     url["url"] = (string)dictData["url"];
 
-                    string ID_of_user = (string)dictItemFriends["id"];
+                    string userId = (string)dictItemFriends["id"];
 
-                    if (!_FriendsInvitableDict.ContainsKey(ID_of_user))
+                    if (!_FriendsInvitableDict.ContainsKey(userId))
                     {
 
 
-                        User userToAdd = new User(ID_of_user, detailsFriends["name"], false, false, url["url"]);
-                        _FriendsInvitableDict.Add(ID_of_user, userToAdd);
+                        User userToAdd = new User(userId, detailsFriends["name"], false, false, url["url"]);
+                        _FriendsInvitableDict.Add(userId, userToAdd);
 
                         _FriendsInviteableList.Add(new UserSerialized(userToAdd));
                     }
 
-                    friendsList += (friendsList == string.Empty ? Base.GetUnicodeString(_FriendsInvitableDict[ID_of_user].nameUser) : ";" + Base.GetUnicodeString(_FriendsInvitableDict[ID_of_user].nameUser));
+                    friendsList += (friendsList == string.Empty ? Base.GetUnicodeString(_FriendsInvitableDict[userId].nameUser) : ";" + Base.GetUnicodeString(_FriendsInvitableDict[userId].nameUser));
                 }
                 List<string> tempListToSetAvatar = new List<string>(_FriendsInvitableDict.Keys);
                 int counter = 0;
@@ -646,12 +646,12 @@ public class UserList : MonoBehaviour
                 title: Base.nameGame,
 
 
-                callback: CallbackVar =>
+                callback: result =>
                 {
-                    if (CallbackVar.RawResult.Contains("cancelled") ||
-                        CallbackVar.RawResult.Contains("error_code") ||
-                        CallbackVar.RawResult.Contains("canceled") ||
-                        CallbackVar.RawResult.Contains("error"))
+                    if (result.RawResult.Contains("cancelled") ||
+                        result.RawResult.Contains("error_code") ||
+                        result.RawResult.Contains("canceled") ||
+                        result.RawResult.Contains("error"))
                     {
                         coins.Invoke(0);
                     }

@@ -18,15 +18,15 @@ public class FBMessageRow : MonoBehaviour
     {
 	    StartCoroutine(getPhoto());
         string firstname = Base.friendName[numRow];
-		TextMesh tm = Base.getChildObjectByName(gameObject, "name").GetComponent<TextMesh>();
+		TextMesh nameText = Base.getChildObjectByName(gameObject, "name").GetComponent<TextMesh>();
 
-		int plachindex = firstname.IndexOf(" ");
-		if (plachindex > 0)
-			firstname = firstname.Substring(0, plachindex);
+		int spaceIndex = firstname.IndexOf(" ");
+		if (spaceIndex > 0)
+			firstname = firstname.Substring(0, spaceIndex);
 		if (firstname.Length > 20)
 			firstname = firstname.Substring(0, 10);
 
-        tm.text = firstname;
+        nameText.text = firstname;
 
         countRow = Base.friendName.Count;
         clampY1 = transform.position.y;

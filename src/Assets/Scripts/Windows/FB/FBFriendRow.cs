@@ -19,16 +19,16 @@ public class FBFriendRow : MonoBehaviour  {
 		DataController.instance.socialNetworkController.UpdateUserData (userInfo);
 
 		string n = userInfo.nameUser;
-		TextMesh num = Base.getChildObjectByName (gameObject, "name").GetComponent<TextMesh> ();
+		TextMesh nameText = Base.getChildObjectByName (gameObject, "name").GetComponent<TextMesh> ();
 		
-		int isFirstSpace = n.IndexOf (" ");
-		if (isFirstSpace > 0) {
-			n = n.Substring(0, isFirstSpace);
+		int spaceIndex = n.IndexOf (" ");
+		if (spaceIndex > 0) {
+			n = n.Substring(0, spaceIndex);
 		}
 		if (n.Length > 20) {
 			n = n.Substring(0, 10);
 		}
-		num.text = n;
+		nameText.text = n;
 
 		int count = DataController.instance.socialNetworkController.CountInvitableFriends ();
 		int tmp = count >= 4 ? count - 4 : 0;

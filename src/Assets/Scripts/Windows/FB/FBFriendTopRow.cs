@@ -56,9 +56,9 @@ public class FBFriendTopRow : MonoBehaviour {
 	}
 	
 	private string FormatName(string name_user) {
-		int isFirstSpace = userInfo.nameUser.IndexOf (" ");
-		if (isFirstSpace > 0) {
-			name_user = userInfo.nameUser.Substring(0, isFirstSpace);
+		int spaceIndex = userInfo.nameUser.IndexOf (" ");
+		if (spaceIndex > 0) {
+			name_user = userInfo.nameUser.Substring(0, spaceIndex);
 		}
 		if (name_user.Length > 20) {
 			name_user = userInfo.nameUser.Substring(0, 10);

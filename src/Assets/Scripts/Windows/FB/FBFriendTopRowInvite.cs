@@ -24,16 +24,16 @@ public class FBFriendTopRowInvite : MonoBehaviour {
 
 		string n = userInfo.nameUser;
 
-		TextMesh num = Base.getChildObjectByName (gameObject, "name").GetComponent<TextMesh> ();
+		TextMesh nameText = Base.getChildObjectByName (gameObject, "name").GetComponent<TextMesh> ();
 		
-		int isFirstSpace = n.IndexOf (" ");
-		if (isFirstSpace > 0) {
-			n = n.Substring(0, isFirstSpace);
+		int spaceIndex = n.IndexOf (" ");
+		if (spaceIndex > 0) {
+			n = n.Substring(0, spaceIndex);
 		}
 		if (n.Length > 20) {
 			n = n.Substring(0, 10);
 		}
-		num.text = n;
+		nameText.text = n;
 		Sprite back_texture = Base.getSpriteFromAtlas("atlas_menu02","bb_done");
 
 		box = Base.getChildObjectByName (gameObject, "b_box");
