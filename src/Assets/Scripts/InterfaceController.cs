@@ -280,8 +280,7 @@ public class InterfaceController : MonoBehaviour
     void RequestAboutMyPermissionsResponse(IResult result)
     {
         Dictionary<string, object> dictionary = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-        List<object> data = new List<object>();
-        data = (List<object>)dictionary["data"];
+        List<object> data = (List<object>)dictionary["data"];
 
         if (data.Count > 0)
         {
@@ -365,8 +364,7 @@ public class InterfaceController : MonoBehaviour
     void CacheInviteFriendsResponse(IResult result)
     { 
 		var dictionary = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-		List<object> data = new List<object>(); 
-		data = (List<object>) dictionary["data"];
+		List<object> data = (List<object>) dictionary["data"];
         if(data.Count > 0)
         {
             int limit = data.Count;
@@ -448,8 +446,7 @@ public class InterfaceController : MonoBehaviour
 					List<string> listname = new List<string>();
 					string friends = string.Empty;
 			        var dictionary = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-			        List<object> data = new List<object>(); 
-			        data = (List<object>) dictionary["data"];
+			        List<object> data = (List<object>) dictionary["data"];
 			        if (data.Count > 0)
 			        { 
 						int limit = data.Count;
@@ -618,8 +615,7 @@ public class InterfaceController : MonoBehaviour
 			            if (Base.isPermissionFriends)
 			            {
 				            var dictionary = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-				            List<object> data = new List<object>(); 
-				            data = (List<object>) dictionary["data"];
+				            List<object> data = (List<object>) dictionary["data"];
 				            if (data.Count > 0)
 				            {
                                 int limit = data.Count;
@@ -662,8 +658,7 @@ public class InterfaceController : MonoBehaviour
             if (Base.isPermissionFriends)
             {
                 var dictionary = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-                List<object> data = new List<object>();
-                data = (List<object>)dictionary["data"];
+                List<object> data = (List<object>)dictionary["data"];
                 if (data.Count > 0)
                 {
                     int limit = data.Count;
@@ -743,8 +738,7 @@ public class InterfaceController : MonoBehaviour
 				    Base.messageId.Clear();
 				    Base.messageType.Clear();
 				    Base.messageBox.Clear();
-				    string req = string.Empty;
-				    req = "/me/apprequests";
+				    string req = "/me/apprequests";
 				    FB.API(req, HttpMethod.GET, MailResponse);
 				    Vector3 posInv = new Vector3(0.0f, Camera.main.transform.position.y, -3.0f);
 				    Instantiate(mailMenu, posInv, Quaternion.identity);
@@ -765,8 +759,7 @@ public class InterfaceController : MonoBehaviour
 			if (Base.isPermissionFriends)
 			{
 				var dictionary = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-				List<object> data = new List<object>();
-				data = (List<object>)dictionary["data"];
+				List<object> data = (List<object>)dictionary["data"];
 				if (data.Count > 0)
 				{
 					for (int i = 0; i < data.Count; i++)
@@ -825,8 +818,7 @@ public class InterfaceController : MonoBehaviour
             if (Base.isPermissionFriends)
             {
                 var dictionary = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-                List<object> data = new List<object>();
-                data = (List<object>)dictionary["data"];   
+                List<object> data = (List<object>)dictionary["data"];   
                 Base.hudMap("top_right").SetCountMail(data.Count);
             }
         }
@@ -1010,8 +1002,7 @@ public class InterfaceController : MonoBehaviour
 		void TopLevelfriendsResponse(IResult result)
 	    { 
 		        var dictionary = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-		        List<object> data = new List<object>(); 
-		        data = (List<object>) dictionary["data"];
+		        List<object> data = (List<object>) dictionary["data"];
 				string friends = string.Empty;
 
                 if (data.Count > 0)
@@ -1106,8 +1097,7 @@ public class InterfaceController : MonoBehaviour
 			if (Base.isPermissionFriends)
 			{
 		        var dictionary = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-		        List<object> data = new List<object>(); 
-		        data = (List<object>) dictionary["data"];
+		        List<object> data = (List<object>) dictionary["data"];
 				if (data.Count > 0)
 		        {  
 					int limit = data.Count;

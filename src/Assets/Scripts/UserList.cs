@@ -160,9 +160,7 @@ public class UserList : MonoBehaviour
         {
             var dict = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
 
-            List<object> dataInDict = new List<object>();
-
-            dataInDict = (List<object>)dict["data"];
+            List<object> dataInDict = (List<object>)dict["data"];
 
             if (dataInDict.Count != 0)
             {
@@ -425,9 +423,7 @@ public class UserList : MonoBehaviour
             string friendsList = string.Empty;
             var dict = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
 
-            List<object> dataInDict = new List<object>();
-
-            dataInDict = (List<object>)dict["data"];
+            List<object> dataInDict = (List<object>)dict["data"];
 
             if (dataInDict.Count != 0)
             {
@@ -510,7 +506,7 @@ public class UserList : MonoBehaviour
                 {
                     List<string> tempName = new List<string>(_FriendsInvitableDict.Keys);
                     string[] temp = listTotal[i].Split(new char[] { ':' });
-                    _FriendsInvitableDict[tempName[i]].friendInvite = int.Parse(temp[1]) == 1 ? true : false;
+                    _FriendsInvitableDict[tempName[i]].friendInvite = int.Parse(temp[1]) == 1;
                 }
             }
             catch { }

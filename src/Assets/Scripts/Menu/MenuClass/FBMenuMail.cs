@@ -63,10 +63,10 @@ public class FBMenuMail : MenuWindow
 		{
 			GameObject row;
 
-			if (Base.messageType[i] == 0) row = (GameObject)Instantiate(messageAskRow, place, base.transform.rotation);
-			else if (Base.messageType[i] == 1) row = (GameObject)Instantiate(messageSendRow, place, base.transform.rotation);
-			else if (Base.messageType[i] == 2) row = (GameObject)Instantiate(messageAskKeyRow, place, base.transform.rotation);
-			else row = (GameObject)Instantiate(messageSendKeyRow, place, base.transform.rotation);
+			if (Base.messageType[i] == 0) row = Instantiate(messageAskRow, place, base.transform.rotation);
+			else if (Base.messageType[i] == 1) row = Instantiate(messageSendRow, place, base.transform.rotation);
+			else if (Base.messageType[i] == 2) row = Instantiate(messageAskKeyRow, place, base.transform.rotation);
+			else row = Instantiate(messageSendKeyRow, place, base.transform.rotation);
 
 			row.GetComponent<FBMessageRow>().numRow = i;
 			row.transform.localScale = pivot.transform.lossyScale;

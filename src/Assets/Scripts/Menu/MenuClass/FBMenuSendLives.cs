@@ -112,7 +112,7 @@ public class FBMenuSendLives : MenuWindow
 
 		for (int i = 0; i < usersToSendLives.Count; i++)
 		{
-			GameObject row = (GameObject)Instantiate(friendRow, place, base.transform.rotation);
+			GameObject row = Instantiate(friendRow, place, base.transform.rotation);
 
 			row.GetComponent<FBFriendRow>().userInfo = usersToSendLives[i];
 			row.transform.localScale = pivot.transform.lossyScale;

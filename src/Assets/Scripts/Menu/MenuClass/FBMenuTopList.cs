@@ -133,7 +133,7 @@ public class FBMenuTopList : MonoBehaviour
 					if (users.Contains(_usersToLevDetails[i]) || _usersToLevDetails[i] == thisUser)
 					{
 						Vector3 place = new Vector3(startPlace_x, startPlace_y, z);
-						GameObject row = (GameObject) Instantiate(friendTopRow, place, base.transform.rotation);
+						GameObject row = Instantiate(friendTopRow, place, base.transform.rotation);
 						FBFriendTopRow topRowScript = row.GetComponent<FBFriendTopRow>();
 
 						if (_usersToLevDetails[i] != thisUser)
@@ -162,9 +162,8 @@ public class FBMenuTopList : MonoBehaviour
 					}
 					else
 					{
-						Vector3 place;
-						place = new Vector3(startPlace_x, startPlace_y, z);
-						GameObject rowInvite = (GameObject)Instantiate(friendTopRowInvite, place, transform.rotation);
+						Vector3 place = new Vector3(startPlace_x, startPlace_y, z);
+						GameObject rowInvite = Instantiate(friendTopRowInvite, place, transform.rotation);
 						FBFriendTopRowInvite rowInviteScript = rowInvite.GetComponent<FBFriendTopRowInvite>();
 						rowInviteScript.userInfo = _usersToLevDetails[i];
 
@@ -189,8 +188,7 @@ public class FBMenuTopList : MonoBehaviour
 	void friendsResponse(Facebook.Unity.IResult result)
 	{
 		var dict = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-		List<object> listFriends = new List<object>();
-		listFriends = (List<object>)dict["data"];
+		List<object> listFriends = (List<object>)dict["data"];
 		string friends = string.Empty;
 
 		if(listFriends.Count > 0)
@@ -269,7 +267,7 @@ public class FBMenuTopList : MonoBehaviour
 		for(int i = 0; i < count/2; i++)
 		{
 			Vector3 place = new Vector3(startPlace_x, startPlace_y, z);
-			GameObject row = (GameObject)Instantiate(friendTopRow, place, base.transform.rotation);
+			GameObject row = Instantiate(friendTopRow, place, base.transform.rotation);
 			rowscript = row.GetComponent<FBFriendTopRow>();
 			
 			rowscript.numRow = i;
@@ -290,7 +288,7 @@ public class FBMenuTopList : MonoBehaviour
 				if(ids.Count > 0)
 				{
 					Vector3 place = new Vector3(startPlace_x, startPlace_y, z);
-					GameObject row = (GameObject)Instantiate(friendTopRowInvite, place, transform.rotation);
+					GameObject row = Instantiate(friendTopRowInvite, place, transform.rotation);
 					FBFriendTopRowInvite rowInviteScript = row.GetComponent<FBFriendTopRowInvite>();
 					rowInviteScript.numRow = getnumrow(ids[num]);
 
@@ -333,11 +331,10 @@ public class FBMenuTopList : MonoBehaviour
 
 	int getnumrow(string iduser)
 	{
-		int result = 0;
 		for(int i = 0; i < Base.InviteFriendId.Count; i++)
 		{
 			if(Base.InviteFriendId[i] == iduser) return i;
 		}
-		return result;
+		return 0;
 	}
 }

@@ -31,8 +31,7 @@ public class FBFriendRow : MonoBehaviour  {
 		nameText.text = n;
 
 		int count = DataController.instance.socialNetworkController.CountInvitableFriends ();
-		int tmp = count >= 4 ? count - 4 : 0;
-		count = tmp;
+		count = count >= 4 ? count - 4 : 0;
 
 		try {
 			Transform parent = this.transform.parent;

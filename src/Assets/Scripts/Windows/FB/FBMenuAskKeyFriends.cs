@@ -34,10 +34,9 @@ public class FBMenuAskKeyFriends : MenuWindow
 		CheckBoxOnOff (true);
 		getListAskFriends();
 		
-		int tmp = count >= 4 ? count - 4 : 0;
-		count = tmp;
+		count = count >= 4 ? count - 4 : 0;
 		
-		_inertionControll = new MovementEnertionByTouchParams(Base.getChildObjectByName(gameObject, "rows_pivot"), 0f, count > 0 ? ((float)count)*0.6f : 0.000001f);
+		_inertionControll = new MovementEnertionByTouchParams(Base.getChildObjectByName(gameObject, "rows_pivot"), 0f, count > 0 ? count*0.6f : 0.000001f);
 		Button(Base.getChildObjectByName (gameObject, "b_close"), () => {
 			if(Base.GamePhase == Phases.FBSendLives) {
 				CloseWindowAnim(delegate() {cameraList.transform.parent = gameObject.transform;});
@@ -84,7 +83,7 @@ public class FBMenuAskKeyFriends : MenuWindow
 		float orientation = gameObject.transform.position.y + (3.9f * askRows.transform.lossyScale.y);
 		Vector3 line = new Vector3 (gameObject.transform.position.x, orientation, gameObject.transform.position.z - 0.1f);
 		for (int i = 0; i < usersToAsk.Count; i++) {
-			GameObject newRowAsk = (GameObject)Instantiate(friendRow,line,base.transform.rotation);
+			GameObject newRowAsk = Instantiate(friendRow,line,base.transform.rotation);
 			newRowAsk.GetComponent<FBFriendRow>().userInfo = usersToAsk[i];
 			newRowAsk.transform.localScale = askRows.transform.lossyScale; // apply scale parent transfrom to child transform
 			newRowAsk.transform.parent = askRows.transform; // change parent object

@@ -37,9 +37,8 @@ public class FBMenuInviteFriends : MenuWindow {
 			cameraList.SetActive (true);
 			int count = DataController.instance.socialNetworkController.CountInvitableFriends ();
 
-			int tmp = count >= 4 ? count - 4 : 0;
-			count = tmp;
-			_inertionControll = new MovementEnertionByTouchParams (Base.getChildObjectByName (gameObject, "rows_pivot"), 0f, count > 0 ? ((float)count) * 0.6f : 0.000001f);
+			count = count >= 4 ? count - 4 : 0;
+			_inertionControll = new MovementEnertionByTouchParams (Base.getChildObjectByName (gameObject, "rows_pivot"), 0f, count > 0 ? count * 0.6f : 0.000001f);
 		
 			Button (Base.getChildObjectByName (gameObject, "b_close"), () => {
 				if(Base.GamePhase == Phases.FBInviteFriends) {
@@ -108,7 +107,7 @@ public class FBMenuInviteFriends : MenuWindow {
 		if(UsersToInvite.Count > 0) {
 
 			for (int i = 0; i < UsersToInvite.Count; i++) {
-				GameObject newRowInvite = (GameObject)Instantiate(friendRow,line,base.transform.rotation);
+				GameObject newRowInvite = Instantiate(friendRow,line,base.transform.rotation);
 
 				newRowInvite.GetComponent<FBFriendRow>().userInfo = UsersToInvite[i];
 				newRowInvite.transform.localScale = inviteRows.transform.lossyScale; // apply scale parent transfrom to child transform
@@ -136,7 +135,7 @@ public class FBMenuInviteFriends : MenuWindow {
 
 			for (int i = 0; i < count; i++)
 			{
-				random = UnityEngine.Random.Range(0, (int)(count-1));
+				random = UnityEngine.Random.Range(0, count-1);
 				swap = mix[i];
 				mix[i] = mix[random];
 				mix[random] = swap;
@@ -172,7 +171,7 @@ public class FBMenuInviteFriends : MenuWindow {
 
 		List<User> rndUsers = DataController.instance.socialNetworkController.GetRandomInvitableUsers (randomCount);
 		
-		if (rndUsers != null || rndUsers != null) {
+		if (rndUsers != null) {
 
 			for(int i = 0; i < rndUsers.Count; i++) {
 				SetRandomPortraitHelp(rndUsers[i], i);
