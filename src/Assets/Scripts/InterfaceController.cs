@@ -1065,7 +1065,6 @@ public class InterfaceController : MonoBehaviour
 			    {
 				    Vector3 posFriend = new Vector3(50, 50, 0);
 				    GameObject portrait = Instantiate(topfriendlevel, posFriend, transform.rotation);
-				    FBFriendTopLevelPortrait rowscript = portrait.GetComponent<FBFriendTopLevelPortrait>();
 				    map.portraits.Add( new Portrait(portrait, level, mine));
 			    }
 		    }

@@ -255,7 +255,6 @@ public class UserList : MonoBehaviour
     public List<User> GetInAppUserByRound(int round)
     {
         List<User> returnValue = new List<User>();
-        List<int> totalValue = new List<int>();
         List<string> IDList = new List<string>(_FriendsInAppDict.Keys);
         for (int i = 0; i < IDList.Count; i++)
         {
@@ -264,7 +263,6 @@ public class UserList : MonoBehaviour
                 if (_FriendsInAppDict[IDList[i]].scoreList[round - 1].score > 0)
                 {
                     returnValue.Add(_FriendsInAppDict[IDList[i]]);
-                    totalValue.Add(_FriendsInAppDict[IDList[i]].scoreList[round - 1].score);
                 }
             }
         }
@@ -278,7 +276,6 @@ public class UserList : MonoBehaviour
         {
             string title = "I give you life for beat a rounds";
 
-            int countBoxElements = listToSend.Count;
             List<string> recipients = new List<string>();
             for (int i = 0; i < listToSend.Count; i++)
             {
@@ -311,7 +308,6 @@ public class UserList : MonoBehaviour
         {
             string title = "I need more lives for beat a rounds, help";
 
-            int countBoxElements = listToSend.Count;
             List<string> recipients = new List<string>();
             for (int i = 0; i < listToSend.Count; i++)
             {

@@ -290,7 +290,7 @@ public class FBMenuTopList : MonoBehaviour
 					Vector3 place = new Vector3(startPlace_x, startPlace_y, z);
 					GameObject row = Instantiate(friendTopRowInvite, place, transform.rotation);
 					FBFriendTopRowInvite rowInviteScript = row.GetComponent<FBFriendTopRowInvite>();
-					rowInviteScript.numRow = getnumrow(ids[num]);
+					rowInviteScript.numRow = GetInviteFriendIndex(ids[num]);
 
 					row.transform.localScale = gameObject.transform.lossyScale;
 					row.transform.parent = gameObject.transform;
@@ -329,7 +329,7 @@ public class FBMenuTopList : MonoBehaviour
 		return true;
 	}
 
-	int getnumrow(string iduser)
+	int GetInviteFriendIndex(string iduser)
 	{
 		for(int i = 0; i < Base.InviteFriendId.Count; i++)
 		{

@@ -40,16 +40,16 @@ public class FBFriendTopRow : MonoBehaviour {
 			num.text = (numRow + 1).ToString();
 		}
 		if (userInfo.Box) {
-			Sprite textur = Base.getSpriteFromAtlas("atlas_menu02","fb_heart_off");
-			checkBox.sprite = textur;
+			Sprite sprite = Base.getSpriteFromAtlas("atlas_menu02","fb_heart_off");
+			checkBox.sprite = sprite;
 		}
 
 		Buttons.Button (gameObject, () => {
 			if (isFriendInstalledAPP && !userInfo.Box) {
 				userInfo.SendLife(delegate() {
 					userInfo.Box = true;
-					Sprite textur = Base.getSpriteFromAtlas("atlas_menu02","fb_heart_off");
-					checkBox.sprite = textur;
+					Sprite sprite = Base.getSpriteFromAtlas("atlas_menu02","fb_heart_off");
+					checkBox.sprite = sprite;
 				});
 			}
 		}, false, false, TouchButtonTrigger.EndedByCollider);

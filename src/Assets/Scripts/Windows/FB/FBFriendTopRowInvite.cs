@@ -34,12 +34,12 @@ public class FBFriendTopRowInvite : MonoBehaviour {
 			n = n.Substring(0, 10);
 		}
 		nameText.text = n;
-		Sprite back_texture = Base.getSpriteFromAtlas("atlas_menu02","bb_done");
+		Sprite doneSprite = Base.getSpriteFromAtlas("atlas_menu02","bb_done");
 
 		box = Base.getChildObjectByName (gameObject, "b_box");
 		checkBox = box.GetComponentInChildren<SpriteRenderer> ();
-		Sprite textur = Base.getSpriteFromAtlas("atlas_menu02","bb_plus");
-		checkBox.sprite = textur;
+		Sprite plusSprite = Base.getSpriteFromAtlas("atlas_menu02","bb_plus");
+		checkBox.sprite = plusSprite;
 		box.transform.localScale = new Vector3(0.75f,0.75f,1f);
 
 		Plus = Base.getChildObjectByName (gameObject, "b_box_plus");
@@ -53,7 +53,7 @@ public class FBFriendTopRowInvite : MonoBehaviour {
 					if(!userInfo.Box) {
 						userInfo.SendInvite("Join to "+Base.nameGame+" adventures with me", delegate(bool callBack) {
 							if(callBack == true) {
-								checkBox.sprite = back_texture;
+								checkBox.sprite = doneSprite;
 							}	
 						});
 					}
