@@ -279,7 +279,7 @@ public class GameController : MonoBehaviour
 
             curRound = Instantiate(rounds[numRound - 1], positionRound(), Quaternion.identity);
 
-            Base.interfaceController().ScoresFBSynhro();
+            Base.interfaceController().ScoresFBSynchro();
         }
 
         if (scene.name == "Menu")

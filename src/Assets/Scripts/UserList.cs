@@ -160,24 +160,22 @@ public class UserList : MonoBehaviour
         {
             var dict = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
 
-            List<object> dataInDict = new List<object>();
-
-            dataInDict = (List<object>)dict["data"];
+            List<object> dataInDict = (List<object>)dict["data"];
 
             if (dataInDict.Count != 0)
             {
-                int lenghtList = dataInDict.Count;
-                lenghtList = lenghtList > 50 ? 50 : lenghtList;
-                for (int i = 0; i < lenghtList; i++)
+                int limit = dataInDict.Count;
+                limit = limit > 50 ? 50 : limit;
+                for (int i = 0; i < limit; i++)
                 {
                     var dictItemFriends = (Dictionary<string, object>)dataInDict[i];
                     Dictionary<string, string> detailsFriends = new Dictionary<string, string>();
                     detailsFriends["id"] = (string)dictItemFriends["id"];
                     detailsFriends["name"] = (string)dictItemFriends["name"];
 
-                    string ID_of_user = (string)dictItemFriends["id"];
+                    string userId = (string)dictItemFriends["id"];
 
-                    User userToAdd = new User(ID_of_user, detailsFriends["name"], false, false);
+                    User userToAdd = new User(userId, detailsFriends["name"], false, false);
 
                     if (!_FriendsInAppList.Contains(new UserSerialized(userToAdd)))
                     {
@@ -185,10 +183,10 @@ public class UserList : MonoBehaviour
                     }
 
 
-                    if (!_FriendsInAppDict.ContainsKey(ID_of_user))
+                    if (!_FriendsInAppDict.ContainsKey(userId))
                     {
                         
-                        _FriendsInAppDict.Add(ID_of_user, userToAdd);
+                        _FriendsInAppDict.Add(userId, userToAdd);
                     }
                 }
 
@@ -211,7 +209,7 @@ public class UserList : MonoBehaviour
         List<string> tempList = new List<string>(_FriendsInAppDict.Keys);
         return tempList[(numInDict < tempList.Count ? numInDict : tempList.Count - 1)];
     }
-    public User GerInAPPUserByID(string ID)
+    public User GetInAppUserByID(string ID)
     {
         if (_FriendsInAppDict.ContainsKey(ID))
         {
@@ -257,7 +255,6 @@ public class UserList : MonoBehaviour
     public List<User> GetInAppUserByRound(int round)
     {
         List<User> returnValue = new List<User>();
-        List<int> totalValue = new List<int>();
         List<string> IDList = new List<string>(_FriendsInAppDict.Keys);
         for (int i = 0; i < IDList.Count; i++)
         {
@@ -266,7 +263,6 @@ public class UserList : MonoBehaviour
                 if (_FriendsInAppDict[IDList[i]].scoreList[round - 1].score > 0)
                 {
                     returnValue.Add(_FriendsInAppDict[IDList[i]]);
-                    totalValue.Add(_FriendsInAppDict[IDList[i]].scoreList[round - 1].score);
                 }
             }
         }
@@ -274,13 +270,12 @@ public class UserList : MonoBehaviour
         return returnValue;
     }
 
-    public void SendLifes(List<User> listToSend)
+    public void SendLives(List<User> listToSend)
     {
         if (listToSend.Count > 0)
         {
             string title = "I give you life for beat a rounds";
 
-            int countBoxElements = listToSend.Count;
             List<string> recipients = new List<string>();
             for (int i = 0; i < listToSend.Count; i++)
             {
@@ -291,10 +286,10 @@ public class UserList : MonoBehaviour
             }
             if (recipients.Count != 0)
             {
-                string[] messageReceipts = recipients.ToArray();
+                string[] recipientIds = recipients.ToArray();
                 FB.AppRequest(
                     message: title,
-                    to: messageReceipts,
+                    to: recipientIds,
                     filters: null,
                     excludeIds: null,
                     maxRecipients: null,
@@ -307,13 +302,12 @@ public class UserList : MonoBehaviour
 
     }
 
-    public void AskLifes(List<User> listToSend)
+    public void AskLives(List<User> listToSend)
     {
         if (listToSend.Count > 0)
         {
             string title = "I need more lives for beat a rounds, help";
 
-            int countBoxElements = listToSend.Count;
             List<string> recipients = new List<string>();
             for (int i = 0; i < listToSend.Count; i++)
             {
@@ -324,10 +318,10 @@ public class UserList : MonoBehaviour
             }
             if (recipients.Count != 0)
             {
-                string[] messageReceipts = recipients.ToArray();
+                string[] recipientIds = recipients.ToArray();
                 FB.AppRequest(
                     message: title,
-                    to: messageReceipts,
+                    to: recipientIds,
                     filters: null,
                     excludeIds: null,
                     maxRecipients: null,
@@ -356,10 +350,10 @@ public class UserList : MonoBehaviour
         }
         if (recipients.Count != 0)
         {
-            string[] messageReceipts = recipients.ToArray();
+            string[] recipientIds = recipients.ToArray();
             FB.AppRequest(
                 message: title,
-                to: messageReceipts,
+                to: recipientIds,
                 filters: null,
                 excludeIds: null,
                 maxRecipients: null,
@@ -425,15 +419,13 @@ public class UserList : MonoBehaviour
             string friendsList = string.Empty;
             var dict = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
 
-            List<object> dataInDict = new List<object>();
-
-            dataInDict = (List<object>)dict["data"];
+            List<object> dataInDict = (List<object>)dict["data"];
 
             if (dataInDict.Count != 0)
             {
-                int lenghtList = dataInDict.Count;
-                lenghtList = lenghtList > 50 ? 50 : lenghtList;
-                for (int i = 0; i < lenghtList; i++)
+                int limit = dataInDict.Count;
+                limit = limit > 50 ? 50 : limit;
+                for (int i = 0; i < limit; i++)
                 {
                     var dictItemFriends = (Dictionary<string, object>)dataInDict[i];
                     Dictionary<string, string> detailsFriends = new Dictionary<string, string>();
@@ -446,19 +438,19 @@ public class UserList : MonoBehaviour
                     Dictionary<string, string> url = new Dictionary<string, string>();
                     url["url"] = (string)dictData["url"];
 
-                    string ID_of_user = (string)dictItemFriends["id"];
+                    string userId = (string)dictItemFriends["id"];
 
-                    if (!_FriendsInvitableDict.ContainsKey(ID_of_user))
+                    if (!_FriendsInvitableDict.ContainsKey(userId))
                     {
 
 
-                        User userToAdd = new User(ID_of_user, detailsFriends["name"], false, false, url["url"]);
-                        _FriendsInvitableDict.Add(ID_of_user, userToAdd);
+                        User userToAdd = new User(userId, detailsFriends["name"], false, false, url["url"]);
+                        _FriendsInvitableDict.Add(userId, userToAdd);
 
                         _FriendsInviteableList.Add(new UserSerialized(userToAdd));
                     }
 
-                    friendsList += (friendsList == string.Empty ? Base.GetUnicodeString(_FriendsInvitableDict[ID_of_user].nameUser) : ";" + Base.GetUnicodeString(_FriendsInvitableDict[ID_of_user].nameUser));
+                    friendsList += (friendsList == string.Empty ? Base.GetUnicodeString(_FriendsInvitableDict[userId].nameUser) : ";" + Base.GetUnicodeString(_FriendsInvitableDict[userId].nameUser));
                 }
                 List<string> tempListToSetAvatar = new List<string>(_FriendsInvitableDict.Keys);
                 int counter = 0;
@@ -510,7 +502,7 @@ public class UserList : MonoBehaviour
                 {
                     List<string> tempName = new List<string>(_FriendsInvitableDict.Keys);
                     string[] temp = listTotal[i].Split(new char[] { ':' });
-                    _FriendsInvitableDict[tempName[i]].friendInvite = int.Parse(temp[1]) == 1 ? true : false;
+                    _FriendsInvitableDict[tempName[i]].friendInvite = int.Parse(temp[1]) == 1;
                 }
             }
             catch { }
@@ -614,7 +606,7 @@ public class UserList : MonoBehaviour
         }
         return readyToInvite;
     }
-    public void SendInviteReguests(Action<int> coins)
+    public void SendInviteRequests(Action<int> coins)
     {
         string friends = string.Empty;
         string title = "Join to " + Base.nameGame + " adventures with me";
@@ -635,10 +627,10 @@ public class UserList : MonoBehaviour
         }
         if (recipients.Count != 0)
         {
-            string[] messageReceipts = recipients.ToArray();
+            string[] recipientIds = recipients.ToArray();
             FB.AppRequest(
                 message: title,
-                to: messageReceipts,
+                to: recipientIds,
                 filters: null,
                 excludeIds: null,
                 maxRecipients: null,
@@ -646,12 +638,12 @@ public class UserList : MonoBehaviour
                 title: Base.nameGame,
 
 
-                callback: CallbackVar =>
+                callback: result =>
                 {
-                    if (CallbackVar.RawResult.Contains("cancelled") ||
-                        CallbackVar.RawResult.Contains("error_code") ||
-                        CallbackVar.RawResult.Contains("canceled") ||
-                        CallbackVar.RawResult.Contains("error"))
+                    if (result.RawResult.Contains("cancelled") ||
+                        result.RawResult.Contains("error_code") ||
+                        result.RawResult.Contains("canceled") ||
+                        result.RawResult.Contains("error"))
                     {
                         coins.Invoke(0);
                     }
@@ -927,7 +919,7 @@ public class UserList : MonoBehaviour
     {
         for (int i = 0; i < listToSort.Count - 1; i++)
         {
-            bool swaped = false;
+            bool swapped = false;
             for (int j = 0; j < listToSort.Count - i - 1; j++)
             {
                 try
@@ -937,7 +929,7 @@ public class UserList : MonoBehaviour
                         User tmp = listToSort[j];
                         listToSort[j] = listToSort[j + 1];
                         listToSort[j + 1] = tmp;
-                        swaped = true;
+                        swapped = true;
                     }
                 }
                 catch
@@ -945,7 +937,7 @@ public class UserList : MonoBehaviour
                 }
 
             }
-            if (!swaped)
+            if (!swapped)
             {
                 break;
             }

@@ -15,7 +15,7 @@ public class FBMenuTopList : MonoBehaviour
 	private FBFriendTopRow rowscript;
 	private List<User> _usersToLevDetails = new List<User>();
 	private List<User> _usersToInvite = new List<User>();
-	private List<User> _usersToSendLifes = new List<User>();
+	private List<User> _usersToSendLives = new List<User>();
 	private List<int> Nums = new List<int>();
 	private ButtonClass Buttons = new ButtonClass();
 
@@ -133,7 +133,7 @@ public class FBMenuTopList : MonoBehaviour
 					if (users.Contains(_usersToLevDetails[i]) || _usersToLevDetails[i] == thisUser)
 					{
 						Vector3 place = new Vector3(startPlace_x, startPlace_y, z);
-						GameObject row = (GameObject) Instantiate(friendTopRow, place, base.transform.rotation);
+						GameObject row = Instantiate(friendTopRow, place, base.transform.rotation);
 						FBFriendTopRow topRowScript = row.GetComponent<FBFriendTopRow>();
 
 						if (_usersToLevDetails[i] != thisUser)
@@ -162,9 +162,8 @@ public class FBMenuTopList : MonoBehaviour
 					}
 					else
 					{
-						Vector3 place;
-						place = new Vector3(startPlace_x, startPlace_y, z);
-						GameObject rowInvite = (GameObject)Instantiate(friendTopRowInvite, place, transform.rotation);
+						Vector3 place = new Vector3(startPlace_x, startPlace_y, z);
+						GameObject rowInvite = Instantiate(friendTopRowInvite, place, transform.rotation);
 						FBFriendTopRowInvite rowInviteScript = rowInvite.GetComponent<FBFriendTopRowInvite>();
 						rowInviteScript.userInfo = _usersToLevDetails[i];
 
@@ -189,8 +188,7 @@ public class FBMenuTopList : MonoBehaviour
 	void friendsResponse(Facebook.Unity.IResult result)
 	{
 		var dict = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-		List<object> listFriends = new List<object>();
-		listFriends = (List<object>)dict["data"];
+		List<object> listFriends = (List<object>)dict["data"];
 		string friends = string.Empty;
 
 		if(listFriends.Count > 0)
@@ -269,7 +267,7 @@ public class FBMenuTopList : MonoBehaviour
 		for(int i = 0; i < count/2; i++)
 		{
 			Vector3 place = new Vector3(startPlace_x, startPlace_y, z);
-			GameObject row = (GameObject)Instantiate(friendTopRow, place, base.transform.rotation);
+			GameObject row = Instantiate(friendTopRow, place, base.transform.rotation);
 			rowscript = row.GetComponent<FBFriendTopRow>();
 			
 			rowscript.numRow = i;
@@ -290,9 +288,9 @@ public class FBMenuTopList : MonoBehaviour
 				if(ids.Count > 0)
 				{
 					Vector3 place = new Vector3(startPlace_x, startPlace_y, z);
-					GameObject row = (GameObject)Instantiate(friendTopRowInvite, place, transform.rotation);
+					GameObject row = Instantiate(friendTopRowInvite, place, transform.rotation);
 					FBFriendTopRowInvite rowInviteScript = row.GetComponent<FBFriendTopRowInvite>();
-					rowInviteScript.numRow = getnumrow(ids[num]);
+					rowInviteScript.numRow = GetInviteFriendIndex(ids[num]);
 
 					row.transform.localScale = gameObject.transform.lossyScale;
 					row.transform.parent = gameObject.transform;
@@ -331,13 +329,12 @@ public class FBMenuTopList : MonoBehaviour
 		return true;
 	}
 
-	int getnumrow(string iduser)
+	int GetInviteFriendIndex(string iduser)
 	{
-		int result = 0;
 		for(int i = 0; i < Base.InviteFriendId.Count; i++)
 		{
 			if(Base.InviteFriendId[i] == iduser) return i;
 		}
-		return result;
+		return 0;
 	}
 }

@@ -40,25 +40,25 @@ public class FBFriendTopRow : MonoBehaviour {
 			num.text = (numRow + 1).ToString();
 		}
 		if (userInfo.Box) {
-			Sprite textur = Base.getSpriteFromAtlas("atlas_menu02","fb_heart_off");
-			checkBox.sprite = textur;
+			Sprite sprite = Base.getSpriteFromAtlas("atlas_menu02","fb_heart_off");
+			checkBox.sprite = sprite;
 		}
 
 		Buttons.Button (gameObject, () => {
 			if (isFriendInstalledAPP && !userInfo.Box) {
 				userInfo.SendLife(delegate() {
 					userInfo.Box = true;
-					Sprite textur = Base.getSpriteFromAtlas("atlas_menu02","fb_heart_off");
-					checkBox.sprite = textur;
+					Sprite sprite = Base.getSpriteFromAtlas("atlas_menu02","fb_heart_off");
+					checkBox.sprite = sprite;
 				});
 			}
 		}, false, false, TouchButtonTrigger.EndedByCollider);
 	}
 	
 	private string FormatName(string name_user) {
-		int isFirstSpace = userInfo.nameUser.IndexOf (" ");
-		if (isFirstSpace > 0) {
-			name_user = userInfo.nameUser.Substring(0, isFirstSpace);
+		int spaceIndex = userInfo.nameUser.IndexOf (" ");
+		if (spaceIndex > 0) {
+			name_user = userInfo.nameUser.Substring(0, spaceIndex);
 		}
 		if (name_user.Length > 20) {
 			name_user = userInfo.nameUser.Substring(0, 10);

@@ -24,22 +24,22 @@ public class FBFriendTopRowInvite : MonoBehaviour {
 
 		string n = userInfo.nameUser;
 
-		TextMesh num = Base.getChildObjectByName (gameObject, "name").GetComponent<TextMesh> ();
+		TextMesh nameText = Base.getChildObjectByName (gameObject, "name").GetComponent<TextMesh> ();
 		
-		int isFirstSpace = n.IndexOf (" ");
-		if (isFirstSpace > 0) {
-			n = n.Substring(0, isFirstSpace);
+		int spaceIndex = n.IndexOf (" ");
+		if (spaceIndex > 0) {
+			n = n.Substring(0, spaceIndex);
 		}
 		if (n.Length > 20) {
 			n = n.Substring(0, 10);
 		}
-		num.text = n;
-		Sprite back_texture = Base.getSpriteFromAtlas("atlas_menu02","bb_done");
+		nameText.text = n;
+		Sprite doneSprite = Base.getSpriteFromAtlas("atlas_menu02","bb_done");
 
 		box = Base.getChildObjectByName (gameObject, "b_box");
 		checkBox = box.GetComponentInChildren<SpriteRenderer> ();
-		Sprite textur = Base.getSpriteFromAtlas("atlas_menu02","bb_plus");
-		checkBox.sprite = textur;
+		Sprite plusSprite = Base.getSpriteFromAtlas("atlas_menu02","bb_plus");
+		checkBox.sprite = plusSprite;
 		box.transform.localScale = new Vector3(0.75f,0.75f,1f);
 
 		Plus = Base.getChildObjectByName (gameObject, "b_box_plus");
@@ -53,7 +53,7 @@ public class FBFriendTopRowInvite : MonoBehaviour {
 					if(!userInfo.Box) {
 						userInfo.SendInvite("Join to "+Base.nameGame+" adventures with me", delegate(bool callBack) {
 							if(callBack == true) {
-								checkBox.sprite = back_texture;
+								checkBox.sprite = doneSprite;
 							}	
 						});
 					}

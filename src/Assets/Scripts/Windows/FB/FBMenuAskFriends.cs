@@ -2,42 +2,38 @@ using UnityEngine;
 
 using System.Collections.Generic;
 
-public class FBMenuAskKeyFriends : MenuWindow
-{
+public class FBMenuAskFriends : MenuWindow {
 	public GameObject friendRow;
 	private List<GameObject> friendRows = new List<GameObject>();
-	
+
 	private GameObject cameraList;
 
-	List<User> UsersToSendLifes = new List<User> ();
-	
-	protected override void Awake()
-	{
+	List<User> usersToAsk = new List<User> ();
+
+	protected override void Awake() {
 		base.Awake ();
-		
+
 		cameraList = Base.getChildObjectByName (gameObject, "CameraList");
 		cameraList.transform.parent = null;
 		cameraList.SetActive(false);
 	}
-	
+
 	[SerializeField] private MovementEnertionByTouchParams _inertionControll;
-	
+
 	// Use this for initialization
-	void Start ()
-	{
+	void Start () {
 		OpenWindowAnim(Phases.FBSendLives);
 		cameraList.SetActive (true);
 		int count = DataController.instance.socialNetworkController.CountInAppFriends ();
-		
-		UsersToSendLifes = new List<User>(DataController.instance.socialNetworkController.GetRandomInAppUsers ());
-		
+
+		usersToAsk = new List<User>(DataController.instance.socialNetworkController.GetRandomInAppUsers ());
+
 		CheckBoxOnOff (true);
 		getListAskFriends();
 		
-		int tmp = count >= 4 ? count - 4 : 0;
-		count = tmp;
-		
-		_inertionControll = new MovementEnertionByTouchParams(Base.getChildObjectByName(gameObject, "rows_pivot"), 0f, count > 0 ? ((float)count)*0.6f : 0.000001f);
+		count = count >= 4 ? count - 4 : 0;
+
+		_inertionControll = new MovementEnertionByTouchParams(Base.getChildObjectByName(gameObject, "rows_pivot"), 0f, count > 0 ? count*0.6f : 0.000001f);
 		Button(Base.getChildObjectByName (gameObject, "b_close"), () => {
 			if(Base.GamePhase == Phases.FBSendLives) {
 				CloseWindowAnim(delegate() {cameraList.transform.parent = gameObject.transform;});
@@ -59,11 +55,11 @@ public class FBMenuAskKeyFriends : MenuWindow
 		
 		Button (Base.getChildObjectByName (gameObject, "b_send"), () => {
 			if(Base.GamePhase == Phases.FBSendLives) {	
-				CloseWindowAnim(delegate() {cameraList.transform.parent = gameObject.transform; SendKeys();}, true);
+				CloseWindowAnim(delegate() {cameraList.transform.parent = gameObject.transform; AskLives();}, true);
 			}
 		}, false, false);
 	}
-	
+
 	void Update () {		
 		if (BaseController.touchEvent(PhasesTouch.Began))
 		{	
@@ -78,14 +74,14 @@ public class FBMenuAskKeyFriends : MenuWindow
 			_inertionControll.TapStop();
 		}
 	}
-	
+
 	private void getListAskFriends() {
 		GameObject askRows = Base.getChildObjectByName (gameObject, "rows_pivot");
 		float orientation = gameObject.transform.position.y + (3.9f * askRows.transform.lossyScale.y);
 		Vector3 line = new Vector3 (gameObject.transform.position.x, orientation, gameObject.transform.position.z - 0.1f);
-		for (int i = 0; i < UsersToSendLifes.Count; i++) {
-			GameObject newRowAsk = (GameObject)Instantiate(friendRow,line,base.transform.rotation);
-			newRowAsk.GetComponent<FBFriendRow>().userInfo = UsersToSendLifes[i];
+		for (int i = 0; i < usersToAsk.Count; i++) {
+			GameObject newRowAsk = Instantiate(friendRow,line,base.transform.rotation);
+			newRowAsk.GetComponent<FBFriendRow>().userInfo = usersToAsk[i];
 			newRowAsk.transform.localScale = askRows.transform.lossyScale; // apply scale parent transfrom to child transform
 			newRowAsk.transform.parent = askRows.transform; // change parent object
 			line = new Vector3(line.x,line.y - 2f * askRows.transform.lossyScale.y,line.z);
@@ -100,16 +96,16 @@ public class FBMenuAskKeyFriends : MenuWindow
 		}
 	}
 	
-	private void SendKeys() {
+	private void AskLives() {
 		List<User> users = new List<User>();
-		
+
 		foreach (GameObject rows in friendRows) {
 			users.Add(rows.GetComponent<FBFriendRow>().userInfo);
 		}
-		
-		DataController.instance.socialNetworkController.SendKeys(users);
+
+		DataController.instance.socialNetworkController.AskLives (users);
 	}
-	
+
 	private void CheckBoxOnOff(bool on) {
 		Base.getChildObjectByName (gameObject, "b_checkbox_on").GetComponent<SpriteRenderer>().GetComponent<Renderer>().enabled = on;
 	}
