@@ -58,7 +58,7 @@ public class HudMoves : MonoBehaviour {
 
 	}
 
-	private void FindReffernses(){
+	private void FindReferences(){
 		hudmovesportrait = Base.getChildObjectByName(gameObject, "hud_moves_portrait");
 		textpivot =Base.getChildObjectByName(gameObject, "textPivot");
 		cloud_character_portrait = Base.getChildObjectByName(gameObject, "hud_cloud_character_portrait");
@@ -76,7 +76,7 @@ public class HudMoves : MonoBehaviour {
 	}
 
 	private void setPosition(){
-		FindReffernses();
+		FindReferences();
 
 		if (Base.ScreenOrient() == GameOrient.Landscape) {
 			hudmovesportrait.transform.position =Base.objPositionCam(gameObject, 0f, 100f);
@@ -141,7 +141,7 @@ public class HudMoves : MonoBehaviour {
 			var lifecountall = dragon.GetComponent<CharacterDragonCloud> ().lifeCount;
 			var lifecur = dragon.GetComponent<CharacterDragonCloud> ().lifeCur - countdiff;
 			dragon.GetComponent<CharacterDragonCloud> ().lifeCur = lifecur;
-			dragon.GetComponent<CharacterDragonCloud> ().CheckLifPerc ();
+			dragon.GetComponent<CharacterDragonCloud> ().CheckLifePerc ();
 
 			var perc = Mathf.Max(lifecur, 0) * 1f / lifecountall;
 			dragon_life_portrait.transform.localScale = new Vector3 (perc, 1f, 1f);

@@ -12,11 +12,11 @@ public class HudRoundEnergyAndCoins : MonoBehaviour {
 			Vector3 position = Base.objPositionCam(gameObject, 50f, 100f);
 			position = new Vector3(1f, position.y + 0.5f, position.z);
 			gameObject.transform.position = position;
-			StartCoroutine(ListhenToPauseAndBuy());
+			StartCoroutine(ListenToPauseAndBuy());
 		}
 	}
 
-	private IEnumerator ListhenToPauseAndBuy() {
+	private IEnumerator ListenToPauseAndBuy() {
 		while(true) {
 			if (!isShowed && (Base.GamePhase == Phases.Pause || Base.GamePhase == Phases.BoosterMenu
 				|| Base.GamePhase == Phases.OutOfMoves || Base.GamePhase == Phases.Store || 

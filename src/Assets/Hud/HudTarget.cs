@@ -10,23 +10,23 @@ public class HudTarget : MonoBehaviour {
 	private GameObject hudtargetlandscape, hudtargetportrait;
 
 	private void OnEnable() {
-		InterfaceController.OnRotateSecond += setPositionw;
+		InterfaceController.OnRotateSecond += setPosition;
 	}
 	private void OnDisable() {
-		InterfaceController.OnRotateSecond -= setPositionw;
+		InterfaceController.OnRotateSecond -= setPosition;
 	}
 
 	void Start () {
 		currentRound = GameObject.FindGameObjectWithTag ("round").GetComponent<Round> ();
 		hudtargetlandscape = Base.getChildObjectByName(gameObject, "hud_target_landscape");
 		hudtargetportrait = Base.getChildObjectByName(gameObject, "hud_target_portrait");
-		setPositionw ();
+		setPosition ();
 	}
 	
 	void Update () {
 	}
 
-	private void setPositionw(){
+	private void setPosition(){
 
 		hudtargetlandscape = Base.getChildObjectByName (gameObject, "hud_target_landscape");
 		hudtargetportrait = Base.getChildObjectByName (gameObject, "hud_target_portrait");

@@ -3,12 +3,12 @@ using UnityEngine;
 public class CharacterCatSit : MonoBehaviour
 {
     private GameObject soundcat = null;
-	private ButtonClass Bottons = new ButtonClass();
+	private ButtonClass Buttons = new ButtonClass();
 
     private void Start()
     {
         soundcat = GameObject.Find("sound_catsit");
-		Bottons.Button (this.gameObject, () => {
+		Buttons.Button (this.gameObject, () => {
 			if(soundcat!=null)
 			{
 				var source = soundcat.GetComponent<AudioSource>();

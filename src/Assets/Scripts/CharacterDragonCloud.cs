@@ -67,14 +67,14 @@ public class CharacterDragonCloud : MonoBehaviour
         }
     }
 
-    public void CheckLifPerc()
+    public void CheckLifePerc()
     {
        lifeperc = lifeCur * 1.0f / lifeCount;
     }
 
     public void CheckState(bool backstate)//проверить на какое событие срабатывать
     {
-        CheckLifPerc();
+        CheckLifePerc();
 
         if (lifeDiffCount * 1.0f / lifeCount > 0.1f)
         {

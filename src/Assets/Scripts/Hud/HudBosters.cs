@@ -57,7 +57,7 @@ public class HudBosters : MonoBehaviour
         }
     }
 
-    private void FindReffernses()
+    private void FindReferences()
     {
         gamecontroller = GameObject.Find("GameController").GetComponent<GameController>();
 
@@ -76,7 +76,7 @@ public class HudBosters : MonoBehaviour
 
     private void setPosition()
     {
-        FindReffernses();
+        FindReferences();
 
         hudbostersportrait.transform.position = Base.objPositionCam(this.gameObject, 50, 0);
         hudbosterslandscape.transform.position = Base.objPositionCam(this.gameObject, 100, 50);
@@ -321,7 +321,7 @@ public class HudBosters : MonoBehaviour
     public void ClearBoosterTouch()
     {
         DeleteTaptoset();
-        EnebleAllBoosters();
+        EnableAllBoosters();
         SetPositionBoosters();
         foreach(GameObject obj in targetbooster)
         {
@@ -338,7 +338,7 @@ public class HudBosters : MonoBehaviour
     }
 
     // включить все бустеры
-    public void EnebleAllBoosters()
+    public void EnableAllBoosters()
     {
         for (int ii = 0; ii < boosterscur.Count; ii++)
             boosterscur[ii].SetActive(true);

@@ -4,20 +4,20 @@ public class RoundBackground : MonoBehaviour
 {
 	private void OnEnable()
 	{
-		InterfaceController.OnRotateSecond += this.SetBackround;
+		InterfaceController.OnRotateSecond += this.SetBackground;
 	}
 
 	private void OnDisable()
 	{
-		InterfaceController.OnRotateSecond -= this.SetBackround;
+		InterfaceController.OnRotateSecond -= this.SetBackground;
 	}
 
 	private void Start()
 	{
-		this.SetBackround();
+		this.SetBackground();
 	}
 
-	private void SetBackround()
+	private void SetBackground()
 	{
 		base.gameObject.transform.localScale = Base.GetBoxScale();
 		base.gameObject.transform.position = new Vector3(base.gameObject.transform.position.x, Base.objPositionCamY(100f), base.gameObject.transform.position.z);

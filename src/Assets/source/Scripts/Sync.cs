@@ -23,7 +23,7 @@ public class Sync : MonoBehaviour {
 
 	void Start()
 	{
-		FindRefferenses();
+		FindReferences();
 	}
 
 	void SetOrientScreen()
@@ -41,7 +41,7 @@ public class Sync : MonoBehaviour {
 		Grabber.GetComponent<Animator>().SetInteger("MoveSyncLogo", 0);
 	}
 
-	void FindRefferenses()
+	void FindReferences()
 	{
 		if(Logo == null)
 		{
@@ -54,7 +54,7 @@ public class Sync : MonoBehaviour {
 
 	public void ShowSync()
 	{
-		FindRefferenses();
+		FindReferences();
 		IsNeedToRotate = true;
 		GameController.instance.StartMyCoroutine(RotateLogo());
 		SetOrientScreen();
