@@ -12,14 +12,14 @@ public class ChipBottle : ChipSimple
 		Round round = Base.currentRound();
 		base.AddDelay();
 		Base.getChildObjectByName(base.gameObject, "sprite").GetComponent<SpriteRenderer>().enabled = false;
-		GameObject childObjectByName = Base.getChildObjectByName(base.gameObject, "out_bottle");
-		foreach (Transform transforms in childObjectByName.transform)
+		GameObject out_bottle = Base.getChildObjectByName(base.gameObject, "out_bottle");
+		foreach (Transform child in out_bottle.transform)
 		{
-			transforms.gameObject.GetComponent<SpriteRenderer>().enabled = true;
+			child.gameObject.GetComponent<SpriteRenderer>().enabled = true;
 		}
-		childObjectByName.GetComponent<Animator>().SetInteger("StateChip", 1);
-		int num = round.CellXY(base.gameObject.transform.position);
-		round.cells[num].curObjLayers[1] = null;
+		out_bottle.GetComponent<Animator>().SetInteger("StateChip", 1);
+		int cell = round.CellXY(base.gameObject.transform.position);
+		round.cells[cell].curObjLayers[1] = null;
 		round.breakStone = true;
 		base.Invoke("DestroyChip", 1f);
 	}

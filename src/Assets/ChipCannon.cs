@@ -15,27 +15,27 @@ public class ChipCannon : MonoBehaviour
 
 	public void Shot()
 	{
-		Vector3 vector3 = new Vector3(base.gameObject.transform.position.x, base.gameObject.transform.position.y, base.gameObject.transform.position.z - 0.05f);
-		GameObject gameObject = (GameObject) UnityEngine.Object.Instantiate(this.bullet, vector3, Quaternion.identity);
-		gameObject.GetComponent<ChipBullet>().direct = this.direct;
-		Vector3 vector31 = new Vector3(0f, 0f, 0f);
+		Vector3 position = new Vector3(base.gameObject.transform.position.x, base.gameObject.transform.position.y, base.gameObject.transform.position.z - 0.05f);
+		GameObject shot = UnityEngine.Object.Instantiate(this.bullet, position, Quaternion.identity);
+		shot.GetComponent<ChipBullet>().direct = this.direct;
+		Vector3 rotation = new Vector3(0f, 0f, 0f);
 		if (this.direct == CellDirect.CellUp)
 		{
-			vector31 = new Vector3(0f, 0f, 90f);
+			rotation = new Vector3(0f, 0f, 90f);
 		}
 		if (this.direct == CellDirect.CellDown)
 		{
-			vector31 = new Vector3(0f, 0f, -90f);
+			rotation = new Vector3(0f, 0f, -90f);
 		}
 		if (this.direct == CellDirect.CellLeft)
 		{
-			vector31 = new Vector3(0f, 0f, 180f);
+			rotation = new Vector3(0f, 0f, 180f);
 		}
 		if (this.direct == CellDirect.CellRight)
 		{
-			vector31 = new Vector3(0f, 0f, 0f);
+			rotation = new Vector3(0f, 0f, 0f);
 		}
-		gameObject.transform.rotation = Quaternion.Euler(vector31);
+		shot.transform.rotation = Quaternion.Euler(rotation);
 		Base.playSound(GameObject.Find("sound_gunshot"));
 	}
 }

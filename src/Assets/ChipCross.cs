@@ -14,22 +14,22 @@ public class ChipCross : MonoBehaviour
 
 	public void ActivateCross(GameObject obj)
 	{
-		Round component = GameObject.FindGameObjectWithTag("round").GetComponent<Round>();
-		int num = component.CellXY(base.gameObject.transform.position);
-		int row = component.cells[num].row;
-		int column = component.cells[num].column;
-		for (short index = 0; index < component.cells.Length; index++)
+		Round round = GameObject.FindGameObjectWithTag("round").GetComponent<Round>();
+		int cellcur = round.CellXY(base.gameObject.transform.position);
+		int row = round.cells[cellcur].row;
+		int column = round.cells[cellcur].column;
+		for (short index = 0; index < round.cells.Length; index++)
 		{
-			Cell cell = component.cells[index];
-			GameObject gameObject = cell.curObjLayers[1];
-			if (gameObject != null && (cell.row == row || cell.column == column) && !component.CombosCellContains(index) && index != num && (gameObject.GetComponent<ChipBehaviour>().SubtypeChip <= 6 && obj != gameObject))
+			Cell cell = round.cells[index];
+			GameObject chip = cell.curObjLayers[1];
+			if (chip != null && (cell.row == row || cell.column == column) && !round.CombosCellContains(index) && index != cellcur && (chip.GetComponent<ChipBehaviour>().SubtypeChip <= 6 && obj != chip))
 			{
-				gameObject.GetComponent<ChipBehaviour>().DeleteChip(base.gameObject);
+				chip.GetComponent<ChipBehaviour>().DeleteChip(base.gameObject);
 			}
 		}
-		Vector3 vector3 = new Vector3(base.gameObject.transform.position.x, base.gameObject.transform.position.y, Base.zLayer(1));
-		UnityEngine.Object.Instantiate(this.splash, vector3, Quaternion.identity);
-		component.cells[num].curObjLayers[0] = null;
+		Vector3 position = new Vector3(base.gameObject.transform.position.x, base.gameObject.transform.position.y, Base.zLayer(1));
+		UnityEngine.Object.Instantiate(this.splash, position, Quaternion.identity);
+		round.cells[cellcur].curObjLayers[0] = null;
 		Base.playSound(GameObject.Find("sound_cross"));
 		UnityEngine.Object.Destroy(base.gameObject);
 	}

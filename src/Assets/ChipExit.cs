@@ -9,7 +9,7 @@ public class ChipExit : MonoBehaviour
 
 	private void Start()
 	{
-		int num = UnityEngine.Random.Range(1, 6);
-		Base.getChildObjectByName(base.gameObject, "sprite").GetComponent<Animator>().SetInteger("StateChip", num + 5);
+		int variant = UnityEngine.Random.Range(1, 6);
+		Base.getChildObjectByName(base.gameObject, "sprite").GetComponent<Animator>().SetInteger("StateChip", variant + 5);
 	}
 }

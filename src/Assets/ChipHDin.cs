@@ -21,24 +21,24 @@ public class ChipHDin : ChipSimple
 		{
 			if (!this.active_splash)
 			{
-				GameObject gameObject = (GameObject) UnityEngine.Object.Instantiate(this.splash, base.gameObject.transform.position, Quaternion.identity);
-				gameObject.transform.parent = base.gameObject.transform;
+				GameObject cellsplash = UnityEngine.Object.Instantiate(this.splash, base.gameObject.transform.position, Quaternion.identity);
+				cellsplash.transform.parent = base.gameObject.transform;
 				if (this.currentRound == null)
 				{
 					this.currentRound = Base.currentRound();
 				}
-				int num = this.currentRound.CellXY(base.gameObject.transform.position);
-				GameObject gameObject1 = this.currentRound.cells[num].curObjLayers[2];
-				if (gameObject1 != null)
+				int cell = this.currentRound.CellXY(base.gameObject.transform.position);
+				GameObject ice = this.currentRound.cells[cell].curObjLayers[2];
+				if (ice != null)
 				{
-					gameObject1.GetComponent<ChipBehaviour>().DeleteChip(base.gameObject);
+					ice.GetComponent<ChipBehaviour>().DeleteChip(base.gameObject);
 				}
 				base.AddDelay();
-				this.currentRound.cells[num].curObjLayers[1] = null;
-				GameObject gameObject2 = this.currentRound.cells[num].curObjLayers[0];
-				if (gameObject2 != null)
+				this.currentRound.cells[cell].curObjLayers[1] = null;
+				GameObject bonus = this.currentRound.cells[cell].curObjLayers[0];
+				if (bonus != null)
 				{
-					gameObject2.GetComponent<ChipBehaviour>().DeleteChip(base.gameObject);
+					bonus.GetComponent<ChipBehaviour>().DeleteChip(base.gameObject);
 				}
 				this.active_splash = true;
 				Base.hudTarget().AddScore(20);
@@ -63,18 +63,18 @@ public class ChipHDin : ChipSimple
 	{
 		if (obj != base.gameObject || obj == null)
 		{
-			int num = this.currentRound.CellXY(base.gameObject.transform.position);
-			GameObject gameObject = this.currentRound.cells[num].curObjLayers[2];
-			if (gameObject != null)
+			int cell = this.currentRound.CellXY(base.gameObject.transform.position);
+			GameObject ice = this.currentRound.cells[cell].curObjLayers[2];
+			if (ice != null)
 			{
-				gameObject.GetComponent<ChipBehaviour>().DeleteChip(base.gameObject);
+				ice.GetComponent<ChipBehaviour>().DeleteChip(base.gameObject);
 			}
 			base.AddDelay();
-			this.currentRound.cells[num].curObjLayers[1] = null;
-			GameObject gameObject1 = this.currentRound.cells[num].curObjLayers[0];
-			if (gameObject1 != null)
+			this.currentRound.cells[cell].curObjLayers[1] = null;
+			GameObject bonus = this.currentRound.cells[cell].curObjLayers[0];
+			if (bonus != null)
 			{
-				gameObject1.GetComponent<ChipBehaviour>().DeleteChip(base.gameObject);
+				bonus.GetComponent<ChipBehaviour>().DeleteChip(base.gameObject);
 			}
 			base.GetComponent<Animation>().Play("delete_scale");
 			base.Invoke("DestroyChip", 0.5f);

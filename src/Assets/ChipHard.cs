@@ -66,13 +66,13 @@ public class ChipHard : MonoBehaviour
 
 	public void ActivateBooster(int num_booster)
 	{
-		int num = this.currentRound.CellXY(base.gameObject.transform.position);
+		int cell = this.currentRound.CellXY(base.gameObject.transform.position);
 		if (num_booster == 1 || num_booster == 3 || num_booster == 4)
 		{
-			GameObject gameObject = this.currentRound.cells[num].curObjLayers[0];
-			if (gameObject != null)
+			GameObject bonus = this.currentRound.cells[cell].curObjLayers[0];
+			if (bonus != null)
 			{
-				gameObject.GetComponent<ChipBehaviour>().ActivateBonusChip(base.gameObject);
+				bonus.GetComponent<ChipBehaviour>().ActivateBonusChip(base.gameObject);
 			}
 			this.DeleteChip();
 		}
@@ -109,7 +109,7 @@ public class ChipHard : MonoBehaviour
 			{
 				UnityEngine.Object.Instantiate(this.crackparticle, base.gameObject.transform.position, Quaternion.identity);
 			}
-			this.currentRound.cells[this.cellcur].curObjLayers[1] = (GameObject) UnityEngine.Object.Instantiate(this.chipnext, base.gameObject.transform.position, Quaternion.identity);
+			this.currentRound.cells[this.cellcur].curObjLayers[1] = UnityEngine.Object.Instantiate(this.chipnext, base.gameObject.transform.position, Quaternion.identity);
 			this.currentRound.cells[this.cellcur].curObjLayers[1].transform.parent = base.gameObject.transform.parent;
 		}
 		else
@@ -117,14 +117,14 @@ public class ChipHard : MonoBehaviour
 			this.currentRound.cells[this.cellcur].curObjLayers[1] = null;
 		}
 		Base.playSound(GameObject.Find("sound_hardcrack"));
-		GameObject childObjectByName = Base.getChildObjectByName(base.gameObject, "out_leaves");
-		if (childObjectByName == null)
+		GameObject out_leaves = Base.getChildObjectByName(base.gameObject, "out_leaves");
+		if (out_leaves == null)
 		{
 			this.DestroyChip();
 		}
 		else
 		{
-			childObjectByName.GetComponent<Animator>().SetInteger("StateChip", 1);
+			out_leaves.GetComponent<Animator>().SetInteger("StateChip", 1);
 			base.Invoke("DestroyChip", 1f);
 		}
 	}
@@ -178,11 +178,11 @@ public class ChipHard : MonoBehaviour
 		if (this.isMoving == 2)
 		{
 			this.speed = this.speed + 0.6f;
-			float single = (Time.time - this.startTime) * this.speed;
+			float distCovered = (Time.time - this.startTime) * this.speed;
 			if (this.journeyLength != 0f)
 			{
-				float journeyLength = single / this.journeyLength;
-				base.gameObject.transform.position = Vector3.Lerp(this.spritePosition, this.spriteDestination, journeyLength);
+				float fracJourney = distCovered / this.journeyLength;
+				base.gameObject.transform.position = Vector3.Lerp(this.spritePosition, this.spriteDestination, fracJourney);
 			}
 			if (base.gameObject.transform.position == this.spriteDestination)
 			{

@@ -16,8 +16,8 @@ public class ChipIce : MonoBehaviour
 	public void DeleteChip()
 	{
 		UnityEngine.Object.Instantiate(this.crackparticle, base.gameObject.transform.position, Quaternion.identity);
-		int num = this.currentRound.CellXY(base.gameObject.transform.position);
-		this.currentRound.cells[num].curObjLayers[2] = null;
+		int cell = this.currentRound.CellXY(base.gameObject.transform.position);
+		this.currentRound.cells[cell].curObjLayers[2] = null;
 		Base.playSound(GameObject.Find("sound_icecrack"));
 		UnityEngine.Object.Destroy(base.gameObject);
 	}

@@ -49,16 +49,16 @@ public class ChipMovesParticle : MonoBehaviour
 		if (this.isMoving == 2)
 		{
 			this.speed = this.speed + 0.6f;
-			float single = (Time.time - this.startTime) * this.speed;
+			float distCovered = (Time.time - this.startTime) * this.speed;
 			if (this.journeyLength != 0f)
 			{
-				float journeyLength = single / this.journeyLength;
-				base.gameObject.transform.position = Vector3.Lerp(this.spritePosition, this.spriteDestination, journeyLength);
+				float fracJourney = distCovered / this.journeyLength;
+				base.gameObject.transform.position = Vector3.Lerp(this.spritePosition, this.spriteDestination, fracJourney);
 			}
 			if (base.gameObject.transform.position == this.spriteDestination)
 			{
-				Vector3 vector3 = new Vector3(this.currentRound.CellX(this.cellmove), this.currentRound.CellY(this.cellmove), Base.zLayer(1));
-				this.currentRound.cells[this.cellmove].curObjLayers[0] = (GameObject) UnityEngine.Object.Instantiate(this.bonus, vector3, Quaternion.identity);
+				Vector3 position = new Vector3(this.currentRound.CellX(this.cellmove), this.currentRound.CellY(this.cellmove), Base.zLayer(1));
+				this.currentRound.cells[this.cellmove].curObjLayers[0] = UnityEngine.Object.Instantiate(this.bonus, position, Quaternion.identity);
 				this.currentRound.animdelay.Remove(base.gameObject);
 				UnityEngine.Object.Destroy(base.gameObject);
 			}

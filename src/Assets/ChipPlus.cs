@@ -14,13 +14,13 @@ public class ChipPlus : MonoBehaviour
 
 	public void ActivatePlus(GameObject obj)
 	{
-		Vector3 vector3;
-		Round component = GameObject.FindGameObjectWithTag("round").GetComponent<Round>();
-		int num = component.CellXY(base.transform.position);
+		Vector3 position;
+		Round round = GameObject.FindGameObjectWithTag("round").GetComponent<Round>();
+		int cellcur = round.CellXY(base.transform.position);
 		HudTarget hudTarget = GameObject.Find("Hud_target").GetComponent<HudTarget>();
-		if (obj == null || !component.ExistSimpleInTasks())
+		if (obj == null || !round.ExistSimpleInTasks())
 		{
-			component.cells[num].curObjLayers[0] = null;
+			round.cells[cellcur].curObjLayers[0] = null;
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
 		else
@@ -30,33 +30,33 @@ public class ChipPlus : MonoBehaviour
 			{
 				subtypeChip = subtypeChip - 6;
 			}
-			if (!component.SubtypeInTasks(subtypeChip))
+			if (!round.SubtypeInTasks(subtypeChip))
 			{
-				int num1 = UnityEngine.Random.Range(0, hudTarget.tasks.Length);
-				TypeChip typeChip = hudTarget.tasks[num1].GetComponent<ChipTask>().typeChip;
+				int task = UnityEngine.Random.Range(0, hudTarget.tasks.Length);
+				TypeChip typeChip = hudTarget.tasks[task].GetComponent<ChipTask>().typeChip;
 				while (typeChip != TypeChip.ChipSimple)
 				{
-					num1 = UnityEngine.Random.Range(0, hudTarget.tasks.Length);
-					typeChip = hudTarget.tasks[num1].GetComponent<ChipTask>().typeChip;
+					task = UnityEngine.Random.Range(0, hudTarget.tasks.Length);
+					typeChip = hudTarget.tasks[task].GetComponent<ChipTask>().typeChip;
 				}
-				subtypeChip = hudTarget.tasks[num1].GetComponent<ChipTask>().subtypeChip;
+				subtypeChip = hudTarget.tasks[task].GetComponent<ChipTask>().subtypeChip;
 			}
-			Cell[] cellArray = component.cells;
-			int num2 = 0;
-			while (num2 < (int)cellArray.Length)
+			Cell[] cells = round.cells;
+			int i = 0;
+			while (i < cells.Length)
 			{
-				Cell cell = cellArray[num2];
-				GameObject gameObject = cell.curObjLayers[1];
-				GameObject gameObject1 = cell.curObjLayers[2];
-				if (gameObject != null && gameObject.GetComponent<ChipBehaviour>().SubtypeChip == subtypeChip && num2 != num && gameObject1 == null)
+				Cell cell = cells[i];
+				GameObject chip = cell.curObjLayers[1];
+				GameObject ice = cell.curObjLayers[2];
+				if (chip != null && chip.GetComponent<ChipBehaviour>().SubtypeChip == subtypeChip && i != cellcur && ice == null)
 				{
-					vector3 = new Vector3(base.gameObject.transform.position.x, base.gameObject.transform.position.y, Base.zLayer(4));
-					GameObject gameObject2 = (GameObject) UnityEngine.Object.Instantiate(this.particle, vector3, Quaternion.identity);
-					gameObject2.GetComponent<ChipPlusParticle>().cellmove = num2;
+					position = new Vector3(base.gameObject.transform.position.x, base.gameObject.transform.position.y, Base.zLayer(4));
+					GameObject chipparticle = UnityEngine.Object.Instantiate(this.particle, position, Quaternion.identity);
+					chipparticle.GetComponent<ChipPlusParticle>().cellmove = i;
 				}
-				num2++;
+				i++;
 			}
-			component.cells[num].curObjLayers[0] = null;
+			round.cells[cellcur].curObjLayers[0] = null;
 			Base.playSound(GameObject.Find("sound_plus"));
 			UnityEngine.Object.Destroy(base.gameObject);
 		}

@@ -51,19 +51,19 @@ public class ChipPlusParticle : MonoBehaviour
 		if (this.isMoving == 2)
 		{
 			this.speed = this.speed + this.chipAcelerate;
-			float single = (Time.time - this.startTime) * this.speed;
+			float distCovered = (Time.time - this.startTime) * this.speed;
 			if (this.journeyLength != 0f)
 			{
-				float journeyLength = single / this.journeyLength;
-				base.gameObject.transform.position = Vector3.Lerp(this.spritePosition, this.spriteDestination, journeyLength);
+				float fracJourney = distCovered / this.journeyLength;
+				base.gameObject.transform.position = Vector3.Lerp(this.spritePosition, this.spriteDestination, fracJourney);
 			}
 			if (base.gameObject.transform.position == this.spriteDestination)
 			{
 				UnityEngine.Object.Instantiate(this.particleDestination, base.gameObject.transform.position, Quaternion.identity);
-				GameObject gameObject = this.currentRound.cells[this.cellmove].curObjLayers[1];
-				if (gameObject != null)
+				GameObject chip = this.currentRound.cells[this.cellmove].curObjLayers[1];
+				if (chip != null)
 				{
-					gameObject.GetComponent<ChipBehaviour>().AddCountChip();
+					chip.GetComponent<ChipBehaviour>().AddCountChip();
 				}
 				this.currentRound.animdelay.Remove(base.gameObject);
 				UnityEngine.Object.Destroy(base.gameObject);

@@ -14,12 +14,12 @@ public class ChipRainbow : MonoBehaviour
 
 	public void ActivateRainbow(GameObject obj)
 	{
-		Vector3 vector3;
-		Round component = GameObject.FindGameObjectWithTag("round").GetComponent<Round>();
-		int num = component.CellXY(base.transform.position);
+		Vector3 position;
+		Round round = GameObject.FindGameObjectWithTag("round").GetComponent<Round>();
+		int cellcur = round.CellXY(base.transform.position);
 		if (obj == null)
 		{
-			component.cells[num].curObjLayers[0] = null;
+			round.cells[cellcur].curObjLayers[0] = null;
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
 		else
@@ -29,22 +29,22 @@ public class ChipRainbow : MonoBehaviour
 			{
 				subtypeChip = subtypeChip - 6;
 			}
-			Cell[] cellArray = component.cells;
-			int num1 = 0;
-			while (num1 < (int)cellArray.Length)
+			Cell[] cells = round.cells;
+			int i = 0;
+			while (i < cells.Length)
 			{
-				Cell cell = cellArray[num1];
-				GameObject gameObject = cell.curObjLayers[1];
-				GameObject gameObject1 = cell.curObjLayers[2];
-				if (gameObject != null && gameObject.GetComponent<ChipBehaviour>().SubtypeChip == subtypeChip && num1 != num && gameObject1 == null)
+				Cell cell = cells[i];
+				GameObject chip = cell.curObjLayers[1];
+				GameObject ice = cell.curObjLayers[2];
+				if (chip != null && chip.GetComponent<ChipBehaviour>().SubtypeChip == subtypeChip && i != cellcur && ice == null)
 				{
-					vector3 = new Vector3(base.gameObject.transform.position.x, base.gameObject.transform.position.y, Base.zLayer(4));
-					GameObject gameObject2 = (GameObject) UnityEngine.Object.Instantiate(this.particle, vector3, Quaternion.identity);
-					gameObject2.GetComponent<ChipRainbowParticle>().cellmove = num1;
+					position = new Vector3(base.gameObject.transform.position.x, base.gameObject.transform.position.y, Base.zLayer(4));
+					GameObject chipparticle = UnityEngine.Object.Instantiate(this.particle, position, Quaternion.identity);
+					chipparticle.GetComponent<ChipRainbowParticle>().cellmove = i;
 				}
-				num1++;
+				i++;
 			}
-			component.cells[num].curObjLayers[0] = null;
+			round.cells[cellcur].curObjLayers[0] = null;
 			Base.playSound(GameObject.Find("sound_rainbow"));
 			UnityEngine.Object.Destroy(base.gameObject);
 		}

@@ -51,39 +51,39 @@ public class ChipRainbowParticle : MonoBehaviour
 		if (this.isMoving == 2)
 		{
 			this.speed = this.speed + this.chipAcelerate;
-			float single = (Time.time - this.startTime) * this.speed;
+			float distCovered = (Time.time - this.startTime) * this.speed;
 			if (this.journeyLength != 0f)
 			{
-				float journeyLength = single / this.journeyLength;
-				base.gameObject.transform.position = Vector3.Lerp(this.spritePosition, this.spriteDestination, journeyLength);
+				float fracJourney = distCovered / this.journeyLength;
+				base.gameObject.transform.position = Vector3.Lerp(this.spritePosition, this.spriteDestination, fracJourney);
 			}
 			if (base.gameObject.transform.position == this.spriteDestination)
 			{
-				GameObject gameObject = this.currentRound.cells[this.cellmove].curObjLayers[1];
-				if (gameObject != null)
+				GameObject chip = this.currentRound.cells[this.cellmove].curObjLayers[1];
+				if (chip != null)
 				{
 					if (this.action != "create_din")
 					{
-						gameObject.GetComponent<ChipBehaviour>().DeleteChip(base.gameObject);
+						chip.GetComponent<ChipBehaviour>().DeleteChip(base.gameObject);
 					}
 					else
 					{
-						int subtypeChip = gameObject.GetComponent<ChipBehaviour>().SubtypeChip;
+						int subtypeChip = chip.GetComponent<ChipBehaviour>().SubtypeChip;
 						if (subtypeChip > 0)
 						{
-							int cellmove = this.cellmove % 2;
-							GameObject item = null;
-							if (cellmove == 0)
+							int parity = this.cellmove % 2;
+							GameObject prefab = null;
+							if (parity == 0)
 							{
-								item = Base.gameController().vdin[subtypeChip - 1];
+								prefab = Base.gameController().vdin[subtypeChip - 1];
 							}
 							else
 							{
-								item = Base.gameController().hdin[subtypeChip - 1];
+								prefab = Base.gameController().hdin[subtypeChip - 1];
 							}
-							GameObject vector3 = (GameObject)UnityEngine.Object.Instantiate(item, new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z - 1f), Quaternion.identity);
-							gameObject.GetComponent<ChipBehaviour>().SilentDeleteChip(base.gameObject);
-							this.currentRound.cells[this.cellmove].curObjLayers[1] = vector3;
+							GameObject din = UnityEngine.Object.Instantiate(prefab, new Vector3(chip.transform.position.x, chip.transform.position.y, chip.transform.position.z - 1f), Quaternion.identity);
+							chip.GetComponent<ChipBehaviour>().SilentDeleteChip(base.gameObject);
+							this.currentRound.cells[this.cellmove].curObjLayers[1] = din;
 						}
 					}
 				}

@@ -58,17 +58,17 @@ public class TasksOnRoundStart : MonoBehaviour
 
 	private void Start()
 	{
-		Round component = GameObject.FindGameObjectWithTag("round").GetComponent<Round>();
-		int num = component.tasks.Length;
-		GameObject parent = Base.getChildObjectByName(this.parrent, "tasks" + num);
-		for (int i = 0; i < num; i++)
+		Round round = GameObject.FindGameObjectWithTag("round").GetComponent<Round>();
+		int count = round.tasks.Length;
+		GameObject parent = Base.getChildObjectByName(this.parrent, "tasks" + count);
+		for (int i = 0; i < count; i++)
 		{
-			GameObject childObjectByName = Base.getChildObjectByName(parent, "tasks" + num.ToString() + "_" + i.ToString());
-			Vector3 position = childObjectByName.transform.position;
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(component.tasks[i].task, position, Quaternion.identity);
-			gameObject.transform.localScale = childObjectByName.transform.lossyScale;
-			gameObject.transform.parent = this.parrent.transform;
-			gameObject.GetComponent<ChipTask>().SetTaskCount(component.tasks[i].count);
+			GameObject place = Base.getChildObjectByName(parent, "tasks" + count.ToString() + "_" + i.ToString());
+			Vector3 position = place.transform.position;
+			GameObject task = UnityEngine.Object.Instantiate<GameObject>(round.tasks[i].task, position, Quaternion.identity);
+			task.transform.localScale = place.transform.lossyScale;
+			task.transform.parent = this.parrent.transform;
+			task.GetComponent<ChipTask>().SetTaskCount(round.tasks[i].count);
 		}
 	}
 }
