@@ -94,14 +94,14 @@ public class HudMoves : MonoBehaviour {
 	}
 
 	public Vector3 CharacterPosition() {
-		Vector3 posi = new Vector3();
+		Vector3 position = new Vector3();
 		if (Base.ScreenOrient() == GameOrient.Landscape) {
-			posi = Base.getChildObjectByName (cloud_character_landscape, "cloud").transform.position;
+			position = Base.getChildObjectByName (cloud_character_landscape, "cloud").transform.position;
 		}
 		else {
-			posi = Base.getChildObjectByName (cloud_character_portrait, "cloud").transform.position;
+			position = Base.getChildObjectByName (cloud_character_portrait, "cloud").transform.position;
 		}
-		return posi;
+		return position;
 	}
 
 	public void SetMoves(){

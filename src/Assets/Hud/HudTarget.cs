@@ -69,7 +69,7 @@ public class HudTarget : MonoBehaviour {
 		for (int i = 0; i < tasks.Length; i++) {
 			tasks [i].GetComponent<ChipTask> ().SetTaskCount (currentRound.tasks [i].count);
 			if(typeround == RoundType.Boss){
-				((Renderer)Base.getChildObjectByName(tasks[i], "text").GetComponent<MeshRenderer> ()).enabled = false;
+				Base.getChildObjectByName(tasks[i], "text").GetComponent<MeshRenderer> ().enabled = false;
 			}
 		}
 	}

@@ -169,8 +169,8 @@ public class CharacterDragonCloud : MonoBehaviour
             }
             else
             {
-                int fcount = Random.Range(0, bossthrowsrand.Count); 
-                bossthrow = bossthrowsrand[fcount];
+                int pick = Random.Range(0, bossthrowsrand.Count); 
+                bossthrow = bossthrowsrand[pick];
             }
 
             int cell = -1;
@@ -190,35 +190,35 @@ public class CharacterDragonCloud : MonoBehaviour
                     float x = currentRound.CellWorldPosX(cell);
                     float y = currentRound.CellWorldPosY(cell);
                     float z = 0f;
-                    int l = 0;
+                    int layer = 0;
                     if (chip.GetComponent<ChipBehaviour>().typeChip == TypeChip.ChipHard)
                     {
                         z = Base.zLayer(2);
-                        l = 1;
+                        layer = 1;
                     }
                     else
                     {
                         z = Base.zLayer(3);
-                        l = 2;
+                        layer = 2;
                     }
                     Vector3 heropos = hudmoves.CharacterPosition();
                     Vector3 transporterpos = new Vector3(heropos.x, heropos.y, Base.zLayer(4));
                     GameObject transporter = GameObject.Instantiate(Base.gameController().transporter, transporterpos, Quaternion.identity);
-                    GameObject cup = GameObject.Instantiate(chip, transporterpos, Quaternion.identity);
-                    cup.transform.parent = transporter.transform;
+                    GameObject thrown = GameObject.Instantiate(chip, transporterpos, Quaternion.identity);
+                    thrown.transform.parent = transporter.transform;
                     transporter.GetComponent<Transporter>().param1 = i;
-                    transporter.GetComponent<Transporter>().param2 = l;
+                    transporter.GetComponent<Transporter>().param2 = layer;
                     transporter.GetComponent<Transporter>().MoveTo(new Vector3(x, y, z), () => {
-                        int num = transporter.GetComponent<Transporter>().param1;
+                        int throwIndex = transporter.GetComponent<Transporter>().param1;
                         int lay = transporter.GetComponent<Transporter>().param2;
-                        cup.transform.parent = currentRound.transform;
-                        GameObject chipcur = currentRound.cells[cells[num]].curObjLayers[lay];
+                        thrown.transform.parent = currentRound.transform;
+                        GameObject chipcur = currentRound.cells[cells[throwIndex]].curObjLayers[lay];
                         if (lay == 1 && chipcur != null)
                         {
                             GameObject.Destroy(chipcur);
                         }
-                        currentRound.cells[cells[num]].curObjLayers[lay] = cup;
-                        cup.transform.position = new Vector3(cup.transform.position.x, cup.transform.position.y, Base.zLayer(lay + 1));
+                        currentRound.cells[cells[throwIndex]].curObjLayers[lay] = thrown;
+                        thrown.transform.position = new Vector3(thrown.transform.position.x, thrown.transform.position.y, Base.zLayer(lay + 1));
                     });
                 }                
             }

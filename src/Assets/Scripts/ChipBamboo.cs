@@ -13,16 +13,16 @@ public class ChipBamboo : MonoBehaviour
     public void DeleteChip(GameObject obj)
     {
         AddDelay();
-        int p = currentRound.CellXY(this.gameObject.transform.position);
+        int cell = currentRound.CellXY(this.gameObject.transform.position);
         if (chipnext != null)
         {
-            currentRound.cells[p].curObjLayers[0] = Instantiate(chipnext, this.gameObject.transform.position, Quaternion.identity);
-            currentRound.cells[p].curObjLayers[0].transform.parent = this.gameObject.transform.parent;
+            currentRound.cells[cell].curObjLayers[0] = Instantiate(chipnext, this.gameObject.transform.position, Quaternion.identity);
+            currentRound.cells[cell].curObjLayers[0].transform.parent = this.gameObject.transform.parent;
         }
 
-        Vector3 vec = new Vector3(currentRound.CellX(p),currentRound.CellY(p), Base.zLayer(1)+0.05f);
+        Vector3 pos = new Vector3(currentRound.CellX(cell),currentRound.CellY(cell), Base.zLayer(1)+0.05f);
         Base.getChildObjectByName(this.gameObject,"sprite").GetComponent<SpriteRenderer>().GetComponent<Renderer>().enabled = false;
-        if (chipexit != null) Instantiate(chipexit, vec, Quaternion.identity);
+        if (chipexit != null) Instantiate(chipexit, pos, Quaternion.identity);
         Base.hudTarget().AddScore(1000);
 
         Invoke("DestroyChip", 0.2f);

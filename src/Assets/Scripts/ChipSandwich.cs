@@ -28,20 +28,20 @@ public class ChipSandwich : ChipSimple {
                 }
 
                 int cellnum = currentRound.CellXY(this.gameObject.transform.position);
-                GameObject chip1 = currentRound.cells[cellnum].curObjLayers[2];
+                GameObject ice = currentRound.cells[cellnum].curObjLayers[2];
 
-                if (chip1 != null)
+                if (ice != null)
                 {
-                    chip1.GetComponent<ChipBehaviour>().DeleteChip(this.gameObject);
+                    ice.GetComponent<ChipBehaviour>().DeleteChip(this.gameObject);
                 }
 
                 currentRound.cells[cellnum].curObjLayers[1] = null;
 
-                GameObject chip = currentRound.cells[cellnum].curObjLayers[0];
+                GameObject bonus = currentRound.cells[cellnum].curObjLayers[0];
 
-                if (chip != null)
+                if (bonus != null)
                 {
-                    chip.GetComponent<ChipBehaviour>().DeleteChip(this.gameObject);
+                    bonus.GetComponent<ChipBehaviour>().DeleteChip(this.gameObject);
                 }
 
                 Invoke("DestroyChip", 0f);
@@ -107,20 +107,20 @@ public class ChipSandwich : ChipSimple {
 
 			for (int i = 0; i < currentRound.cells.Length; i++) {
 				
-				GameObject chip2 = currentRound.cells[i].curObjLayers[1];
+				GameObject other = currentRound.cells[i].curObjLayers[1];
 
-				if (chip2 != null && chip2.GetComponent<ChipBehaviour>().SubtypeChip == subtyp)
+				if (other != null && other.GetComponent<ChipBehaviour>().SubtypeChip == subtyp)
 				{
-					if (chip2.GetComponent<ChipBehaviour> ().combo != combo || chip2.GetComponent<ChipBehaviour> ().combo == null) {
-						if (typecombo == "sandwich_din" && (int)chip2.GetComponent<ChipBehaviour> ().typeChip == 0) {
+					if (other.GetComponent<ChipBehaviour> ().combo != combo || other.GetComponent<ChipBehaviour> ().combo == null) {
+						if (typecombo == "sandwich_din" && other.GetComponent<ChipBehaviour> ().typeChip == TypeChip.ChipSimple) {
 							Vector3 posparticle = new Vector3 (this.gameObject.transform.position.x, this.gameObject.transform.position.y, Base.zLayer (4));
-							GameObject chipparticle = (GameObject)Instantiate (particleSandwich, posparticle, Quaternion.identity);
+							GameObject chipparticle = Instantiate (particleSandwich, posparticle, Quaternion.identity);
 							chipparticle.GetComponent<ChipRainbowParticle> ().cellmove = i;
 							chipparticle.GetComponent<ChipRainbowParticle> ().action = "create_din";
 							particles.Add (chipparticle);
 						} else {
 							Vector3 posparticle = new Vector3 (this.gameObject.transform.position.x, this.gameObject.transform.position.y, Base.zLayer (4));
-							GameObject chipparticle = (GameObject)Instantiate (particleSandwich, posparticle, Quaternion.identity);
+							GameObject chipparticle = Instantiate (particleSandwich, posparticle, Quaternion.identity);
 							chipparticle.GetComponent<ChipRainbowParticle> ().cellmove = i;
 						}
 					}

@@ -234,9 +234,9 @@ public class ChipSimple : MonoBehaviour
 	public void AddCountChip(int count)
 	{
 		int cellscur = currentRound.CellXY(this.gameObject.transform.position);
-		GameObject crystal = currentRound.cells[cellscur].curObjLayers[2];
+		GameObject ice = currentRound.cells[cellscur].curObjLayers[2];
 
-		if (chipInTasks >= 0 && crystal == null) {
+		if (chipInTasks >= 0 && ice == null) {
 
 			AddDelay ();
 			int num = GetCountChip();
@@ -259,27 +259,27 @@ public class ChipSimple : MonoBehaviour
 
 	public virtual int GetCountChip()
 	{
-		string num = string.Empty;
-		int numval = 1;
-		num= Base.getChildObjectByName (this.gameObject, "text").GetComponent<TextMesh> ().text;
+		string text = string.Empty;
+		int count = 1;
+		text= Base.getChildObjectByName (this.gameObject, "text").GetComponent<TextMesh> ().text;
 		try{
-			numval = int.Parse (num);
+			count = int.Parse (text);
 		}catch{
-			numval = 1;
+			count = 1;
 		}
 
 		int cell= currentRound.CellXY(this.gameObject.transform.position);
-		GameObject cry= null;
+		GameObject ice= null;
 
 		if(cell>=0)
-			cry = currentRound.cells[cell].curObjLayers[2];
+			ice = currentRound.cells[cell].curObjLayers[2];
 		
 
-		if (cry != null) {
-			numval = 0;
+		if (ice != null) {
+			count = 0;
 		} 
 
-		return numval;
+		return count;
 	}
 
 	public virtual void DeleteChip(GameObject obj)
@@ -290,10 +290,10 @@ public class ChipSimple : MonoBehaviour
 
                 
 				int cell = currentRound.CellXY (this.gameObject.transform.position);
-				GameObject crystal = currentRound.cells[cell].curObjLayers[2];
+				GameObject ice = currentRound.cells[cell].curObjLayers[2];
 
-				if ( crystal!= null) {
-					crystal.GetComponent<ChipBehaviour> ().DeleteChip (this.gameObject);
+				if ( ice!= null) {
+					ice.GetComponent<ChipBehaviour> ().DeleteChip (this.gameObject);
 				} else {
 
 					active_delete = true;
@@ -346,19 +346,18 @@ public class ChipSimple : MonoBehaviour
 					currentRound.cells [cell].curObjLayers [1] = null;
 					Vector3 posparticle= new Vector3(currentRound.CellX (cell), currentRound.CellY (cell), Base.zLayer(1)+0.05f);
                     
-                    GameObject chip = currentRound.cells[cell].curObjLayers[0];
-                        if (chip != null) {
-								chip.GetComponent<ChipBehaviour>().DeleteChip(this.gameObject);
+                    GameObject bonus = currentRound.cells[cell].curObjLayers[0];
+                        if (bonus != null) {
+								bonus.GetComponent<ChipBehaviour>().DeleteChip(this.gameObject);
 	                     }
 
 	
 
-						int num = chipInTasks;
-						if (num >= 0) {
-							SetMoveParamsToTask (num);
+						if (chipInTasks >= 0) {
+							SetMoveParamsToTask (chipInTasks);
 							Instantiate (particle, posparticle, Quaternion.identity);
 						} else {
-							((SpriteRenderer)Base.getChildObjectByName (this.gameObject, "sprite").GetComponent<SpriteRenderer> ()).GetComponent<Renderer> ().enabled = false;
+							Base.getChildObjectByName (this.gameObject, "sprite").GetComponent<SpriteRenderer> ().GetComponent<Renderer> ().enabled = false;
 
 	                       
 
@@ -475,9 +474,9 @@ public class ChipSimple : MonoBehaviour
 		if (num_booster == 1) {
 			
 			int cell = currentRound.CellXY (this.gameObject.transform.position);
-			GameObject crystal = currentRound.cells[cell].curObjLayers[2];
-			if ( crystal!= null) {
-				crystal.GetComponent<ChipBehaviour> ().DeleteChip (this.gameObject);
+			GameObject ice = currentRound.cells[cell].curObjLayers[2];
+			if ( ice!= null) {
+				ice.GetComponent<ChipBehaviour> ().DeleteChip (this.gameObject);
 			} else {
 				DeleteChip (null);
 			}

@@ -25,9 +25,9 @@ public class ChipTask : MonoBehaviour
 
 					Vector3 pos = Base.getChildObjectByName (this.gameObject, "textPivot").transform.position;
 					Vector3 posdone = new Vector3 (pos.x, pos.y, pos.z - 0.1f);
-					GameObject done1 = (GameObject)Instantiate (done, posdone, Quaternion.identity);
-					done1.transform.localScale = this.gameObject.transform.localScale;
-					done1.transform.parent = this.gameObject.transform;
+					GameObject doneMark = Instantiate (done, posdone, Quaternion.identity);
+					doneMark.transform.localScale = this.gameObject.transform.localScale;
+					doneMark.transform.parent = this.gameObject.transform;
 				}
 
 			}
@@ -40,15 +40,15 @@ public class ChipTask : MonoBehaviour
 	}
 
 	public int GetCountChipDiff(){
-		string num = string.Empty;
-		int numval = 0;
-		num= Base.getChildObjectByName (this.gameObject, "text").GetComponent<TextMesh> ().text;
+		string text = string.Empty;
+		int count = 0;
+		text= Base.getChildObjectByName (this.gameObject, "text").GetComponent<TextMesh> ().text;
 		try{
-			numval = int.Parse (num);
+			count = int.Parse (text);
 		}catch{
-			numval = 0;
+			count = 0;
 		}
-		return numval;
+		return count;
 	}
 
 

@@ -11,7 +11,7 @@ public class ChipVDin : ChipSimple {
 				if (obj != gameObject || obj == null) {
 						if (active_splash == false) {
 								GameObject cellsplash; 
-								cellsplash = (GameObject)Instantiate (splash, gameObject.transform.position, Quaternion.identity);
+								cellsplash = Instantiate (splash, gameObject.transform.position, Quaternion.identity);
 								cellsplash.transform.parent = gameObject.transform;
 
 								if (currentRound == null) {

@@ -17,7 +17,7 @@ public class ChipWall : MonoBehaviour {
 
 		public void DeleteChip(){
 				if (chipnext != null) {
-						currentRound.walls[numwall].wallcur = (GameObject) Instantiate(chipnext, gameObject.transform.position, Quaternion.identity);
+						currentRound.walls[numwall].wallcur = Instantiate(chipnext, gameObject.transform.position, Quaternion.identity);
 						currentRound.walls[numwall].wallcur.transform.parent = gameObject.transform.parent;
 						currentRound.walls[numwall].wallcur.GetComponent<ChipWall>().cross = cross;
 				} else {

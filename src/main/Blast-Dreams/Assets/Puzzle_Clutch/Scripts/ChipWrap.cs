@@ -79,7 +79,7 @@ public class ChipWrap : ChipSimple {
 								Instantiate(particle, posp, Quaternion.identity);		
 						}
 
-						currentRound.cells [cellcurwrap].curObjLayers [1] = (GameObject)Instantiate (chipnext, gameObject.transform.position, Quaternion.identity);
+						currentRound.cells [cellcurwrap].curObjLayers [1] = Instantiate (chipnext, gameObject.transform.position, Quaternion.identity);
 						currentRound.cells [cellcurwrap].curObjLayers [1].transform.parent = gameObject.transform.parent;
 						GameObject prev1 = currentRound.cells [cellcurwrap].curObjLayers [0];
 						if (prev1 != null) {
@@ -120,7 +120,7 @@ public class ChipWrap : ChipSimple {
 								Instantiate(particle, posp, Quaternion.identity);		
 						}
 
-						currentRound.cells [cell].curObjLayers [1] = (GameObject)Instantiate (chipnext, gameObject.transform.position, Quaternion.identity);
+						currentRound.cells [cell].curObjLayers [1] = Instantiate (chipnext, gameObject.transform.position, Quaternion.identity);
 						currentRound.cells [cell].curObjLayers [1].transform.parent = gameObject.transform.parent;
 
 						GameObject prev1 = currentRound.cells [cell].curObjLayers [0];
