@@ -9,10 +9,6 @@ public class ChipBomb : ChipSimple
 
 	private int cellcur;
 
-	public ChipBomb()
-	{
-	}
-
 	public override void DeleteChip(GameObject obj)
 	{
 		if (obj != base.gameObject || obj == null)

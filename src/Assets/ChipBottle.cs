@@ -3,10 +3,6 @@ using UnityEngine;
 
 public class ChipBottle : ChipSimple
 {
-	public ChipBottle()
-	{
-	}
-
 	public override void DeleteChip(GameObject obj)
 	{
 		Round round = Base.currentRound();

@@ -7,10 +7,6 @@ public class ChipBullet : MonoBehaviour
 
 	public GameObject blastparticle;
 
-	public ChipBullet()
-	{
-	}
-
 	private void FixedUpdate()
 	{
 		if (this.direct == CellDirect.CellRight)

@@ -9,10 +9,6 @@ public class ChipCannon : MonoBehaviour
 
 	public CellDirect direct;
 
-	public ChipCannon()
-	{
-	}
-
 	public void Shot()
 	{
 		Vector3 position = new Vector3(base.gameObject.transform.position.x, base.gameObject.transform.position.y, base.gameObject.transform.position.z - 0.05f);

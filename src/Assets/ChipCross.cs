@@ -8,17 +8,13 @@ public class ChipCross : MonoBehaviour
 	[NonSerialized]
 	public Combination combo;
 
-	public ChipCross()
-	{
-	}
-
 	public void ActivateCross(GameObject obj)
 	{
 		Round round = GameObject.FindGameObjectWithTag("round").GetComponent<Round>();
 		int cellcur = round.CellXY(base.gameObject.transform.position);
 		int row = round.cells[cellcur].row;
 		int column = round.cells[cellcur].column;
-		for (short index = 0; index < round.cells.Length; index++)
+		for (int index = 0; index < round.cells.Length; index++)
 		{
 			Cell cell = round.cells[index];
 			GameObject chip = cell.curObjLayers[1];

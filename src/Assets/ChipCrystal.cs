@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class ChipCrystal : ChipSimple
 {
-	public ChipCrystal()
-	{
-	}
-
 	public override void OnTriggerEnter(Collider other)
 	{
 	}

@@ -3,10 +3,6 @@ using UnityEngine;
 
 public class ChipExit : MonoBehaviour
 {
-	public ChipExit()
-	{
-	}
-
 	private void Start()
 	{
 		int variant = UnityEngine.Random.Range(1, 6);

@@ -11,10 +11,6 @@ public class ChipHDin : ChipSimple
 
 	public bool active_tail = true;
 
-	public ChipHDin()
-	{
-	}
-
 	public override void DeleteChip(GameObject obj)
 	{
 		if (obj != base.gameObject || obj == null)

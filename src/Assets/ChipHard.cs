@@ -37,10 +37,6 @@ public class ChipHard : MonoBehaviour
 
 	private bool deleted;
 
-	public ChipHard()
-	{
-	}
-
 	private void Start()
 	{
 		this.currentRound = GameObject.FindGameObjectWithTag("round").GetComponent<Round>();

@@ -9,10 +9,6 @@ public class ChipIce : MonoBehaviour
 
 	private Round currentRound;
 
-	public ChipIce()
-	{
-	}
-
 	public void DeleteChip()
 	{
 		UnityEngine.Object.Instantiate(this.crackparticle, base.gameObject.transform.position, Quaternion.identity);

@@ -5,8 +5,4 @@ public class ChipLine : MonoBehaviour
 	public int subtypeChip;
 
 	public int cellcur;
-
-	public ChipLine()
-	{
-	}
 }

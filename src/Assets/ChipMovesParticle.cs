@@ -23,10 +23,6 @@ public class ChipMovesParticle : MonoBehaviour
 
 	private Round currentRound;
 
-	public ChipMovesParticle()
-	{
-	}
-
 	private void Start()
 	{
 		this.currentRound = GameObject.FindGameObjectWithTag("round").GetComponent<Round>();

@@ -8,10 +8,6 @@ public class ChipPlus : MonoBehaviour
 	[NonSerialized]
 	public Combination combo;
 
-	public ChipPlus()
-	{
-	}
-
 	public void ActivatePlus(GameObject obj)
 	{
 		Vector3 position;

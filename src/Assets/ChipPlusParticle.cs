@@ -25,10 +25,6 @@ public class ChipPlusParticle : MonoBehaviour
 
 	private Round currentRound;
 
-	public ChipPlusParticle()
-	{
-	}
-
 	private void Start()
 	{
 		this.currentRound = GameObject.FindGameObjectWithTag("round").GetComponent<Round>();

@@ -8,10 +8,6 @@ public class ChipRainbow : MonoBehaviour
 	[NonSerialized]
 	public Combination combo;
 
-	public ChipRainbow()
-	{
-	}
-
 	public void ActivateRainbow(GameObject obj)
 	{
 		Vector3 position;

@@ -25,10 +25,6 @@ public class ChipRainbowParticle : MonoBehaviour
 
 	public string action = string.Empty;
 
-	public ChipRainbowParticle()
-	{
-	}
-
 	private void Start()
 	{
 		this.currentRound = GameObject.FindGameObjectWithTag("round").GetComponent<Round>();
