@@ -43,50 +43,50 @@ public class ChipBehaviour : MonoBehaviour {
        set{
          int thisMoveOrder = GetComponent<ChipBehaviour>().MoveOrder;
          if(typeChip == TypeChip.ChipSimple && value != gameObject && value != null){
-             int newMoveOrderC = value.GetComponent<ChipBehaviour>().MoveOrder;
-             if(thisMoveOrder > newMoveOrderC){
+             int otherMoveOrder = value.GetComponent<ChipBehaviour>().MoveOrder;
+             if(thisMoveOrder > otherMoveOrder){
                GetComponent<ChipSimple>().moveAfter = value;
              }
          }
          if(typeChip == TypeChip.ChipWrap && value != gameObject && value != null){
-             int newMoveOrderW = value.GetComponent<ChipBehaviour>().MoveOrder;
-             if(thisMoveOrder > newMoveOrderW){
+             int otherMoveOrder = value.GetComponent<ChipBehaviour>().MoveOrder;
+             if(thisMoveOrder > otherMoveOrder){
                GetComponent<ChipWrap>().moveAfter = value;
              }
          }
          if(typeChip == TypeChip.ChipBomb && value != gameObject && value != null){
-             int newMoveOrderB = value.GetComponent<ChipBehaviour>().MoveOrder;
-             if(thisMoveOrder > newMoveOrderB){
+             int otherMoveOrder = value.GetComponent<ChipBehaviour>().MoveOrder;
+             if(thisMoveOrder > otherMoveOrder){
                GetComponent<ChipBomb>().moveAfter = value;
              }
          }
          if(typeChip == TypeChip.ChipHDin && value != gameObject && value != null){
-             int newMoveOrderHD = value.GetComponent<ChipBehaviour>().MoveOrder;
-             if(thisMoveOrder > newMoveOrderHD){
+             int otherMoveOrder = value.GetComponent<ChipBehaviour>().MoveOrder;
+             if(thisMoveOrder > otherMoveOrder){
                GetComponent<ChipHDin>().moveAfter = value;
              }
          }
          if(typeChip == TypeChip.ChipVDin && value != gameObject && value != null){
-             int newMoveOrderVD = value.GetComponent<ChipBehaviour>().MoveOrder;
-             if(thisMoveOrder > newMoveOrderVD){
+             int otherMoveOrder = value.GetComponent<ChipBehaviour>().MoveOrder;
+             if(thisMoveOrder > otherMoveOrder){
                GetComponent<ChipVDin>().moveAfter = value;
              }
          }
          if(typeChip == TypeChip.ChipSandwich && value != gameObject && value != null){
-             int newMoveOrderS = value.GetComponent<ChipBehaviour>().MoveOrder;
-             if(thisMoveOrder > newMoveOrderS){
+             int otherMoveOrder = value.GetComponent<ChipBehaviour>().MoveOrder;
+             if(thisMoveOrder > otherMoveOrder){
                GetComponent<ChipSandwich>().moveAfter = value;
              }
          }
          if(typeChip == TypeChip.ChipCrystal && value != gameObject && value != null){
-             int newMoveOrderCr = value.GetComponent<ChipBehaviour>().MoveOrder;
-             if(thisMoveOrder > newMoveOrderCr){
+             int otherMoveOrder = value.GetComponent<ChipBehaviour>().MoveOrder;
+             if(thisMoveOrder > otherMoveOrder){
                GetComponent<ChipCrystal>().moveAfter = value;
              }
          }
          if(typeChip == TypeChip.ChipBottle && value != gameObject && value != null){
-             int newMoveOrderBo = value.GetComponent<ChipBehaviour>().MoveOrder;
-             if(thisMoveOrder > newMoveOrderBo){
+             int otherMoveOrder = value.GetComponent<ChipBehaviour>().MoveOrder;
+             if(thisMoveOrder > otherMoveOrder){
                GetComponent<ChipBottle>().moveAfter = value;
              }
          }
@@ -410,45 +410,45 @@ public class ChipBehaviour : MonoBehaviour {
        }
    }
    public bool MoveContains(int cell){
-       int firstChipInMove = -1;
-       int lastChipInMove = -1;
+       int cellFrom = -1;
+       int cellTo = -1;
        
        if(typeChip == TypeChip.ChipSimple && GetComponent<ChipSimple>().cellmove.Count > 0){
-           lastChipInMove = GetComponent<ChipSimple>().cellmove[0];
+           cellTo = GetComponent<ChipSimple>().cellmove[0];
        }
          if(typeChip == TypeChip.ChipWrap && GetComponent<ChipWrap>().cellmove.Count > 0){
-             lastChipInMove = GetComponent<ChipWrap>().cellmove[0];
+             cellTo = GetComponent<ChipWrap>().cellmove[0];
          }
          if(typeChip == TypeChip.ChipBomb && GetComponent<ChipBomb>().cellmove.Count > 0){
-             lastChipInMove = GetComponent<ChipBomb>().cellmove[0];
+             cellTo = GetComponent<ChipBomb>().cellmove[0];
          }
          if(typeChip == TypeChip.ChipHDin && GetComponent<ChipHDin>().cellmove.Count > 0){
-             lastChipInMove = GetComponent<ChipHDin>().cellmove[0];
+             cellTo = GetComponent<ChipHDin>().cellmove[0];
          }
          if(typeChip == TypeChip.ChipVDin && GetComponent<ChipVDin>().cellmove.Count > 0){
-             lastChipInMove = GetComponent<ChipVDin>().cellmove[0];
+             cellTo = GetComponent<ChipVDin>().cellmove[0];
          }
          if(typeChip == TypeChip.ChipSandwich && GetComponent<ChipSandwich>().cellmove.Count > 0){
-             lastChipInMove = GetComponent<ChipSandwich>().cellmove[0];
+             cellTo = GetComponent<ChipSandwich>().cellmove[0];
          }
          if(typeChip == TypeChip.ChipCrystal && GetComponent<ChipCrystal>().cellmove.Count > 0){
-             lastChipInMove = GetComponent<ChipCrystal>().cellmove[0];
+             cellTo = GetComponent<ChipCrystal>().cellmove[0];
          }
          if(typeChip == TypeChip.ChipBottle && GetComponent<ChipBottle>().cellmove.Count > 0){
-             lastChipInMove = GetComponent<ChipBottle>().cellmove[0];
+             cellTo = GetComponent<ChipBottle>().cellmove[0];
          }
          
-         firstChipInMove = currentRound.CellXY(gameObject.transform.position);
+         cellFrom = currentRound.CellXY(gameObject.transform.position);
 
-         if(lastChipInMove >= 0 && firstChipInMove >= 0){
-         int column1 = currentRound.cells[firstChipInMove].column;
-         int column2 = currentRound.cells[lastChipInMove].column;
+         if(cellTo >= 0 && cellFrom >= 0){
+         int column1 = currentRound.cells[cellFrom].column;
+         int column2 = currentRound.cells[cellTo].column;
          if(column1 != column2){
              return false;
          }
-             while(firstChipInMove != lastChipInMove){
-                 firstChipInMove = currentRound.CellDown(firstChipInMove);
-                 if(firstChipInMove == cell){
+             while(cellFrom != cellTo){
+                 cellFrom = currentRound.CellDown(cellFrom);
+                 if(cellFrom == cell){
                      return true;
                  }
              }
