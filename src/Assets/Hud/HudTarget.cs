@@ -127,8 +127,8 @@ public class HudTarget : MonoBehaviour {
 		float posy = 0.41f;
 
 		if (scorecur <= currentRound.grid.star1) {
-			float needscore = scorecur * 1f / currentRound.grid.star1;
-			star1mask.transform.position = new Vector3 (star1mask.transform.position.x, star1.transform.position.y + needscore * posy, star1mask.transform.position.z);
+			float progress = scorecur * 1f / currentRound.grid.star1;
+			star1mask.transform.position = new Vector3 (star1mask.transform.position.x, star1.transform.position.y + progress * posy, star1mask.transform.position.z);
 		} else if(scorecur > currentRound.grid.star1 && !isdoneStar1) {
 			star1mask.transform.position = new Vector3 (star1mask.transform.position.x, star1.transform.position.y + posy, star1mask.transform.position.z);
 			isdoneStar1 = true;
@@ -136,8 +136,8 @@ public class HudTarget : MonoBehaviour {
 		}
 
 		if (scorecur > currentRound.grid.star1 && scorecur <= currentRound.grid.star2) {
-			float needscore = (scorecur - currentRound.grid.star1 * 1f) / (currentRound.grid.star2 - currentRound.grid.star1 * 1f);
-			star2mask.transform.position = new Vector3 (star2mask.transform.position.x, star2.transform.position.y + needscore * posy, star2mask.transform.position.z);
+			float progress = (scorecur - currentRound.grid.star1 * 1f) / (currentRound.grid.star2 - currentRound.grid.star1 * 1f);
+			star2mask.transform.position = new Vector3 (star2mask.transform.position.x, star2.transform.position.y + progress * posy, star2mask.transform.position.z);
 		} else if(scorecur > currentRound.grid.star2 && !isdoneStar2) {
 			star2mask.transform.position = new Vector3 (star2mask.transform.position.x, star2.transform.position.y + posy, star2mask.transform.position.z);
 			isdoneStar2 = true;
@@ -145,8 +145,8 @@ public class HudTarget : MonoBehaviour {
 		}
 
 		if (scorecur > currentRound.grid.star2 && scorecur <= currentRound.grid.star3) {
-			float needscore = (scorecur - currentRound.grid.star2 * 1f) / (currentRound.grid.star3 - currentRound.grid.star2 * 1f);
-			star3mask.transform.position = new Vector3 (star3mask.transform.position.x, star3.transform.position.y + needscore * posy, star3mask.transform.position.z);
+			float progress = (scorecur - currentRound.grid.star2 * 1f) / (currentRound.grid.star3 - currentRound.grid.star2 * 1f);
+			star3mask.transform.position = new Vector3 (star3mask.transform.position.x, star3.transform.position.y + progress * posy, star3mask.transform.position.z);
 		} else if(scorecur > currentRound.grid.star3 && !isdoneStar3) {
 			star3mask.transform.position = new Vector3 (star3mask.transform.position.x, star3.transform.position.y + posy, star3mask.transform.position.z);
 			isdoneStar3 = true;

@@ -14,7 +14,7 @@ public class TextFade : MonoBehaviour
 
 	private bool fadeout;
 
-	private float a;
+	private float alpha;
 
 	private bool fadeinout;
 
@@ -29,9 +29,9 @@ public class TextFade : MonoBehaviour
 	{
 		if (this.fadein)
 		{
-			this.a = this.text.color.a + this.speedfadein * Time.deltaTime;
-			this.a = ((this.a <= 1f) ? this.a : 1f);
-			this.text.color = new Color(this.text.color.r, this.text.color.g, this.text.color.b, this.a);
+			this.alpha = this.text.color.a + this.speedfadein * Time.deltaTime;
+			this.alpha = ((this.alpha <= 1f) ? this.alpha : 1f);
+			this.text.color = new Color(this.text.color.r, this.text.color.g, this.text.color.b, this.alpha);
 			if (this.text.color.a == 1f)
 			{
 				this.fadein = false;
@@ -39,9 +39,9 @@ public class TextFade : MonoBehaviour
 		}
 		if (this.fadeout)
 		{
-			this.a = this.text.color.a - this.speedfadeout * Time.deltaTime;
-			this.a = ((this.a >= 0f) ? this.a : 0f);
-			this.text.color = new Color(this.text.color.r, this.text.color.g, this.text.color.b, this.a);
+			this.alpha = this.text.color.a - this.speedfadeout * Time.deltaTime;
+			this.alpha = ((this.alpha >= 0f) ? this.alpha : 0f);
+			this.text.color = new Color(this.text.color.r, this.text.color.g, this.text.color.b, this.alpha);
 			if (this.text.color.a == 0f)
 			{
 				this.fadeout = false;

@@ -20,11 +20,11 @@ public class ChipWood : MonoBehaviour
 		}
 		
 		AddDelay ();
-		int num = currentRound.ChipInTasks (TypeChip.ChipWood, 0);
+		int numtask = currentRound.ChipInTasks (TypeChip.ChipWood, 0);
 		int score = 0;
-		if (num >= 0) {
+		if (numtask >= 0) {
 			score = 100;
-			hudtarget.tasks [num].GetComponent<ChipTask> ().AddCount (1);
+			hudtarget.tasks [numtask].GetComponent<ChipTask> ().AddCount (1);
 		} else {
 			score = 50;
 		}
