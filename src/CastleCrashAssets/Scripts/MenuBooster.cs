@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using FENVENO;
 using UnityEngine.SceneManagement;
 
 public class MenuBooster : MenuWindow

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FENVENO;
 
 public class MenuDoubleReward : MenuWindow
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using FENVENO;
 using Facebook.Unity;
 
 public class MenuEnergy : MenuWindow

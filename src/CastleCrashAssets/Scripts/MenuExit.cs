@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using FENVENO;
 using UnityEngine.SceneManagement;
 
 public class MenuExit : MenuWindow
