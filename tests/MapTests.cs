@@ -81,7 +81,7 @@ public class MapTests
         GameObject play = GameObject.Find("b_play");
         int runs = 0;
         BaseController._touchMethodList.Add(TouchButtonTrigger.Ended, play, () => runs++);
-        for (int i = 0; i < 3; i++) BaseController._touchMethodList.ExequteAsUpdate(play);
+        for (int i = 0; i < 3; i++) BaseController._touchMethodList.ExecuteAsUpdate(play);
         Assert.Equal(3, runs);
         var updates = (System.Collections.IDictionary)typeof(TouchMethodList).GetField("_Updates", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(BaseController._touchMethodList);
         Assert.Single(updates);

@@ -116,9 +116,9 @@ public class Map : MonoBehaviour {
 	private void CreatePortraitMe(int round)
 	{
 		if(portraitMe != null && portraitMe.portrait != null) Destroy(portraitMe.portrait);
-		GameObject portraitPrefubWHero = GameObject.Find("InterfaceController").GetComponent<InterfaceController>().portrait_me;
+		GameObject portraitPrefab = GameObject.Find("InterfaceController").GetComponent<InterfaceController>().portrait_me;
 		Vector3 positionOnMap = new Vector3(50,50,0);
-		portraitMe = new Portrait(Instantiate (portraitPrefubWHero, positionOnMap, Quaternion.identity), round, true);
+		portraitMe = new Portrait(Instantiate (portraitPrefab, positionOnMap, Quaternion.identity), round, true);
 	}
 
 	private void SetDefaultPortraits()

@@ -33,7 +33,7 @@ public class MapLocation : MonoBehaviour {
 
 	public void SubscribeOnOpenLocation()
 	{
-		DataController.instance.LocationsController.GetLocationInList(GetLocationDescriotion().number, (LocationInDataController) => {
+		DataController.instance.LocationsController.GetLocationInList(GetLocationDescription().number, (LocationInDataController) => {
 			if(LocationInDataController.isNeedToOpen)
 			{
 				AddEventOpenLocation2();
@@ -49,10 +49,10 @@ public class MapLocation : MonoBehaviour {
 
 	private void UnsubscribeOnOpenLocation()
 	{
-		DataController.instance.LocationsController.GetLocationInList(GetLocationDescriotion().number, (LocationInDataController) => {LocationInDataController.OnLocationOpen -= AddEventOpenLocation2;});
+		DataController.instance.LocationsController.GetLocationInList(GetLocationDescription().number, (LocationInDataController) => {LocationInDataController.OnLocationOpen -= AddEventOpenLocation2;});
 	}
 
-	Location GetLocationDescriotion()
+	Location GetLocationDescription()
 	{
 		if(location.number == 0)
 			location = Base.gameController().GetLocation(gameObject);
@@ -60,7 +60,7 @@ public class MapLocation : MonoBehaviour {
 	}
 	void Awake()
 	{
-		GetLocationDescriotion();
+		GetLocationDescription();
 		SubscribeOnOpenLocation();
 	}
 
@@ -111,7 +111,7 @@ public class MapLocation : MonoBehaviour {
 
 	public void InitLocation()
 	{
-		GetLocationDescriotion();
+		GetLocationDescription();
 
 		DataController.instance.LocationsController.GetLocationInList(location.number, (Response) => 
 		{

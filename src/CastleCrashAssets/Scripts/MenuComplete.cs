@@ -21,7 +21,7 @@ public class MenuComplete : MenuWindow
     private bool locationopened;
 
     private GameObject menuCompleteCoinsDouble;
-    private menu_complete_coins_double scriptCoinsDoible;
+    private menu_complete_coins_double scriptCoinsDouble;
 
     Dictionary<string, string> AnalyticsParametrs = new Dictionary<string, string>();
 
@@ -147,11 +147,11 @@ public class MenuComplete : MenuWindow
             menuCompleteCoinsDouble = Base.getChildObjectByName(gameObject, "menu_complete_coins");
         }
 
-        if(scriptCoinsDoible == null)
+        if(scriptCoinsDouble == null)
         {
-            scriptCoinsDoible = menuCompleteCoinsDouble.GetComponent<menu_complete_coins_double>();
+            scriptCoinsDouble = menuCompleteCoinsDouble.GetComponent<menu_complete_coins_double>();
         }
-        DataController.instance.CoinsController.coins += scriptCoinsDoible.CoinsEarned;
+        DataController.instance.CoinsController.coins += scriptCoinsDouble.CoinsEarned;
     }
 
     private void GetLocationDate(Action<DateTime> date)

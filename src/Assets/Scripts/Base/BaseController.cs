@@ -44,11 +44,11 @@ public class BaseController : MonoBehaviour
         List<string> tags = new List<string>();
         foreach (GameObject hitObject in HitObjects())
         {
-            if (_touchMethodList.Contains(hitObject)) _touchMethodList.ExequteIfStartAndEndByThisPosition(hitObject);
+            if (_touchMethodList.Contains(hitObject)) _touchMethodList.ExecuteIfStartAndEndByThisPosition(hitObject);
             if (!tags.Contains(hitObject.tag) && _touchMethodList.Contains(hitObject.tag))
             {
                 tags.Add(hitObject.tag);
-                _touchMethodList.ExequteIfStartAndEndByThisPosition(hitObject.tag);
+                _touchMethodList.ExecuteIfStartAndEndByThisPosition(hitObject.tag);
             }
         }
     }

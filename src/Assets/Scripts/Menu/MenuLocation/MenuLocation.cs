@@ -37,9 +37,9 @@ public class MenuLocation : MenuWindow
 
     private void SubscribeOnOpenLocation()
     {
-        if (!isSubscribed && GetLocationDescriotion() != null)
+        if (!isSubscribed && GetLocationDescription() != null)
         {
-            DataController.instance.LocationsController.GetLocationInList(GetLocationDescriotion().number, (LocationVar LocationInDataController) =>
+            DataController.instance.LocationsController.GetLocationInList(GetLocationDescription().number, (LocationVar LocationInDataController) =>
             {
                 if (LocationInDataController.state._locationState == LocationStates.Opened || LocationInDataController.state._locationState == LocationStates.Started)
                 {
@@ -59,7 +59,7 @@ public class MenuLocation : MenuWindow
     {
         if (isSubscribed)
         {
-            DataController.instance.LocationsController.GetLocationInList(GetLocationDescriotion().number, (LocationVar LocationInDataController) =>
+            DataController.instance.LocationsController.GetLocationInList(GetLocationDescription().number, (LocationVar LocationInDataController) =>
             {
                 LocationInDataController.OnLocationTimerChanged      -= CheckLocationStateV2;
                 LocationInDataController.OnLocationOpen              -= OnTimersEnd;
@@ -68,7 +68,7 @@ public class MenuLocation : MenuWindow
         }
     }
 
-    Location GetLocationDescriotion()
+    Location GetLocationDescription()
     {
         if (location == null)
         {
@@ -95,7 +95,7 @@ public class MenuLocation : MenuWindow
         gkey1 = Base.getChildObjectByName(gameObject, "key1");
         gkey2 = Base.getChildObjectByName(gameObject, "key2");
         gkey3 = Base.getChildObjectByName(gameObject, "key3");
-        GetLocationDescriotion();
+        GetLocationDescription();
         textRecharge.text = string.Empty;
         textTime.text = string.Empty;
         InitLocation();
@@ -216,7 +216,7 @@ public class MenuLocation : MenuWindow
     {
         if (isInit)
         {
-            DataController.instance.LocationsController.GetLocationInList(GetLocationDescriotion().number, (LocationVar LocationInData) => 
+            DataController.instance.LocationsController.GetLocationInList(GetLocationDescription().number, (LocationVar LocationInData) => 
             {
                 if (LocationInData.isTimerStarted)
                 {
@@ -239,7 +239,7 @@ public class MenuLocation : MenuWindow
 
     private void OnTimersEnd()
     {
-        DataController.instance.LocationsController.GetLocationInList(GetLocationDescriotion().number, (LocationVar LocationInData) => 
+        DataController.instance.LocationsController.GetLocationInList(GetLocationDescription().number, (LocationVar LocationInData) => 
         {
             if(LocationInData.state._locationState == LocationStates.Started)
             {

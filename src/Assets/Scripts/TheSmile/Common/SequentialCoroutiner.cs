@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class SequentialCoroutiner : MonoBehaviour
 {
-    private bool isExequting;
+    private bool isExecuting;
     [SerializeField]
     private int _count;
     private List<System.Collections.IEnumerator> _coroutines = new List<System.Collections.IEnumerator>();
@@ -12,7 +12,7 @@ public class SequentialCoroutiner : MonoBehaviour
     {
         _coroutines.Add(newCoroutine);
         _count = _coroutines.Count;
-        StartCoroutine(Exequte());
+        StartCoroutine(Execute());
     }
 
     public int Count()
@@ -20,18 +20,18 @@ public class SequentialCoroutiner : MonoBehaviour
         return _coroutines.Count;
     }
 
-    System.Collections.IEnumerator Exequte()
+    System.Collections.IEnumerator Execute()
     {
-        if (!isExequting && _coroutines.Count != 0)
+        if (!isExecuting && _coroutines.Count != 0)
         {
-            isExequting = true;
+            isExecuting = true;
             while (_coroutines.Count != 0)
             {
                 yield return StartCoroutine(_coroutines[0]);
                 _coroutines.Remove(_coroutines[0]);
                 _count = _coroutines.Count;
             }
-            isExequting = false;
+            isExecuting = false;
         }
     }
 

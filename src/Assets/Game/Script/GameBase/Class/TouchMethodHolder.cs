@@ -112,7 +112,7 @@ public class TouchMethodHolder
 	/// <summary>
 	/// Anumates relese.
 	/// </summary>
-	public void AnimateRelese()
+	public void AnimateRelease()
 	{
 		if (isNeedAnimatePressing)
 		{

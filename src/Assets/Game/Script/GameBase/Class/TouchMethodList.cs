@@ -174,7 +174,7 @@ public class TouchMethodList
         }
     }
 
-    public void ExequteOnce(GameObject GameObjectTriggered)
+    public void ExecuteOnce(GameObject GameObjectTriggered)
     {
         for (int i = 0; i < _touchMethodHolder.Count; i++)
         {
@@ -184,7 +184,7 @@ public class TouchMethodList
             }
         }
     }
-    public void ExequteOnce(string TagTriggered)
+    public void ExecuteOnce(string TagTriggered)
     {
         for (int i = 0; i < _touchMethodHolder.Count; i++)
         {
@@ -195,7 +195,7 @@ public class TouchMethodList
         }
     }
 
-    public void ExequteAsUpdate(GameObject GameObjectTriggered = null, string tagTriggered = null)
+    public void ExecuteAsUpdate(GameObject GameObjectTriggered = null, string tagTriggered = null)
     {
         var tmpObjAndTagValue = new ObjAndTag(GameObjectTriggered, tagTriggered);
         if (_Updates.ContainsKey(tmpObjAndTagValue))
@@ -230,7 +230,7 @@ public class TouchMethodList
     /// Use baseController.touchesCount as Update. Don't use in Update.
     /// </summary>
     /// <param name="GameObjectTriggered">Game object trigger.</param>
-    public void ExequteIfStartAndEndByThisPosition(GameObject GameObjectTriggered)
+    public void ExecuteIfStartAndEndByThisPosition(GameObject GameObjectTriggered)
     {
 
         TouchMethodHolder buttonAndMethod = new TouchMethodHolder(); ;
@@ -261,14 +261,14 @@ public class TouchMethodList
                             {
                                 if(buttonAndMethod.isNeedAnimatePressing&& buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                                 buttonAndMethod._Method();
                             }
                             else
                                 if (buttonAndMethod.isNeedAnimatePressing&& buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                         })
                     ); 
@@ -285,14 +285,14 @@ public class TouchMethodList
                             {
                                 if(buttonAndMethod.isNeedAnimatePressing && buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                                 buttonAndMethod._Method();
                             }
                             else
                                 if (buttonAndMethod.isNeedAnimatePressing&& buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                         })
                     ); 
@@ -304,7 +304,7 @@ public class TouchMethodList
     /// Execute when touch in Trigger will began and end in Button collider.
     /// </summary>
     /// <param name="TagTriggered">Tag.</param>
-    public void ExequteIfStartAndEndByThisPosition(string TagTriggered)
+    public void ExecuteIfStartAndEndByThisPosition(string TagTriggered)
     {
 
         TouchMethodHolder buttonAndMethod = new TouchMethodHolder(); ;
@@ -335,14 +335,14 @@ public class TouchMethodList
                             {
                                 if(buttonAndMethod.isNeedAnimatePressing && buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                                 buttonAndMethod._Method();
                             }
                             else
                                 if (buttonAndMethod.isNeedAnimatePressing&& buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                         })
                     ); 
@@ -359,14 +359,14 @@ public class TouchMethodList
                             {
                                 if(buttonAndMethod.isNeedAnimatePressing&& buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                                 buttonAndMethod._Method();
                             }
                             else
                                 if (buttonAndMethod.isNeedAnimatePressing&& buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                         })
                     ); 
@@ -570,7 +570,7 @@ public class ObjAndTag
 	/// <summary>
 	/// Anumates relese.
 	/// </summary>
-	public void AnimateRelese()
+	public void AnimateRelease()
 	{
 		if (isNeedAnimatePressing)
 		{
