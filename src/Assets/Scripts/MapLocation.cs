@@ -73,8 +73,7 @@ public class MapLocation : MonoBehaviour {
 		{
 			if(resp.state._locationState == LocationStates.Started && resp.isTimerStarted==false && !resp.isNeedToOpen)
 			{
-				int waitSec = 0;
-				waitSec = location.hoursUnlock * 60 * 60 + location.minutesUnlock * 60;			
+				int waitSec = location.hoursUnlock * 60 * 60 + location.minutesUnlock * 60;			
 				SubscribeOnOpenLocation();
 				resp.StartTimer(waitSec);
 			}

@@ -49,8 +49,7 @@ public class MenuBooster : MenuWindow
             hudboosters = GameObject.Find("Hud_boosters").GetComponent<HudBosters>();
         }
         TextMesh textprice = Base.getChildObjectByName(Base.getChildObjectByName(gameObject, "b_buy"), "price").GetComponent<TextMesh>();
-        string textValue = textprice.text;
-        price = int.Parse(textValue);
+        price = int.Parse(textprice.text);
 
         InitBooster();
 

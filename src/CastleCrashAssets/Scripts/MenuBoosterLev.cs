@@ -15,8 +15,7 @@ public class MenuBoosterLev : MenuWindow
         OpenWindowAnim(Phases.BoosterMenu);
 
         TextMesh textprice = Base.getChildObjectByName(Base.getChildObjectByName(gameObject, "b_buy"), "price").GetComponent<TextMesh>();
-        string textValue = textprice.text;
-        price = int.Parse(textValue);
+        price = int.Parse(textprice.text);
 
         Button(Base.getChildObjectByName(gameObject, "b_close"), delegate ()
         {

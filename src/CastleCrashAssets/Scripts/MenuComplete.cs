@@ -209,7 +209,7 @@ public class MenuComplete : MenuWindow
 
         for (int i = 1; i <= countFrame; i++)
         {
-            Text.text = ((int)Mathf.Lerp(0, ScoreToSet, (float)i / (float)countFrame)).ToString();
+            Text.text = ((int)Mathf.Lerp(0, ScoreToSet, (float)i / countFrame)).ToString();
             yield return new WaitForSeconds(timePerFrame);
         }
     }

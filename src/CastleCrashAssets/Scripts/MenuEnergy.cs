@@ -26,8 +26,7 @@ public class MenuEnergy : MenuWindow
         OpenWindowAnim(Phases.Energy);
         texttimer = Base.getChildObjectByName(gameObject, "textTimerEnergy").GetComponent<TextMesh>();
         TextMesh textprice = Base.getChildObjectByName(Base.getChildObjectByName(gameObject, "map_m_buylives"), "price").GetComponent<TextMesh>();
-        string textValue = textprice.text;
-        price = int.Parse(textValue);
+        price = int.Parse(textprice.text);
         GameObject fbaskfriends = GameObject.Find("fb_b_askfriends");
         if (!FB.IsLoggedIn)
         {

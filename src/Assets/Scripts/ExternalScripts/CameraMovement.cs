@@ -169,8 +169,7 @@ public class CameraMovement
 
     IEnumerator OnTapPressed()
     {
-        Vector2 marker;
-        marker = mousePos.prevPos;
+        Vector2 marker = mousePos.prevPos;
         
 
         if (_movementDirection == EnertionDirection.Vertical)
@@ -229,8 +228,7 @@ public class CameraMovement
 
         float dragForceLocal = 0;
 
-        float getInertDistanse = 0;
-        getInertDistanse = ((mousePos.curPos.y - mousePos.prevPos.y)) / speedReduction;
+        float getInertDistanse = ((mousePos.curPos.y - mousePos.prevPos.y)) / speedReduction;
 
         if (_movementDirection == EnertionDirection.Vertical) {
 

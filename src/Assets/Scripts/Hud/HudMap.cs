@@ -36,8 +36,7 @@ public class HudMap : ButtonClass
     // Use this for initialization
     void Start()
     {
-        GameObject btn;
-        btn = Base.getChildObjectByName(this.gameObject, "b_watchvideo");
+        GameObject btn = Base.getChildObjectByName(this.gameObject, "b_watchvideo");
         // Не работает в этой версии отключаем отрисовку кнопки
         if (btn!=null)
         {

@@ -42,8 +42,8 @@ public class HudMapCoins : MonoBehaviour
     {
         var coinsText = GameObject.Find("textCoins");
 
-        TextMesh TextMeshCoinsText = (coinsText.GetComponent(typeof(TextMesh))) as TextMesh;
+        TextMesh coinsTextMesh = coinsText.GetComponent<TextMesh>();
 
-        TextMeshCoinsText.text = DataController.instance.CoinsController.coins.ToString();
+        coinsTextMesh.text = DataController.instance.CoinsController.coins.ToString();
     }
 }

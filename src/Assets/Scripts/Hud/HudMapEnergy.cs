@@ -29,8 +29,8 @@ public class HudMapEnergy : MonoBehaviour
         var energyText = GameObject.Find("textEnergy");
         var timerText = GameObject.Find("textTimerEnergy");
 
-        textenergy = (energyText.GetComponent(typeof(TextMesh))) as TextMesh;
-        texttimer = (timerText.GetComponent(typeof(TextMesh))) as TextMesh;
+        textenergy = energyText.GetComponent<TextMesh>();
+        texttimer = timerText.GetComponent<TextMesh>();
 
         minutesToRefresh = DataController.instance.EnergyController.MinutesToRefresh;
 

@@ -72,7 +72,7 @@ public class menu_complete_coins_double : MonoBehaviour
 
         for (int i = 1; i <= countFrame; i++)
         {
-            TextCoins.text = ((int)Mathf.Lerp(0, coinsToSet, (float)i / (float)countFrame)).ToString(); 
+            TextCoins.text = ((int)Mathf.Lerp(0, coinsToSet, (float)i / countFrame)).ToString(); 
             yield return new WaitForSeconds(timePerFrame);
         }
     }

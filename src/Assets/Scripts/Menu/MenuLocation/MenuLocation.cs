@@ -88,8 +88,7 @@ public class MenuLocation : MenuWindow
         textTime = Base.getChildObjectByName(Base.getChildObjectByName(gameObject,"m_location"),"textTime").GetComponent<TextMesh>();
         textRecharge = Base.getChildObjectByName(Base.getChildObjectByName(gameObject,"m_location"),"textRecharge").GetComponent<TextMesh>();
 
-        string sPrice = Base.getChildObjectByName(Base.getChildObjectByName(gameObject,"b_buy"),"price").GetComponent<TextMesh>().text;
-        price = int.Parse(sPrice);
+        price = int.Parse(Base.getChildObjectByName(Base.getChildObjectByName(gameObject,"b_buy"),"price").GetComponent<TextMesh>().text);
         button_search = Base.getChildObjectByName(gameObject, "b_search");
 
         gkey1 = Base.getChildObjectByName(gameObject, "key1");

@@ -10,8 +10,7 @@ public class MenuOutOfMoves : MenuWindow {
     void Start() 
     {
         OpenWindow(Phases.OutOfMoves, SubPhases.None);
-        string sPriceFor5Moves = Base.getChildObjectByName(Base.getChildObjectByName(gameObject,"b_buy5moves"),"price").GetComponent<TextMesh>().text;
-        priceFor5Moves = int.Parse(sPriceFor5Moves);
+        priceFor5Moves = int.Parse(Base.getChildObjectByName(Base.getChildObjectByName(gameObject,"b_buy5moves"),"price").GetComponent<TextMesh>().text);
         Base.hudMoves().DeleteCat();
 
         Button(Base.getChildObjectByName(gameObject, "b_close"), () =>

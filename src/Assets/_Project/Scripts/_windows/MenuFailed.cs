@@ -89,7 +89,7 @@ public class MenuFailed : MenuWindow
     void SetToplistOff()
     {
         GameObject container = Base.getChildObjectByName(gameObject, "m_menu_toplist");
-        curtoplist = Instantiate(toplistoff, container.transform.position, Quaternion.identity) as GameObject;
+        curtoplist = Instantiate(toplistoff, container.transform.position, Quaternion.identity);
         curtoplist.transform.localScale = container.transform.lossyScale;
         curtoplist.transform.parent = gameObject.transform;
     }
@@ -97,7 +97,7 @@ public class MenuFailed : MenuWindow
     void SetToplistOn()
     {
         GameObject container = Base.getChildObjectByName(gameObject, "m_menu_toplist");
-        curtoplist = Instantiate(topliston, container.transform.position, Quaternion.identity) as GameObject;
+        curtoplist = Instantiate(topliston, container.transform.position, Quaternion.identity);
         curtoplist.transform.localScale = container.transform.lossyScale;
         curtoplist.transform.parent = gameObject.transform;
     }
@@ -105,7 +105,7 @@ public class MenuFailed : MenuWindow
     void SetToplistPermissionsOff()
     {
         GameObject container = Base.getChildObjectByName(gameObject, "m_menu_toplist");
-        curtoplist = Instantiate(toplistpermissionoff, container.transform.position, Quaternion.identity) as GameObject;
+        curtoplist = Instantiate(toplistpermissionoff, container.transform.position, Quaternion.identity);
         curtoplist.transform.localScale = container.transform.lossyScale;
         curtoplist.transform.parent = gameObject.transform;
     }
@@ -120,7 +120,7 @@ public class MenuFailed : MenuWindow
             for (int i = 0; i < taskCount; i++)
             {
                 GameObject pvtask = Base.getChildObjectByName(gameObject, "pivot_task_" + taskCount.ToString() + "_" + i.ToString());
-                GameObject task = Instantiate(currentRound.tasks[i].task, pvtask.transform.position, Quaternion.identity) as GameObject;
+                GameObject task = Instantiate(currentRound.tasks[i].task, pvtask.transform.position, Quaternion.identity);
                 task.transform.localScale = pvtask.transform.lossyScale;
                 task.transform.parent = gameObject.transform;
                 GameObject pivtcount = Base.getChildObjectByName(pvtask, "pivot_task_count");

@@ -135,7 +135,7 @@ public class MenuLevelDetais : MenuWindow
     void SetToplistOff()
     {
         GameObject container = Base.getChildObjectByName(gameObject, "m_menu_toplist");
-        curtoplist = Instantiate(toplistoff, container.transform.position, Quaternion.identity) as GameObject;
+        curtoplist = Instantiate(toplistoff, container.transform.position, Quaternion.identity);
         curtoplist.transform.localScale = container.transform.lossyScale;
         curtoplist.transform.parent = gameObject.transform;
     }
@@ -143,7 +143,7 @@ public class MenuLevelDetais : MenuWindow
     void SetToplistOn()
     {
         GameObject container = Base.getChildObjectByName(gameObject, "m_menu_toplist");
-        curtoplist = Instantiate(topliston, container.transform.position, Quaternion.identity) as GameObject;
+        curtoplist = Instantiate(topliston, container.transform.position, Quaternion.identity);
         curtoplist.transform.localScale = container.transform.lossyScale;
         curtoplist.transform.parent = gameObject.transform;
     }
@@ -151,7 +151,7 @@ public class MenuLevelDetais : MenuWindow
     void SetToplistPermissionsOff()
     {
         GameObject container = Base.getChildObjectByName(gameObject, "m_menu_toplist");
-        curtoplist = Instantiate(toplistpermissionoff, container.transform.position, Quaternion.identity) as GameObject;
+        curtoplist = Instantiate(toplistpermissionoff, container.transform.position, Quaternion.identity);
         curtoplist.transform.localScale = container.transform.lossyScale;
         curtoplist.transform.parent = gameObject.transform;
     }
@@ -182,13 +182,13 @@ public class MenuLevelDetais : MenuWindow
             st = pv.transform.position;
             if (currentRound.boosters_lev[i] != null)
             {
-                boosterscur.Add(Instantiate(currentRound.boosters_lev[i], st, Quaternion.identity) as GameObject);
+                boosterscur.Add(Instantiate(currentRound.boosters_lev[i], st, Quaternion.identity));
                 boosterscur[i].transform.localScale = pv.transform.lossyScale;
                 boosterscur[i].transform.parent = gameObject.transform;
             }
             if (currentRound.boosters_lev[i] == null)
             {
-                boosterscur.Add(Instantiate(gamecontroller.booster_lock, st, Quaternion.identity) as GameObject);
+                boosterscur.Add(Instantiate(gamecontroller.booster_lock, st, Quaternion.identity));
                 boosterscur[i].transform.localScale = pv.transform.lossyScale;
                 boosterscur[i].transform.parent = gameObject.transform;
 
@@ -224,7 +224,7 @@ public class MenuLevelDetais : MenuWindow
             {
                 pv = Base.getChildObjectByName(gameObject, "pivot_task_" + taskCount.ToString() + "_" + i.ToString());
                 st = pv.transform.position;
-                GameObject obj = Instantiate(currentRound.tasks[i].task, st, Quaternion.identity) as GameObject;
+                GameObject obj = Instantiate(currentRound.tasks[i].task, st, Quaternion.identity);
                 obj.transform.localScale = pv.transform.lossyScale;
                 obj.transform.parent = gameObject.transform;
                 if (currentRound.tasks[i].task.GetComponent<ChipTask>().typeChip == TypeChip.ChipScores)
