@@ -173,8 +173,8 @@ public class MapLocation : MonoBehaviour {
 	{
 		if(sun != null) Destroy(sun);
 		Base.getChildObjectByName(gameObject, "door").GetComponent<SpriteRenderer>().GetComponent<Renderer>().enabled = false;
-		GameObject obj = Base.getChildObjectByName(gameObject, "clouds");
-        foreach(Transform child in obj.transform)
+		GameObject clouds = Base.getChildObjectByName(gameObject, "clouds");
+        foreach(Transform child in clouds.transform)
         {
 			Base.getChildObjectByName(child.gameObject, "sprite").GetComponent<MapCloud>().CloudOut();
         }	
@@ -184,8 +184,8 @@ public class MapLocation : MonoBehaviour {
 	{
 		if(sun != null) Destroy(sun);
 		Base.getChildObjectByName(gameObject, "arc").GetComponent<SpriteRenderer>().sprite = Base.getSpriteFromAtlas("atlas_menu02", "map_door");
-		GameObject obj = Base.getChildObjectByName(gameObject, "clouds");
-        foreach(Transform child in obj.transform)
+		GameObject clouds = Base.getChildObjectByName(gameObject, "clouds");
+        foreach(Transform child in clouds.transform)
         {
 			Base.getChildObjectByName(child.gameObject, "sprite").GetComponent<SpriteRenderer>().GetComponent<Renderer>().enabled = false;
         }	

@@ -219,9 +219,9 @@ public class MenuComplete : MenuWindow
         int scorecur = hudtarget.GetScore();
         if (scorecur >= currentRound.grid.star1)
         {
-            GameObject curmenutarget = Base.getChildObjectByName(gameObject, "star1");
-            curmenutarget.GetComponent<Animation>().Play("star");
-            Instantiate(ParticlesOnStars, curmenutarget.transform);
+            GameObject star = Base.getChildObjectByName(gameObject, "star1");
+            star.GetComponent<Animation>().Play("star");
+            Instantiate(ParticlesOnStars, star.transform);
         }
     }
 
@@ -230,9 +230,9 @@ public class MenuComplete : MenuWindow
         int scorecur = hudtarget.GetScore();
         if (scorecur >= currentRound.grid.star2)
         {
-            GameObject curmenutarget = Base.getChildObjectByName(gameObject, "star2");
-            curmenutarget.GetComponent<Animation>().Play("star");
-            Instantiate(ParticlesOnStars, curmenutarget.transform);
+            GameObject star = Base.getChildObjectByName(gameObject, "star2");
+            star.GetComponent<Animation>().Play("star");
+            Instantiate(ParticlesOnStars, star.transform);
         }
     }
 
@@ -241,9 +241,9 @@ public class MenuComplete : MenuWindow
         int scorecur = hudtarget.GetScore();
         if (scorecur >= currentRound.grid.star3)
         {
-            GameObject curmenutarget = Base.getChildObjectByName(gameObject, "star3");
-            curmenutarget.GetComponent<Animation>().Play("star");
-            Instantiate(ParticlesOnStars, curmenutarget.transform);
+            GameObject star = Base.getChildObjectByName(gameObject, "star3");
+            star.GetComponent<Animation>().Play("star");
+            Instantiate(ParticlesOnStars, star.transform);
         }
     }
     

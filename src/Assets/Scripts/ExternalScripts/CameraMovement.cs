@@ -228,21 +228,21 @@ public class CameraMovement
 
         float dragForceLocal = 0;
 
-        float getInertDistanse = ((mousePos.curPos.y - mousePos.prevPos.y)) / speedReduction;
+        float inertDistance = ((mousePos.curPos.y - mousePos.prevPos.y)) / speedReduction;
 
         if (_movementDirection == EnertionDirection.Vertical) {
 
             if (_distanceToBorderUp != 0 || _distanceToBorderDown != 0) {
 
-                while (getInertDistanse > 0) {
+                while (inertDistance > 0) {
                     
                     try {
-                        getInertDistanse = getInertDistanse * _ForceCoef - dragForceLocal;
+                        inertDistance = inertDistance * _ForceCoef - dragForceLocal;
                         dragForceLocal = dragForceLocal + (Time.fixedDeltaTime * _dragForceCoef);
 
 						ObjToInnert.transform.position = new Vector3(
 							ObjToInnert.transform.position.x,
-							Mathf.Clamp(ObjToInnert.transform.position.y - getInertDistanse, StartMark.y - _distanceToBorderUp, StartMark.y + _distanceToBorderDown),
+							Mathf.Clamp(ObjToInnert.transform.position.y - inertDistance, StartMark.y - _distanceToBorderUp, StartMark.y + _distanceToBorderDown),
 							ObjToInnert.transform.position.z
 						);
 
@@ -253,16 +253,16 @@ public class CameraMovement
 
                     yield return new WaitForFixedUpdate();
                 }
-                while (getInertDistanse < 0) {
+                while (inertDistance < 0) {
 
                     try {
-                        getInertDistanse = getInertDistanse * _ForceCoef + dragForceLocal;
+                        inertDistance = inertDistance * _ForceCoef + dragForceLocal;
                         dragForceLocal = dragForceLocal + (Time.fixedDeltaTime * _dragForceCoef );
                         
 
 						ObjToInnert.transform.position = new Vector3(
 							ObjToInnert.transform.position.x,
-							Mathf.Clamp(ObjToInnert.transform.position.y - getInertDistanse, StartMark.y - _distanceToBorderUp, StartMark.y + _distanceToBorderDown),
+							Mathf.Clamp(ObjToInnert.transform.position.y - inertDistance, StartMark.y - _distanceToBorderUp, StartMark.y + _distanceToBorderDown),
 							ObjToInnert.transform.position.z
 						);
                     }
@@ -275,15 +275,15 @@ public class CameraMovement
                 
             } else {
                 
-                while (getInertDistanse > 0) {
+                while (inertDistance > 0) {
 
                     try {
-                        getInertDistanse = getInertDistanse * _ForceCoef - dragForceLocal;
+                        inertDistance = inertDistance * _ForceCoef - dragForceLocal;
                         dragForceLocal = dragForceLocal + (Time.fixedDeltaTime * _dragForceCoef);
 
                         ObjToInnert.transform.position = new Vector3(
                             ObjToInnert.transform.position.x,
-                            ObjToInnert.transform.position.y - getInertDistanse,
+                            ObjToInnert.transform.position.y - inertDistance,
                             ObjToInnert.transform.position.z
                         );
 
@@ -294,16 +294,16 @@ public class CameraMovement
 
                     yield return new WaitForFixedUpdate();
                 }
-                while (getInertDistanse < 0) {
+                while (inertDistance < 0) {
 
                     try {
-                        getInertDistanse = getInertDistanse * _ForceCoef + dragForceLocal;
+                        inertDistance = inertDistance * _ForceCoef + dragForceLocal;
                         dragForceLocal = dragForceLocal + (Time.fixedDeltaTime * _dragForceCoef);
 
 
                         ObjToInnert.transform.position = new Vector3(
                             ObjToInnert.transform.position.x,
-                            ObjToInnert.transform.position.y - getInertDistanse,
+                            ObjToInnert.transform.position.y - inertDistance,
                             ObjToInnert.transform.position.z
                         );
                     }

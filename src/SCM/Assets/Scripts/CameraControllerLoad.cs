@@ -12,8 +12,8 @@ public class CameraControllerLoad : MonoBehaviour
     }
     void SetCamera()
     {
-        GameOrient gm = Base.ScreenOrient();
-        if (gm == GameOrient.Portrait)
+        GameOrient orient = Base.ScreenOrient();
+        if (orient == GameOrient.Portrait)
         {
             Camera.main.orthographicSize = 5.62f;
         } else

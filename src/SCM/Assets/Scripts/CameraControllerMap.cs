@@ -102,14 +102,14 @@ public class CameraControllerMap : MonoBehaviour
         }
     }
 
-    public void SetCameraPosition(GameObject numround)
+    public void SetCameraPosition(GameObject mapRound)
     {
         clampBeginX = GameObject.Find("map_begin").transform.position.x + Base.cameraWidth() / 2.0f;
         clampEndX = GameObject.Find("map_end").transform.position.x - Base.cameraWidth() / 2.0f;
         clampBeginY = GameObject.Find("map_begin").transform.position.y + Base.cameraHight() / 2.0f;
         clampEndY = GameObject.Find("map_end").transform.position.y - Base.cameraHight() / 2.0f;
 
-        Vector3 objPos = numround.transform.position;
+        Vector3 objPos = mapRound.transform.position;
         if (direct.ToString() == "Vertical")
         {
             transform.position = new Vector3(0, Mathf.Clamp(objPos.y, clampBeginY, clampEndY), -10);

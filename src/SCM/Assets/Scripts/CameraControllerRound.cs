@@ -17,8 +17,8 @@ public class CameraControllerRound : MonoBehaviour
 
     private void SetCamera()
     {
-        GameOrient gm = Base.ScreenOrient();
-        if (gm == GameOrient.Portrait)
+        GameOrient orient = Base.ScreenOrient();
+        if (orient == GameOrient.Portrait)
         {
             if (Camera.main.aspect > 0.7)
             {

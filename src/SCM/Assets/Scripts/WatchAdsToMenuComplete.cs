@@ -8,12 +8,12 @@ public class WatchAdsToMenuComplete : MonoBehaviour
 
     public static void CheckForInternet()
     {
-        Action<bool> r1 = (bool IsAppHaveConnectToInternet) =>
+        Action<bool> onConnectionChecked = (bool IsAppHaveConnectToInternet) =>
         {
             IsHaveConnect = IsAppHaveConnectToInternet;
         };
 
-        GameController.instance.StartMyCoroutine(GameController.instance.IsAppHaveConnectionToInternet(r1));
+        GameController.instance.StartMyCoroutine(GameController.instance.IsAppHaveConnectionToInternet(onConnectionChecked));
     }
 
     public static bool CreateGameObjectAndText()

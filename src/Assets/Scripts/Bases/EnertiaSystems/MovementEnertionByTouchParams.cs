@@ -233,21 +233,21 @@ public class MovementEnertionByTouchParams
     {
         float dragForceLocal = 0f;
 
-        float getInertDistanse = mousePos.curPos.y - mousePos.prevPos.y;
+        float inertDistance = mousePos.curPos.y - mousePos.prevPos.y;
 
         if (_movementDirection == EnertionDirection.Vertical)
         {
             if (_distanceToBorderUp != 0 || _distanceToBorderDown != 0)
             {
-                while (getInertDistanse > 0)
+                while (inertDistance > 0)
                 {
                     try
                     {
-                        getInertDistanse = Mathf.Max(getInertDistanse * _ForceCoef - dragForceLocal, 0f);
+                        inertDistance = Mathf.Max(inertDistance * _ForceCoef - dragForceLocal, 0f);
                         dragForceLocal += Time.fixedDeltaTime * _dragForceCoef;
                         ObjToInnert.transform.position = new Vector3(
                             ObjToInnert.transform.position.x,
-                            Mathf.Clamp(ObjToInnert.transform.position.y + getInertDistanse,
+                            Mathf.Clamp(ObjToInnert.transform.position.y + inertDistance,
                                 StartMark.y - _distanceToBorderUp, StartMark.y + _distanceToBorderDown),
                             ObjToInnert.transform.position.z);
                     }
@@ -257,15 +257,15 @@ public class MovementEnertionByTouchParams
                     yield return new WaitForFixedUpdate();
                 }
 
-                while (getInertDistanse < 0)
+                while (inertDistance < 0)
                 {
                     try
                     {
-                        getInertDistanse = Mathf.Min(getInertDistanse * _ForceCoef + dragForceLocal, 0f);
+                        inertDistance = Mathf.Min(inertDistance * _ForceCoef + dragForceLocal, 0f);
                         dragForceLocal += Time.fixedDeltaTime * _dragForceCoef;
                         ObjToInnert.transform.position = new Vector3(
                             ObjToInnert.transform.position.x,
-                            Mathf.Clamp(ObjToInnert.transform.position.y + getInertDistanse,
+                            Mathf.Clamp(ObjToInnert.transform.position.y + inertDistance,
                                 StartMark.y - _distanceToBorderUp, StartMark.y + _distanceToBorderDown),
                             ObjToInnert.transform.position.z);
                     }
@@ -278,15 +278,15 @@ public class MovementEnertionByTouchParams
             }
             else
             {
-                while (getInertDistanse > 0)
+                while (inertDistance > 0)
                 {
                     try
                     {
-                        getInertDistanse = Mathf.Max(getInertDistanse * _ForceCoef - dragForceLocal, 0f);
+                        inertDistance = Mathf.Max(inertDistance * _ForceCoef - dragForceLocal, 0f);
                         dragForceLocal += Time.fixedDeltaTime * _dragForceCoef;
                         ObjToInnert.transform.position = new Vector3(
                             ObjToInnert.transform.position.x,
-                            ObjToInnert.transform.position.y + getInertDistanse,
+                            ObjToInnert.transform.position.y + inertDistance,
                             ObjToInnert.transform.position.z);
                     }
                     catch
@@ -295,15 +295,15 @@ public class MovementEnertionByTouchParams
                     yield return new WaitForFixedUpdate();
                 }
 
-                while (getInertDistanse < 0)
+                while (inertDistance < 0)
                 {
                     try
                     {
-                        getInertDistanse = Mathf.Min(getInertDistanse * _ForceCoef + dragForceLocal, 0f);
+                        inertDistance = Mathf.Min(inertDistance * _ForceCoef + dragForceLocal, 0f);
                         dragForceLocal += Time.fixedDeltaTime * _dragForceCoef;
                         ObjToInnert.transform.position = new Vector3(
                             ObjToInnert.transform.position.x,
-                            ObjToInnert.transform.position.y + getInertDistanse,
+                            ObjToInnert.transform.position.y + inertDistance,
                             ObjToInnert.transform.position.z);
                     }
                     catch { yield break; }

@@ -18,7 +18,7 @@ public class menu_complete_coins_double : MonoBehaviour
     void Start()
     {
 		hudtarget = GameObject.Find("Hud_target").GetComponent<HudTarget>();
-        bool temp = WatchAdsToMenuComplete.IsHaveConnect;
+        bool isConnected = WatchAdsToMenuComplete.IsHaveConnect;
         int levelSetScore = hudtarget.GetScore();
 
         TextCoins = Base.getChildObjectByName(gameObject, "textCoins").GetComponent<TextMesh>();
@@ -26,7 +26,7 @@ public class menu_complete_coins_double : MonoBehaviour
         X2Button = Base.getChildObjectByName(gameObject, "X2Button");
         StartCoroutine(StartAnim(SecondsForFirstAnim, CoinsEarned));
 
-        if (temp && AdsController.IsSomeVideoAvalible())
+        if (isConnected && AdsController.IsSomeVideoAvalible())
         {
             X2Button.SetActive(true);
             ColliderToX2Button.enabled = true;
@@ -40,13 +40,13 @@ public class menu_complete_coins_double : MonoBehaviour
 
 		Buttons.Button(gameObject, delegate
 		{
-            AdsComunicator tmp;
-            tmp.WindowType = ConfirmWindow.DoubleCoins;
-            tmp.SuccessFunc = OnAdSuccess;
-            tmp.FailureFunc = OnAdFailed;
-            tmp.CoinsCountToDouble = CoinsEarned;
+            AdsComunicator communicator;
+            communicator.WindowType = ConfirmWindow.DoubleCoins;
+            communicator.SuccessFunc = OnAdSuccess;
+            communicator.FailureFunc = OnAdFailed;
+            communicator.CoinsCountToDouble = CoinsEarned;
             
-        	AdsController.PlayVideoAd(tmp);
+        	AdsController.PlayVideoAd(communicator);
         
 		}, false, false, TouchButtonTrigger.EndedByCollider);
     }

@@ -57,22 +57,22 @@ public class MenuSettings : MenuWindow {
     }
     void AudioSettingsPositionDown()
     {
-        GameObject o1 = Base.getChildObjectByName(gameObject, "b_music_off");
-        GameObject o2 = Base.getChildObjectByName(gameObject, "b_sound_off");
+        GameObject musicButton = Base.getChildObjectByName(gameObject, "b_music_off");
+        GameObject soundButton = Base.getChildObjectByName(gameObject, "b_sound_off");
 
-        o1.transform.position = new Vector3(o1.transform.position.x, o1.transform.position.y - 0.45f, o1.transform.position.z);
-        o2.transform.position = new Vector3(o2.transform.position.x, o2.transform.position.y - 0.45f, o2.transform.position.z);
+        musicButton.transform.position = new Vector3(musicButton.transform.position.x, musicButton.transform.position.y - 0.45f, musicButton.transform.position.z);
+        soundButton.transform.position = new Vector3(soundButton.transform.position.x, soundButton.transform.position.y - 0.45f, soundButton.transform.position.z);
     }
 
 	void ConnectOrDisconnect()
     {
-        TextMesh tm = Base.getChildObjectByName(Base.getChildObjectByName(gameObject, "fb_b_disconnect"),"text").GetComponent<TextMesh>();
+        TextMesh textMesh = Base.getChildObjectByName(Base.getChildObjectByName(gameObject, "fb_b_disconnect"),"text").GetComponent<TextMesh>();
 
         if(FB.IsLoggedIn)
         {
-            tm.text = "Disconnect";
+            textMesh.text = "Disconnect";
         } else {
-            tm.text = "  Connect";
+            textMesh.text = "  Connect";
         }
     }
 

@@ -172,24 +172,24 @@ public class MenuLevelDetais : MenuWindow
     void SetBoosters()
     {
 
-        Vector3 st;
-        GameObject pv;
+        Vector3 position;
+        GameObject pivot;
         int countbooster = currentRound.boosters_lev.Length;
         countbooster = (countbooster > 4) ? 4 : countbooster;
         for (int i = 0; i < countbooster; i++)
         {
-            pv = Base.getChildObjectByName(gameObject, "pivot_booster_" + (i + 1).ToString());
-            st = pv.transform.position;
+            pivot = Base.getChildObjectByName(gameObject, "pivot_booster_" + (i + 1).ToString());
+            position = pivot.transform.position;
             if (currentRound.boosters_lev[i] != null)
             {
-                boosterscur.Add(Instantiate(currentRound.boosters_lev[i], st, Quaternion.identity));
-                boosterscur[i].transform.localScale = pv.transform.lossyScale;
+                boosterscur.Add(Instantiate(currentRound.boosters_lev[i], position, Quaternion.identity));
+                boosterscur[i].transform.localScale = pivot.transform.lossyScale;
                 boosterscur[i].transform.parent = gameObject.transform;
             }
             if (currentRound.boosters_lev[i] == null)
             {
-                boosterscur.Add(Instantiate(gamecontroller.booster_lock, st, Quaternion.identity));
-                boosterscur[i].transform.localScale = pv.transform.lossyScale;
+                boosterscur.Add(Instantiate(gamecontroller.booster_lock, position, Quaternion.identity));
+                boosterscur[i].transform.localScale = pivot.transform.lossyScale;
                 boosterscur[i].transform.parent = gameObject.transform;
 
             }
@@ -218,18 +218,18 @@ public class MenuLevelDetais : MenuWindow
         //задачи
         {
             int taskCount = currentRound.tasks.Length;
-            Vector3 st;
-            GameObject pv;
+            Vector3 position;
+            GameObject pivot;
             for (int i = 0; i < taskCount; i++)
             {
-                pv = Base.getChildObjectByName(gameObject, "pivot_task_" + taskCount.ToString() + "_" + i.ToString());
-                st = pv.transform.position;
-                GameObject obj = Instantiate(currentRound.tasks[i].task, st, Quaternion.identity);
-                obj.transform.localScale = pv.transform.lossyScale;
-                obj.transform.parent = gameObject.transform;
+                pivot = Base.getChildObjectByName(gameObject, "pivot_task_" + taskCount.ToString() + "_" + i.ToString());
+                position = pivot.transform.position;
+                GameObject task = Instantiate(currentRound.tasks[i].task, position, Quaternion.identity);
+                task.transform.localScale = pivot.transform.lossyScale;
+                task.transform.parent = gameObject.transform;
                 if (currentRound.tasks[i].task.GetComponent<ChipTask>().typeChip == TypeChip.ChipScores)
                 {
-                    obj.GetComponent<ChipTask>().SetTaskCount(currentRound.tasks[i].count);
+                    task.GetComponent<ChipTask>().SetTaskCount(currentRound.tasks[i].count);
 
                 }
             }

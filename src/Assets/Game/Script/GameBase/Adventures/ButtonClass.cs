@@ -49,8 +49,8 @@ public class ButtonClass:MonoBehaviour
 					{
 						ani.AddClip (an, an.name);
 					}
-                    AnimationClip an2 = ani.GetClip(an.name);
-                    if (an2 != null)
+                    AnimationClip clip = ani.GetClip(an.name);
+                    if (clip != null)
                     {
                         if (!ani.IsPlaying(an.name))
                         {
@@ -77,8 +77,8 @@ public class ButtonClass:MonoBehaviour
 						{
 							ani.AddClip (an, an.name);
 						}
-                        AnimationClip an2 = ani.GetClip(an.name);
-                        if (an2 != null)
+                        AnimationClip clip = ani.GetClip(an.name);
+                        if (clip != null)
                         {
                             if (!ani.IsPlaying(an.name))
                             {

@@ -104,11 +104,11 @@ public class TouchMethodList
             }
             else i++;
         }
-        var tmpList = new ObjAndTag(TagTrigger);
-        if (_Updates.ContainsKey(tmpList))
+        var key = new ObjAndTag(TagTrigger);
+        if (_Updates.ContainsKey(key))
         {
             textLog += "Succes(_Updates)\n";
-            _Updates.Remove(tmpList);
+            _Updates.Remove(key);
         }
     }
     public void Deduct(GameObject GameObjectTrigger)
@@ -126,11 +126,11 @@ public class TouchMethodList
             }
             else i++;
         }
-        var tmpList = new ObjAndTag(GameObjectTrigger);
-        if (_Updates.ContainsKey(tmpList))
+        var key = new ObjAndTag(GameObjectTrigger);
+        if (_Updates.ContainsKey(key))
         {
             textLog += "Succes(_Updates)\n";
-            _Updates.Remove(tmpList);
+            _Updates.Remove(key);
         }
     }
 
