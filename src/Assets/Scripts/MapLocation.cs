@@ -36,12 +36,12 @@ public class MapLocation : MonoBehaviour {
 		DataController.instance.LocationsController.GetLocationInList(GetLocationDescription().number, (LocationInDataController) => {
 			if(LocationInDataController.isNeedToOpen)
 			{
-				AddEventOpenLocation2();
+				OnLocationOpened();
 			}
 			else
 			{
-				LocationInDataController.OnLocationOpen -= AddEventOpenLocation2;
-				LocationInDataController.OnLocationOpen += AddEventOpenLocation2;
+				LocationInDataController.OnLocationOpen -= OnLocationOpened;
+				LocationInDataController.OnLocationOpen += OnLocationOpened;
 			}
 		}
 		);
@@ -49,7 +49,7 @@ public class MapLocation : MonoBehaviour {
 
 	private void UnsubscribeOnOpenLocation()
 	{
-		DataController.instance.LocationsController.GetLocationInList(GetLocationDescription().number, (LocationInDataController) => {LocationInDataController.OnLocationOpen -= AddEventOpenLocation2;});
+		DataController.instance.LocationsController.GetLocationInList(GetLocationDescription().number, (LocationInDataController) => {LocationInDataController.OnLocationOpen -= OnLocationOpened;});
 	}
 
 	Location GetLocationDescription()
@@ -130,7 +130,7 @@ public class MapLocation : MonoBehaviour {
 			}
 			else if(!Response.date.ToString().Contains("1/1/2099 1:00:00 PM") && Response._key1 != "0" && Response._key2 != "0" && Response._key3 != "0" && Response.state._locationState == LocationStates.Opened)
 			{
-				AddEventOpenLocation2();
+				OnLocationOpened();
 			}
 			else if(!Response.date.ToString().Contains("1/1/2099 1:00:00 PM") && Response.state._locationState == LocationStates.Started)
 			{
@@ -152,7 +152,7 @@ public class MapLocation : MonoBehaviour {
 		Debug.Log("I'm timer and i'm ticking");
 	}
 
-	private void AddEventOpenLocation2()
+	private void OnLocationOpened()
 	{
 		GameObject mlocation = GameObject.FindWithTag("m_location");	
 		if(mlocation == null)

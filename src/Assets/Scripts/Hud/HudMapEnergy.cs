@@ -63,18 +63,18 @@ public class HudMapEnergy : MonoBehaviour
                 b_map_plus.SetActive(true);
             }
 
-            var minuts = "";
+            var minutes = "";
             var seconds = "";
 
             var timer = DataController.instance.EnergyController.timer;
 
             if (timer.Minutes < 10)
             {
-                minuts = "0" + timer.Minutes.ToString();
+                minutes = "0" + timer.Minutes.ToString();
             }
             else
             {
-                minuts = timer.Minutes.ToString();
+                minutes = timer.Minutes.ToString();
             }
             if (timer.Seconds < 10)
             {
@@ -85,7 +85,7 @@ public class HudMapEnergy : MonoBehaviour
                 seconds = timer.Seconds.ToString();
             }
 
-            texttimer.text = minuts + ':' + seconds;
+            texttimer.text = minutes + ':' + seconds;
         }
     }
 }
