@@ -92,7 +92,7 @@ public class MenuWindow : MonoBehaviour
 
     private Renderer[] GetEnableRenderersBeforeAnim()
     {
-        if (_renderersToHideBeforeAnim != null || _renderersToHideBeforeAnim != null) return _renderersToHideBeforeAnim;
+        if (_renderersToHideBeforeAnim != null) return _renderersToHideBeforeAnim;
         RefreshRenderersBeforeAnim();
         return _renderersToHideBeforeAnim;
     }

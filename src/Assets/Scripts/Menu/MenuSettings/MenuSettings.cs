@@ -97,13 +97,13 @@ public class MenuSettings : MenuWindow {
 
 	Renderer GetMusicRedLine()
 	{
-		if (this.redline_Music != null && this.redline_Music != null) 
+		if (this.redline_Music != null) 
 		{
 			return this.redline_Music;
 		}
 		this.redline_Music = 
 			Base.getChildObjectByName(Base.getChildObjectByName(gameObject, "b_music_off"),"bb_redline").GetComponent<Renderer>();
-		if (this.redline_Music != null && this.redline_Music != null) 
+		if (this.redline_Music != null) 
 		{
 			return this.redline_Music;
 		}
@@ -113,13 +113,13 @@ public class MenuSettings : MenuWindow {
 
 	Renderer GetSoundRedLine()
 	{
-		if (this.redline_Sound != null && this.redline_Sound != null) 
+		if (this.redline_Sound != null) 
 		{
 			return this.redline_Sound;
 		}
 		this.redline_Sound = 
 			Base.getChildObjectByName(Base.getChildObjectByName(gameObject, "b_sound_off"),"bb_redline").GetComponent<Renderer>();
-		if (this.redline_Sound != null && this.redline_Sound != null) 
+		if (this.redline_Sound != null) 
 		{
 			return this.redline_Sound;
 		}

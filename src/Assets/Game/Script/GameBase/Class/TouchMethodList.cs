@@ -145,9 +145,9 @@ public class TouchMethodList
         int i = 0;
         while (i < _touchMethodHolder.Count)
         {
-            if (!(_touchMethodHolder[i]._GameObjectTrigger != null && _touchMethodHolder[i]._GameObjectTrigger != null))
+            if (!(_touchMethodHolder[i]._GameObjectTrigger != null))
             {
-                if (!(_touchMethodHolder[i]._TagTrigger != null && _touchMethodHolder[i]._TagTrigger != null))
+                if (!(_touchMethodHolder[i]._TagTrigger != null))
                 {
                     _touchMethodHolder[i].ToNull();
                     _touchMethodHolder.RemoveAt(i);
@@ -161,9 +161,9 @@ public class TouchMethodList
         List<ObjAndTag> list = new List<ObjAndTag>(_Updates.Keys);
         while (j < list.Count)
         {
-            if (!(list[j].gameObject != null && list[j].gameObject != null))
+            if (!(list[j].gameObject != null))
             {
-                if (!(list[j].tag != null && list[j].tag != null))
+                if (!(list[j].tag != null))
                 {
                     _Updates.Remove(list[j]);
                     list.RemoveAt(j);
@@ -243,7 +243,7 @@ public class TouchMethodList
             }
         }
 
-        if(buttonAndMethod!=null&& buttonAndMethod != null)
+        if(buttonAndMethod != null)
         {
             
             if (buttonAndMethod.isNeedAnimatePressing && !buttonAndMethod.isPresed)
@@ -275,7 +275,7 @@ public class TouchMethodList
             }
             if (buttonAndMethod._phasesTouchTrigger == TouchButtonTrigger.EndedByCollider)
             {
-                if(buttonAndMethod._GameObjectTrigger != null && buttonAndMethod._GameObjectTrigger != null)
+                if(buttonAndMethod._GameObjectTrigger != null)
                 GameController.instance.StartMyCoroutine
                     (
 						CatchEndClickByCollider(buttonAndMethod._GameObjectTrigger, (bool ifEndedOnThisButton) 
@@ -317,7 +317,7 @@ public class TouchMethodList
             }
         }
 
-        if(buttonAndMethod!=null&& buttonAndMethod != null)
+        if(buttonAndMethod != null)
         {
             
             if (buttonAndMethod.isNeedAnimatePressing && !buttonAndMethod.isPresed)
@@ -349,7 +349,7 @@ public class TouchMethodList
             }
             if (buttonAndMethod._phasesTouchTrigger == TouchButtonTrigger.EndedByCollider)
             {
-                if(buttonAndMethod._TagTrigger != null && buttonAndMethod._TagTrigger != null)
+                if(buttonAndMethod._TagTrigger != null)
                 GameController.instance.StartMyCoroutine
                     (
 						CatchEndClickByCollider(buttonAndMethod._TagTrigger, (bool ifEndedOnThisButton) 
