@@ -33,15 +33,15 @@ public class MapLocation : MonoBehaviour {
 
 	public void SubscribeOnOpenLocation()
 	{
-		DataController.instance.LocationsController.GetLocationInList(GetLocationDescriotion().number, (LocationInDataController) => {
+		DataController.instance.LocationsController.GetLocationInList(GetLocationDescription().number, (LocationInDataController) => {
 			if(LocationInDataController.isNeedToOpen)
 			{
-				AddEventOpenLocation2();
+				OnLocationOpened();
 			}
 			else
 			{
-				LocationInDataController.OnLocationOpen -= AddEventOpenLocation2;
-				LocationInDataController.OnLocationOpen += AddEventOpenLocation2;
+				LocationInDataController.OnLocationOpen -= OnLocationOpened;
+				LocationInDataController.OnLocationOpen += OnLocationOpened;
 			}
 		}
 		);
@@ -49,10 +49,10 @@ public class MapLocation : MonoBehaviour {
 
 	private void UnsubscribeOnOpenLocation()
 	{
-		DataController.instance.LocationsController.GetLocationInList(GetLocationDescriotion().number, (LocationInDataController) => {LocationInDataController.OnLocationOpen -= AddEventOpenLocation2;});
+		DataController.instance.LocationsController.GetLocationInList(GetLocationDescription().number, (LocationInDataController) => {LocationInDataController.OnLocationOpen -= OnLocationOpened;});
 	}
 
-	Location GetLocationDescriotion()
+	Location GetLocationDescription()
 	{
 		if(location.number == 0)
 			location = Base.gameController().GetLocation(gameObject);
@@ -60,7 +60,7 @@ public class MapLocation : MonoBehaviour {
 	}
 	void Awake()
 	{
-		GetLocationDescriotion();
+		GetLocationDescription();
 		SubscribeOnOpenLocation();
 	}
 
@@ -73,8 +73,7 @@ public class MapLocation : MonoBehaviour {
 		{
 			if(resp.state._locationState == LocationStates.Started && resp.isTimerStarted==false && !resp.isNeedToOpen)
 			{
-				int waitSec = 0;
-				waitSec = location.hoursUnlock * 60 * 60 + location.minutesUnlock * 60;			
+				int waitSec = location.hoursUnlock * 60 * 60 + location.minutesUnlock * 60;			
 				SubscribeOnOpenLocation();
 				resp.StartTimer(waitSec);
 			}
@@ -111,7 +110,7 @@ public class MapLocation : MonoBehaviour {
 
 	public void InitLocation()
 	{
-		GetLocationDescriotion();
+		GetLocationDescription();
 
 		DataController.instance.LocationsController.GetLocationInList(location.number, (Response) => 
 		{
@@ -131,7 +130,7 @@ public class MapLocation : MonoBehaviour {
 			}
 			else if(!Response.date.ToString().Contains("1/1/2099 1:00:00 PM") && Response._key1 != "0" && Response._key2 != "0" && Response._key3 != "0" && Response.state._locationState == LocationStates.Opened)
 			{
-				AddEventOpenLocation2();
+				OnLocationOpened();
 			}
 			else if(!Response.date.ToString().Contains("1/1/2099 1:00:00 PM") && Response.state._locationState == LocationStates.Started)
 			{
@@ -153,7 +152,7 @@ public class MapLocation : MonoBehaviour {
 		Debug.Log("I'm timer and i'm ticking");
 	}
 
-	private void AddEventOpenLocation2()
+	private void OnLocationOpened()
 	{
 		GameObject mlocation = GameObject.FindWithTag("m_location");	
 		if(mlocation == null)
@@ -174,8 +173,8 @@ public class MapLocation : MonoBehaviour {
 	{
 		if(sun != null) Destroy(sun);
 		Base.getChildObjectByName(gameObject, "door").GetComponent<SpriteRenderer>().GetComponent<Renderer>().enabled = false;
-		GameObject obj = Base.getChildObjectByName(gameObject, "clouds");
-        foreach(Transform child in obj.transform)
+		GameObject clouds = Base.getChildObjectByName(gameObject, "clouds");
+        foreach(Transform child in clouds.transform)
         {
 			Base.getChildObjectByName(child.gameObject, "sprite").GetComponent<MapCloud>().CloudOut();
         }	
@@ -185,8 +184,8 @@ public class MapLocation : MonoBehaviour {
 	{
 		if(sun != null) Destroy(sun);
 		Base.getChildObjectByName(gameObject, "arc").GetComponent<SpriteRenderer>().sprite = Base.getSpriteFromAtlas("atlas_menu02", "map_door");
-		GameObject obj = Base.getChildObjectByName(gameObject, "clouds");
-        foreach(Transform child in obj.transform)
+		GameObject clouds = Base.getChildObjectByName(gameObject, "clouds");
+        foreach(Transform child in clouds.transform)
         {
 			Base.getChildObjectByName(child.gameObject, "sprite").GetComponent<SpriteRenderer>().GetComponent<Renderer>().enabled = false;
         }	

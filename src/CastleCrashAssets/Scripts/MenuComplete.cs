@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using FENVENO;
 using System;
 using Facebook.Unity;
 using UnityEngine.SceneManagement;
@@ -22,7 +21,7 @@ public class MenuComplete : MenuWindow
     private bool locationopened;
 
     private GameObject menuCompleteCoinsDouble;
-    private menu_complete_coins_double scriptCoinsDoible;
+    private menu_complete_coins_double scriptCoinsDouble;
 
     Dictionary<string, string> AnalyticsParametrs = new Dictionary<string, string>();
 
@@ -148,11 +147,11 @@ public class MenuComplete : MenuWindow
             menuCompleteCoinsDouble = Base.getChildObjectByName(gameObject, "menu_complete_coins");
         }
 
-        if(scriptCoinsDoible == null)
+        if(scriptCoinsDouble == null)
         {
-            scriptCoinsDoible = menuCompleteCoinsDouble.GetComponent<menu_complete_coins_double>();
+            scriptCoinsDouble = menuCompleteCoinsDouble.GetComponent<menu_complete_coins_double>();
         }
-        DataController.instance.CoinsController.coins += scriptCoinsDoible.CoinsEarned;
+        DataController.instance.CoinsController.coins += scriptCoinsDouble.CoinsEarned;
     }
 
     private void GetLocationDate(Action<DateTime> date)
@@ -210,7 +209,7 @@ public class MenuComplete : MenuWindow
 
         for (int i = 1; i <= countFrame; i++)
         {
-            Text.text = ((int)Mathf.Lerp(0, ScoreToSet, (float)i / (float)countFrame)).ToString();
+            Text.text = ((int)Mathf.Lerp(0, ScoreToSet, (float)i / countFrame)).ToString();
             yield return new WaitForSeconds(timePerFrame);
         }
     }
@@ -220,9 +219,9 @@ public class MenuComplete : MenuWindow
         int scorecur = hudtarget.GetScore();
         if (scorecur >= currentRound.grid.star1)
         {
-            GameObject curmenutarget = Base.getChildObjectByName(gameObject, "star1");
-            curmenutarget.GetComponent<Animation>().Play("star");
-            Instantiate(ParticlesOnStars, curmenutarget.transform);
+            GameObject star = Base.getChildObjectByName(gameObject, "star1");
+            star.GetComponent<Animation>().Play("star");
+            Instantiate(ParticlesOnStars, star.transform);
         }
     }
 
@@ -231,9 +230,9 @@ public class MenuComplete : MenuWindow
         int scorecur = hudtarget.GetScore();
         if (scorecur >= currentRound.grid.star2)
         {
-            GameObject curmenutarget = Base.getChildObjectByName(gameObject, "star2");
-            curmenutarget.GetComponent<Animation>().Play("star");
-            Instantiate(ParticlesOnStars, curmenutarget.transform);
+            GameObject star = Base.getChildObjectByName(gameObject, "star2");
+            star.GetComponent<Animation>().Play("star");
+            Instantiate(ParticlesOnStars, star.transform);
         }
     }
 
@@ -242,9 +241,9 @@ public class MenuComplete : MenuWindow
         int scorecur = hudtarget.GetScore();
         if (scorecur >= currentRound.grid.star3)
         {
-            GameObject curmenutarget = Base.getChildObjectByName(gameObject, "star3");
-            curmenutarget.GetComponent<Animation>().Play("star");
-            Instantiate(ParticlesOnStars, curmenutarget.transform);
+            GameObject star = Base.getChildObjectByName(gameObject, "star3");
+            star.GetComponent<Animation>().Play("star");
+            Instantiate(ParticlesOnStars, star.transform);
         }
     }
     

@@ -104,11 +104,11 @@ public class TouchMethodList
             }
             else i++;
         }
-        var tmpList = new ObjAndTag(TagTrigger);
-        if (_Updates.ContainsKey(tmpList))
+        var key = new ObjAndTag(TagTrigger);
+        if (_Updates.ContainsKey(key))
         {
             textLog += "Succes(_Updates)\n";
-            _Updates.Remove(tmpList);
+            _Updates.Remove(key);
         }
     }
     public void Deduct(GameObject GameObjectTrigger)
@@ -126,11 +126,11 @@ public class TouchMethodList
             }
             else i++;
         }
-        var tmpList = new ObjAndTag(GameObjectTrigger);
-        if (_Updates.ContainsKey(tmpList))
+        var key = new ObjAndTag(GameObjectTrigger);
+        if (_Updates.ContainsKey(key))
         {
             textLog += "Succes(_Updates)\n";
-            _Updates.Remove(tmpList);
+            _Updates.Remove(key);
         }
     }
 
@@ -145,9 +145,9 @@ public class TouchMethodList
         int i = 0;
         while (i < _touchMethodHolder.Count)
         {
-            if (!(_touchMethodHolder[i]._GameObjectTrigger != null && _touchMethodHolder[i]._GameObjectTrigger != null))
+            if (!(_touchMethodHolder[i]._GameObjectTrigger != null))
             {
-                if (!(_touchMethodHolder[i]._TagTrigger != null && _touchMethodHolder[i]._TagTrigger != null))
+                if (!(_touchMethodHolder[i]._TagTrigger != null))
                 {
                     _touchMethodHolder[i].ToNull();
                     _touchMethodHolder.RemoveAt(i);
@@ -161,9 +161,9 @@ public class TouchMethodList
         List<ObjAndTag> list = new List<ObjAndTag>(_Updates.Keys);
         while (j < list.Count)
         {
-            if (!(list[j].gameObject != null && list[j].gameObject != null))
+            if (!(list[j].gameObject != null))
             {
-                if (!(list[j].tag != null && list[j].tag != null))
+                if (!(list[j].tag != null))
                 {
                     _Updates.Remove(list[j]);
                     list.RemoveAt(j);
@@ -174,7 +174,7 @@ public class TouchMethodList
         }
     }
 
-    public void ExequteOnce(GameObject GameObjectTriggered)
+    public void ExecuteOnce(GameObject GameObjectTriggered)
     {
         for (int i = 0; i < _touchMethodHolder.Count; i++)
         {
@@ -184,7 +184,7 @@ public class TouchMethodList
             }
         }
     }
-    public void ExequteOnce(string TagTriggered)
+    public void ExecuteOnce(string TagTriggered)
     {
         for (int i = 0; i < _touchMethodHolder.Count; i++)
         {
@@ -195,7 +195,7 @@ public class TouchMethodList
         }
     }
 
-    public void ExequteAsUpdate(GameObject GameObjectTriggered = null, string tagTriggered = null)
+    public void ExecuteAsUpdate(GameObject GameObjectTriggered = null, string tagTriggered = null)
     {
         var tmpObjAndTagValue = new ObjAndTag(GameObjectTriggered, tagTriggered);
         if (_Updates.ContainsKey(tmpObjAndTagValue))
@@ -230,7 +230,7 @@ public class TouchMethodList
     /// Use baseController.touchesCount as Update. Don't use in Update.
     /// </summary>
     /// <param name="GameObjectTriggered">Game object trigger.</param>
-    public void ExequteIfStartAndEndByThisPosition(GameObject GameObjectTriggered)
+    public void ExecuteIfStartAndEndByThisPosition(GameObject GameObjectTriggered)
     {
 
         TouchMethodHolder buttonAndMethod = new TouchMethodHolder(); ;
@@ -243,7 +243,7 @@ public class TouchMethodList
             }
         }
 
-        if(buttonAndMethod!=null&& buttonAndMethod != null)
+        if(buttonAndMethod != null)
         {
             
             if (buttonAndMethod.isNeedAnimatePressing && !buttonAndMethod.isPresed)
@@ -261,21 +261,21 @@ public class TouchMethodList
                             {
                                 if(buttonAndMethod.isNeedAnimatePressing&& buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                                 buttonAndMethod._Method();
                             }
                             else
                                 if (buttonAndMethod.isNeedAnimatePressing&& buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                         })
                     ); 
             }
             if (buttonAndMethod._phasesTouchTrigger == TouchButtonTrigger.EndedByCollider)
             {
-                if(buttonAndMethod._GameObjectTrigger != null && buttonAndMethod._GameObjectTrigger != null)
+                if(buttonAndMethod._GameObjectTrigger != null)
                 GameController.instance.StartMyCoroutine
                     (
 						CatchEndClickByCollider(buttonAndMethod._GameObjectTrigger, (bool ifEndedOnThisButton) 
@@ -285,14 +285,14 @@ public class TouchMethodList
                             {
                                 if(buttonAndMethod.isNeedAnimatePressing && buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                                 buttonAndMethod._Method();
                             }
                             else
                                 if (buttonAndMethod.isNeedAnimatePressing&& buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                         })
                     ); 
@@ -304,7 +304,7 @@ public class TouchMethodList
     /// Execute when touch in Trigger will began and end in Button collider.
     /// </summary>
     /// <param name="TagTriggered">Tag.</param>
-    public void ExequteIfStartAndEndByThisPosition(string TagTriggered)
+    public void ExecuteIfStartAndEndByThisPosition(string TagTriggered)
     {
 
         TouchMethodHolder buttonAndMethod = new TouchMethodHolder(); ;
@@ -317,7 +317,7 @@ public class TouchMethodList
             }
         }
 
-        if(buttonAndMethod!=null&& buttonAndMethod != null)
+        if(buttonAndMethod != null)
         {
             
             if (buttonAndMethod.isNeedAnimatePressing && !buttonAndMethod.isPresed)
@@ -335,21 +335,21 @@ public class TouchMethodList
                             {
                                 if(buttonAndMethod.isNeedAnimatePressing && buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                                 buttonAndMethod._Method();
                             }
                             else
                                 if (buttonAndMethod.isNeedAnimatePressing&& buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                         })
                     ); 
             }
             if (buttonAndMethod._phasesTouchTrigger == TouchButtonTrigger.EndedByCollider)
             {
-                if(buttonAndMethod._TagTrigger != null && buttonAndMethod._TagTrigger != null)
+                if(buttonAndMethod._TagTrigger != null)
                 GameController.instance.StartMyCoroutine
                     (
 						CatchEndClickByCollider(buttonAndMethod._TagTrigger, (bool ifEndedOnThisButton) 
@@ -359,14 +359,14 @@ public class TouchMethodList
                             {
                                 if(buttonAndMethod.isNeedAnimatePressing&& buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                                 buttonAndMethod._Method();
                             }
                             else
                                 if (buttonAndMethod.isNeedAnimatePressing&& buttonAndMethod.isPresed)
                                 {
-                                    buttonAndMethod.AnimateRelese();
+                                    buttonAndMethod.AnimateRelease();
                                 }
                         })
                     ); 
@@ -570,7 +570,7 @@ public class ObjAndTag
 	/// <summary>
 	/// Anumates relese.
 	/// </summary>
-	public void AnimateRelese()
+	public void AnimateRelease()
 	{
 		if (isNeedAnimatePressing)
 		{

@@ -37,9 +37,9 @@ public class MenuLocation : MenuWindow
 
     private void SubscribeOnOpenLocation()
     {
-        if (!isSubscribed && GetLocationDescriotion() != null)
+        if (!isSubscribed && GetLocationDescription() != null)
         {
-            DataController.instance.LocationsController.GetLocationInList(GetLocationDescriotion().number, (LocationVar LocationInDataController) =>
+            DataController.instance.LocationsController.GetLocationInList(GetLocationDescription().number, (LocationVar LocationInDataController) =>
             {
                 if (LocationInDataController.state._locationState == LocationStates.Opened || LocationInDataController.state._locationState == LocationStates.Started)
                 {
@@ -59,7 +59,7 @@ public class MenuLocation : MenuWindow
     {
         if (isSubscribed)
         {
-            DataController.instance.LocationsController.GetLocationInList(GetLocationDescriotion().number, (LocationVar LocationInDataController) =>
+            DataController.instance.LocationsController.GetLocationInList(GetLocationDescription().number, (LocationVar LocationInDataController) =>
             {
                 LocationInDataController.OnLocationTimerChanged      -= CheckLocationStateV2;
                 LocationInDataController.OnLocationOpen              -= OnTimersEnd;
@@ -68,7 +68,7 @@ public class MenuLocation : MenuWindow
         }
     }
 
-    Location GetLocationDescriotion()
+    Location GetLocationDescription()
     {
         if (location == null)
         {
@@ -88,14 +88,13 @@ public class MenuLocation : MenuWindow
         textTime = Base.getChildObjectByName(Base.getChildObjectByName(gameObject,"m_location"),"textTime").GetComponent<TextMesh>();
         textRecharge = Base.getChildObjectByName(Base.getChildObjectByName(gameObject,"m_location"),"textRecharge").GetComponent<TextMesh>();
 
-        string sPrice = Base.getChildObjectByName(Base.getChildObjectByName(gameObject,"b_buy"),"price").GetComponent<TextMesh>().text;
-        price = int.Parse(sPrice);
+        price = int.Parse(Base.getChildObjectByName(Base.getChildObjectByName(gameObject,"b_buy"),"price").GetComponent<TextMesh>().text);
         button_search = Base.getChildObjectByName(gameObject, "b_search");
 
         gkey1 = Base.getChildObjectByName(gameObject, "key1");
         gkey2 = Base.getChildObjectByName(gameObject, "key2");
         gkey3 = Base.getChildObjectByName(gameObject, "key3");
-        GetLocationDescriotion();
+        GetLocationDescription();
         textRecharge.text = string.Empty;
         textTime.text = string.Empty;
         InitLocation();
@@ -216,7 +215,7 @@ public class MenuLocation : MenuWindow
     {
         if (isInit)
         {
-            DataController.instance.LocationsController.GetLocationInList(GetLocationDescriotion().number, (LocationVar LocationInData) => 
+            DataController.instance.LocationsController.GetLocationInList(GetLocationDescription().number, (LocationVar LocationInData) => 
             {
                 if (LocationInData.isTimerStarted)
                 {
@@ -239,7 +238,7 @@ public class MenuLocation : MenuWindow
 
     private void OnTimersEnd()
     {
-        DataController.instance.LocationsController.GetLocationInList(GetLocationDescriotion().number, (LocationVar LocationInData) => 
+        DataController.instance.LocationsController.GetLocationInList(GetLocationDescription().number, (LocationVar LocationInData) => 
         {
             if(LocationInData.state._locationState == LocationStates.Started)
             {
