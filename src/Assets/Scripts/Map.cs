@@ -53,10 +53,10 @@ public class Map : MonoBehaviour {
 
 	public void CheckStateRoundsMap()
 	{
-		ScoresLocalSynhro();
+		ScoresLocalSynchro();
 	}
 
-	private void ScoresLocalSynhro()
+	private void ScoresLocalSynchro()
 	{
 		try
 		{
