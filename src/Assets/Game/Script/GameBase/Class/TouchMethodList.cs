@@ -145,9 +145,9 @@ public class TouchMethodList
         int i = 0;
         while (i < _touchMethodHolder.Count)
         {
-            if (!(_touchMethodHolder[i]._GameObjectTrigger != null))
+            if (_touchMethodHolder[i]._GameObjectTrigger == null)
             {
-                if (!(_touchMethodHolder[i]._TagTrigger != null))
+                if (_touchMethodHolder[i]._TagTrigger == null)
                 {
                     _touchMethodHolder[i].ToNull();
                     _touchMethodHolder.RemoveAt(i);
@@ -161,9 +161,9 @@ public class TouchMethodList
         List<ObjAndTag> list = new List<ObjAndTag>(_Updates.Keys);
         while (j < list.Count)
         {
-            if (!(list[j].gameObject != null))
+            if (list[j].gameObject == null)
             {
-                if (!(list[j].tag != null))
+                if (list[j].tag == null)
                 {
                     _Updates.Remove(list[j]);
                     list.RemoveAt(j);
